@@ -1,0 +1,17 @@
+using System.Reactive.Linq;
+using Xamarin.Forms;
+using GalbeRio.CustomViews;
+using GalbeRio.Helpers;
+using GalbeRio.RestService;
+using GalbeRio.ViewModel;
+
+namespace GalbeRio.CustomViews.QRScan
+{
+    /// <summary>
+    /// Tells the scan page whether the code belongs to a site or a patrol site.
+    /// </summary>
+    public enum QrScanPageType {
+        Site,
+        PatrolSite
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using GalbeRio.CustomViews;
+using GalbeRio.Interfaces;
+using GalbeRio.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using GalbeRio.Common.Models;
+using GalbeRio.Views.Common.MyProfile.View;
+
+namespace GalbeRio.Views.Common.SignOnSheet
+{
+    public partial class SignOnSheetGeneratePDFPage : BaseContentPage
+    {
+        public IPDFSaveAndOpen FileSaveAndOpen = DependencyService.Get<IPDFSaveAndOpen>();
+
+        public SignOnSheetGeneratePDFPage(SignOnSheetViewModel signOnSheetViewModel)
+        {
+            InitializeComponent();
+            // When the service reports a saved document, a preview of its file is pushed on the
+            // main thread.
+            FileSaveAndOpen.SavingDocumentEventHandler += (object sender, EventArgs eventArgs) =>
+            {
+                // Any other EventArgs type throws InvalidCastException here.
+                var evtData = (FileManagementEventArgs)eventArgs;
+				Device.BeginInvokeOnMainThread(async () =>
+				{
+					await Navigation.PushAsync(new FilePreviewerPage(evtData.FilePath, true, false, "fileattachments"));
+				});
+            };
+
+            BindingContext = signOnSheetViewModel;
+        }
+
+        void CancelButtonTapped(object sender, System.EventArgs e)
+        {
+
+            // Closes this page as a modal, with animation.
+            Navigation.PopModalAsync(true);
+        }
+    }
+}

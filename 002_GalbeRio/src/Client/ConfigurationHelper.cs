@@ -1,0 +1,6 @@
+namespace GalbeRio.Client
+{
+    internal class ConfigurationHelper
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace GalbeRio.Client.Models.PatrolSites
+{
+    /// <summary>
+    /// Why a patrol finished off site; None means it was on site.
+    /// </summary>
+    public enum PatrolOffSiteType
+    {
+        None,
+        FinishedOnSiteOutOfRange,
+        GpsTimeStampOutdated,
+        ErrorAccuracyTooHigh,
+        NoLatLongReading,
+        MobileClockOut
+    }
+}

@@ -1,0 +1,11 @@
+namespace GalbeRio.Common.DependencyService
+{
+    /// <summary>
+    /// Screen size in platform units.
+    /// </summary>
+    public interface IDisplaySettings
+    {
+        int GetHeight();
+        int GetWidth();
+    }
+}

@@ -1,0 +1,6 @@
+namespace GalbeRio.Common.Helpers
+{
+    public class Preferences
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace GalbeRio.Common.Models
+{
+	/// <summary>
+	/// Which clock action or state the employee's schedule is in.
+	/// </summary>
+	public enum EmployeeScheduleType
+	{
+		PublishedShiftClockIn,
+		PublishedShiftClockOut,
+		PublishedShiftFinished,
+		CloseUnscheduleShift,
+		OpenUnscheduledShift,
+		AddUnscheduleShift,
+		OnBreak
+	}
+}

@@ -1,0 +1,10 @@
+namespace GalbeRio.Common.Models
+{
+    /// <summary>
+    /// Signals that a file has finished saving.
+    /// </summary>
+    public enum FileManagementStatus
+    {
+        DoneSaving
+    }
+}

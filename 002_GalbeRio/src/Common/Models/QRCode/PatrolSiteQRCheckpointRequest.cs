@@ -1,0 +1,29 @@
+using System;
+namespace GalbeRio.Common.Models.QRCode
+{
+    public class PatrolSiteQRCheckpointRequest
+    {
+        public int PatrolSiteLocationCheckpointId { get; set; }
+
+        public int EmployeeId { get; set; }
+
+        public int PatrolSiteId { get; set; }
+
+        public string Comments { get; set; }
+
+        public bool IsWithinRange { get; set; }
+
+        public string UserCoordinates { get; set; }
+
+        /// <summary>
+        /// Same spelling as the other patrol models.
+        /// </summary>
+        public string Arguements { get; set; }
+
+        public int UserId { get; set; }
+
+        public DateTime DeviceTime { get; set; }
+
+        public int CompanyId { get; set; }
+    }
+}
