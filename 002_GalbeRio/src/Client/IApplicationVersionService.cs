@@ -1,7 +1,7 @@
 using System.Net.Http;
 using System.Threading.Tasks;
 using GalbeRio.Common;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 using GalbeRio.Client.BaseHttpClient;
 using ModernHttpClient;
 

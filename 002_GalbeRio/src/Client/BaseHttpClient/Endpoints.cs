@@ -19,7 +19,7 @@ namespace GalbeRio.Client.BaseHttpClient
 
         /// <summary>
         /// Entries whose id is not a SecondEndpointId, keyed by endpointId.Key(). AddEndpoint and
-        /// GetEndPoint must use the same isa test, or a lookup will search the wrong table.
+        /// GetEndPoint must use the same IsIn test, or a lookup will search the wrong table.
         /// </summary>
         public readonly Dictionary<string, Endpoint> Endpoint1 = new Dictionary<string, Endpoint>();
         /// <summary>
@@ -464,7 +464,7 @@ namespace GalbeRio.Client.BaseHttpClient
         }
 
         /// <summary>
-        /// Picks the table with the same isa test that AddEndpoint uses, then looks up by Key(). An
+        /// Picks the table with the same IsIn test that AddEndpoint uses, then looks up by Key(). An
         /// id that was never registered makes the dictionary indexer throw KeyNotFoundException. It
         /// does not return null.
         /// </summary>
@@ -472,7 +472,7 @@ namespace GalbeRio.Client.BaseHttpClient
         {
             // Calling Instance() here builds the whole table on first use, so the first lookup
             // pays for registering every entry.
-            Endpoint endPoint = endpointId.isa(EndpointName.SecondEndpointId) ? Instance().Endpoint2[endpointId.Key()] : Instance().Endpoint1[endpointId.Key()];
+            Endpoint endPoint = endpointId.IsIn(EndpointName.SecondEndpointId) ? Instance().Endpoint2[endpointId.Key()] : Instance().Endpoint1[endpointId.Key()];
             // Returns a new Endpoint built from the stored URL, id and method, not the stored
             // object itself.
             return new Endpoint(endPoint.URL, endPoint.EndpointId, endPoint.EndpointMethod);
@@ -486,7 +486,7 @@ namespace GalbeRio.Client.BaseHttpClient
         {
             // Must match the test in GetEndPoint exactly, or an entry is stored in one table and
             // searched for in the other.
-            if (endpoint.EndpointId.isa(EndpointName.SecondEndpointId))
+            if (endpoint.EndpointId.IsIn(EndpointName.SecondEndpointId))
             {
                 // Throws ArgumentException if this key is already in Endpoint2.
                 Endpoint2.Add(endpoint.EndpointId.Key(), endpoint);

@@ -4,7 +4,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Net.Http.Headers;
 using Newtonsoft.Json;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 
 namespace GalbeRio.Client.BaseHttpClient
 {

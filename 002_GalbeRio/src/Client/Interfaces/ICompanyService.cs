@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using GalbeRio.Common.Models.Renewal;
 using GalbeRio.Common.Models.LiveOperations;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
-using GalbeRio.Common.Models.PatrolSite;
-using GalbeRio.Common.Models.Audit;
 
 namespace GalbeRio.Client.Interfaces
 {

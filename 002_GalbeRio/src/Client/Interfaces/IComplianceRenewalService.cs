@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Threading.Tasks;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using System.Collections.Generic;
 using GalbeRio.Common.Models.MyDocument;

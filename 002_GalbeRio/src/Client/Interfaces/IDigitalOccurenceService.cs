@@ -1,11 +1,8 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using System.Collections.Generic;
-using GalbeRio.Common.Models.PatrolSite;
-using GalbeRio.Common.Models.Audit;
 using GalbeRio.Common.Models.DigitalOccurence;
 using System.IO;
 

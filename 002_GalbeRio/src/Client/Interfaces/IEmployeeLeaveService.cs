@@ -1,9 +1,6 @@
 using System.Net.Http;
 using System.Threading.Tasks;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
-using GalbeRio.Common.Models.PatrolSite;
-using GalbeRio.Common.Models.Audit;
 using GalbeRio.Common.Models.DigitalOccurence;
 using GalbeRio.Client.Models.EmployeeLeave;
 

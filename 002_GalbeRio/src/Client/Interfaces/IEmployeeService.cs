@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using GalbeRio.Common.Models;
 using System.Collections.Generic;
 using GalbeRio.Common;
-using GalbeRio.Common.Models.Dto.Response;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
 using GalbeRio.Common.Models.InitialRequest;
 using GalbeRio.Common.Models.OfferedShift;

@@ -1,13 +1,10 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using System.Collections.Generic;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
-using GalbeRio.Common.Models.EmpEvent;
-using GalbeRio.Common.Models.IR;
 
 namespace GalbeRio.Client.Interfaces
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceRenewal;
-using GalbeRio.Common.Models.Dto;
 using GalbeRio.Common.Models.Renewal;
 
 namespace GalbeRio.Client.Interfaces

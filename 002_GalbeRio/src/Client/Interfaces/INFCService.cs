@@ -1,7 +1,6 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using GalbeRio.Common.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.NFC;
 

@@ -2,11 +2,8 @@ using System;
 using System.Net.Http;
 using System.Threading.Tasks;
 using GalbeRio.Client.Models;
-using GalbeRio.Client.Models.Dto.Response;
 using GalbeRio.Common.Models;
 using GalbeRio.Client.Models.PatrolSites;
-using GalbeRio.Common.Models.PatrolSite;
-using GalbeRio.Common.Models.Audit;
 using GalbeRio.Common.Models.DigitalOccurence;
 using GalbeRio.Common.Models.PatrolSites;
 

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using GalbeRio.Client.Models.PatrolSites;
 using GalbeRio.Common.Models;
-using GalbeRio.Common.Models.PatrolSite;
 
 namespace GalbeRio.Client.Interfaces
 {

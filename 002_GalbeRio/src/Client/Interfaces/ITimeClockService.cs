@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using GalbeRio.Client.Helpers.ScheduleStatus;
 using GalbeRio.Client.Services;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.QRCode;

@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
+using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Common;
 using GalbeRio.Common.Interfaces;
 
@@ -35,7 +36,7 @@ namespace GalbeRio.Client.Services
 				Arguments = arguments
 			};
 
-			var result = await CustomSendAsync<ActionLog>(EndpointName.SecondEndpoints.AddActionLog, postData: request);
+			var result = await CustomSendAsync<ActionLog>(EndpointName.SecondEndpoints.AddActionLog, bodyRequest: request);
 			return result;
 		}
 	}

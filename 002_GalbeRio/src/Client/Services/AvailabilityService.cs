@@ -12,7 +12,7 @@ namespace GalbeRio.Client.Services
     {
         public async Task<AvailabilitiesModel> GetAvailability(PeriodRequestModel periodRequestModel)
         {
-            HttpResponseMessage response = await CustomSendAsync(endpoint: EndpointName.FirstEndpoints.GetAvailability, dataToSend: periodRequestModel, addAccessToken: true);
+            HttpResponseMessage response = await CustomSendAsync(endpointId: EndpointName.FirstEndpoints.GetAvailability, bodyRequest: periodRequestModel);
             // The body is read and parsed before the status check, so a failed call whose body is
             // not valid JSON throws here.
             var result = JsonConvert.DeserializeObject<AvailabilitiesModel>(response.Content.ReadAsStringAsync().Result);
@@ -23,7 +23,7 @@ namespace GalbeRio.Client.Services
         public async Task UpdateAvailability(UpdateAvailabilityRequestModel updateAvailabilityRequestModel)
         {
             // The response is not inspected, so a failed update is not reported here.
-            await CustomSendAsync(endpoint: EndpointName.FirstEndpoints.UpdateAvailability, dataToSend: updateAvailabilityRequestModel, addAccessToken: true);
+            await CustomSendAsync(endpointId: EndpointName.FirstEndpoints.UpdateAvailability, bodyRequest: updateAvailabilityRequestModel);
         }
     }
 }

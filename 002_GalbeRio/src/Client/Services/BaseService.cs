@@ -144,10 +144,9 @@ namespace GalbeRio.Client.Services
             return await CustomSendAsync(endpoint, queryStringParameters, bodyRequest, stringContent, hasAuthorizationExpiryChecker);
         }
         /// <summary>
-        /// Unlike the untyped overload, queryStringParameters has no default here and must be
-        /// passed.
+        /// Typed variant of the EndpointId lookup; forwards to the overload that takes an Endpoint.
         /// </summary>
-        protected async Task<T> CustomSendAsync<T>(EndpointId endpointId, KeyValuePair<string, string>[] queryStringParameters, object bodyRequest = null, string stringContent = null, bool hasAuthorizationExpiryChecker = true)
+        protected async Task<T> CustomSendAsync<T>(EndpointId endpointId, KeyValuePair<string, string>[] queryStringParameters = null, object bodyRequest = null, string stringContent = null, bool hasAuthorizationExpiryChecker = true)
         {
             var endpoint = Endpoints.GetEndPoint(endpointId);
             return await CustomSendAsync<T>(endpoint, queryStringParameters, bodyRequest, stringContent, hasAuthorizationExpiryChecker);

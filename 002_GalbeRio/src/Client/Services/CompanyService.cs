@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using GalbeRio.Client.Adapters;
 using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
-using GalbeRio.Client.Extensions;
 using GalbeRio.Client.Helpers;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
@@ -76,7 +75,7 @@ namespace GalbeRio.Client.Services
                 queryParameters.Add(new KeyValuePair<string, string>("ConfigTypes", t));
             });
 
-            var response = await CustomSendAsync(endpoint, queryParameters.ToArray(), requireToken: true);
+            var response = await CustomSendAsync(endpoint, queryParameters.ToArray());
 
             if ((int)response.StatusCode == 200)
                 return JsonConvert.DeserializeObject<CompanyConfigs>(response.Content.ReadAsStringAsync().Result);

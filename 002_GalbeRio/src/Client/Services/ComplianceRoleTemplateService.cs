@@ -26,7 +26,7 @@ namespace GalbeRio.Client.Services
             // The response is deserialized into a pagination wrapper of templates and the request
             // carries the access token.
             return await this.CustomSendAsync<Pagination<ComplianceRoleTemplate>>(
-                endpoint: EndpointName.FirstEndpoints.GetComplianceRoleTemplates, queryParams: queryParams, addAccessToken: true);
+                endpointId: EndpointName.FirstEndpoints.GetComplianceRoleTemplates, queryStringParameters: queryParams);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.DigitalOccurence;
@@ -42,7 +43,7 @@ namespace GalbeRio.Client.Services
             // The company id is passed in the URL and again as a query argument.
             getDigital.URL = string.Format(getDigital.URL, companyId.ToString());
 
-            return await CustomSendAsync<List<DigitalOccurenceLog>>(getDigital, arguments: arguments); 
+            return await CustomSendAsync<List<DigitalOccurenceLog>>(getDigital, queryStringParameters: arguments); 
         }
 
         /// <summary>
@@ -52,7 +53,7 @@ namespace GalbeRio.Client.Services
         {
             var update = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.UpdateDigitalOccurenceShowToCustomer);
             update.URL = string.Format(update.URL, UserDefaultsManager.CurrentUserCompanyId.ToString());
-            await CustomSendAsync<DigitalOccurenceLog>(update, postData: request); 
+            await CustomSendAsync<DigitalOccurenceLog>(update, bodyRequest: request); 
         }
         
         /// <summary>
@@ -74,7 +75,7 @@ namespace GalbeRio.Client.Services
             var details = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetDigitalOccurenceDetails);
             details.URL = string.Format(details.URL, companyId.ToString());
 
-            return await CustomSendAsync<List<DigitalOccurrenceSiteLogDetail>>(details, arguments: arguments);
+            return await CustomSendAsync<List<DigitalOccurrenceSiteLogDetail>>(details, queryStringParameters: arguments);
         }
 
         /// <summary>
@@ -91,7 +92,7 @@ namespace GalbeRio.Client.Services
 
             var pdf = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetDigitalOccurencePDF);
             pdf.URL = string.Format(pdf.URL, companyId.ToString());
-            var result = await CustomSendAsync(pdf, arguments: arguments);
+            var result = await CustomSendAsync(pdf, queryStringParameters: arguments);
             return await result.Content.ReadAsStreamAsync();
         }
 
@@ -115,7 +116,7 @@ namespace GalbeRio.Client.Services
             var siteDetails = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetSiteDigitalOccurenceDetails);
             siteDetails.URL = string.Format(siteDetails.URL, companyId.ToString());
 
-            return await CustomSendAsync<List<DigitalOccurenceLog>>(siteDetails, arguments: arguments);
+            return await CustomSendAsync<List<DigitalOccurenceLog>>(siteDetails, queryStringParameters: arguments);
         }
     }
 }

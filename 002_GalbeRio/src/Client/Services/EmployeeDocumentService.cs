@@ -24,8 +24,8 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("CompanyId", UserDefaultsManager.CurrentUserCompanyId.ToString()),
                 new KeyValuePair<string, string>("fileContainer", fileContainerType.ToString()) };
 
-            var response = await CustomSendAsync(endpoint: EndpointName.SecondEndpoints.GetEmployeeDocumentFile,
-                queryParams: queryParams, addAccessToken: true);
+            var response = await CustomSendAsync(endpointId: EndpointName.SecondEndpoints.GetEmployeeDocumentFile,
+                queryStringParameters: queryParams);
 
             // Only the first Content-Disposition value is used; a response without that header
             // makes GetValues throw.
@@ -73,8 +73,7 @@ namespace GalbeRio.Client.Services
             };
 
             return await this.CustomSendAsync<List<GalbeRio.Client.Models.MyDocument.EmployeeDocument>>(
-                    endpoint: EndpointName.SecondEndpoints.GetPagedMyDocuments, queryParams: queryParams,
-                    addAccessToken: true);
+                    endpointId: EndpointName.SecondEndpoints.GetPagedMyDocuments, queryStringParameters: queryParams);
         }
     }
 }

@@ -21,8 +21,8 @@ namespace GalbeRio.Client.Services
 
             // The body is deserialized straight into the leave model and the call carries the
             // access token.
-            return await CustomSendAsync<GalbeRio.Client.Models.EmployeeLeave.EmployeeLeave>(endpoint: EndpointName.FirstEndpoints.GetEmployeeLeave,
-                queryParams: queryParams, addAccessToken: true);
+            return await CustomSendAsync<GalbeRio.Client.Models.EmployeeLeave.EmployeeLeave>(endpointId: EndpointName.FirstEndpoints.GetEmployeeLeave,
+                queryStringParameters: queryParams);
         }
     }
 }

@@ -12,6 +12,7 @@ using GalbeRio.Client.Adapters;
 using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
 using GalbeRio.Client.BaseHttpClient.APIVersion2;
+using GalbeRio.Client.Helpers;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Helpers;
@@ -62,7 +63,7 @@ namespace GalbeRio.Client.Services
             return await CustomSendAsync<List<ScheduleShift>>(EndpointName.FirstEndpoints.GetEmployeeRosterSchedules, new[] { startDate, employeeIdDetail1, companyIdDetail, endDate });
         }
 
-        public async Task<Pagination<EmployeeShiftModel>> GetEmployeeTeamSchedule(DateTime selectedDate, int currentPage)
+        public async Task<BaseHttpClient.APIVersion1.Pagination<EmployeeShiftModel>> GetEmployeeTeamSchedule(DateTime selectedDate, int currentPage)
         {
             KeyValuePair<string, string> dateObj = new KeyValuePair<string, string>(
                 "SelectedDate",
@@ -77,10 +78,10 @@ namespace GalbeRio.Client.Services
                 "PageSize",
                 25.ToString());
             KeyValuePair<string, string>[] parameters = new[] { dateObj, company, currentPageNumber, pageSize };
-            return await CustomSendAsync<Pagination<EmployeeShiftModel>>(EndpointName.FirstEndpoints.GetEmployeeTeamSchedule, parameters);
+            return await CustomSendAsync<BaseHttpClient.APIVersion1.Pagination<EmployeeShiftModel>>(EndpointName.FirstEndpoints.GetEmployeeTeamSchedule, parameters);
         }
 
-        public async Task<Pagination<EmployeeShiftModel>> GetCustomerPortalAccountGuardRoster(DateTime selectedDate, int currentPage)
+        public async Task<BaseHttpClient.APIVersion1.Pagination<EmployeeShiftModel>> GetCustomerPortalAccountGuardRoster(DateTime selectedDate, int currentPage)
         {
             KeyValuePair<string, string> dateObj = new KeyValuePair<string, string>(
                 "SelectedDate",
@@ -95,7 +96,7 @@ namespace GalbeRio.Client.Services
                 "PageSize",
                 25.ToString());
             KeyValuePair<string, string>[] parameters = new[] { dateObj, employeeId, currentPageNumber, pageSize };
-            return await CustomSendAsync<Pagination<EmployeeShiftModel>>(EndpointName.FirstEndpoints.GetCustomerPortalAccountGuardRoster, parameters);
+            return await CustomSendAsync<BaseHttpClient.APIVersion1.Pagination<EmployeeShiftModel>>(EndpointName.FirstEndpoints.GetCustomerPortalAccountGuardRoster, parameters);
         }
 
         public async Task<EmployeeModel> UpdateUserDetails(EmployeeModel model)
@@ -103,12 +104,12 @@ namespace GalbeRio.Client.Services
             // The stored user email is passed into the mapping together with the model, and the
             // third argument is left null.
             ZenUserInfo userInfo = EmployeeAdapter.MapToUserInfo(model, UserDefaultsManager.CurrentUserEmail, null);
-            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.UpdateUserDetails, body: userInfo);
+            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.UpdateUserDetails, bodyRequest: userInfo);
         }
 
         public async Task<EmployeeModel> UpdateUserProfilePhoto(UploadProfilePhotoDTO uploadProfilePhotoDTO)
         {
-            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.UpdateUserProfilePhoto, body: uploadProfilePhotoDTO);
+            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.UpdateUserProfilePhoto, bodyRequest: uploadProfilePhotoDTO);
         }
 
         public async Task<UploadProfilePhotoDTO> UploadUserProfilePhoto(Stream photoStream, string fileName)
@@ -138,7 +139,7 @@ namespace GalbeRio.Client.Services
                 Requestor = Requestor.Mobile,
                 PublishedShiftIDWithRowVersions = publishedShiftIDWithRowVersions
             };
-            return await CustomSendAsync<ConfirmedShiftDocumentRequest>(EndpointName.FirstEndpoints.UpdateShiftConfirmation, body: request);
+            return await CustomSendAsync<ConfirmedShiftDocumentRequest>(EndpointName.FirstEndpoints.UpdateShiftConfirmation, bodyRequest: request);
         }
 
         public async Task<List<ScheduleShiftStaffOffer>> ResponseGroupShiftOffer(List<int> StaffOfferIds, bool responseValue, List<ShiftOfferDetail> shiftOfferDetails, DateTime publishedWeek)
@@ -154,7 +155,7 @@ namespace GalbeRio.Client.Services
                     ScheduleShiftStaffOfferIds = StaffOfferIds,
                     PublishedWeek = publishedWeek
                 };
-                responMsg = await CustomSendAsync(EndpointName.SecondEndpoints.ResponseShiftOffer, body: request);
+                responMsg = await CustomSendAsync(EndpointName.SecondEndpoints.ResponseShiftOffer, bodyRequest: request);
                 // A non-success status throws with the reason phrase, and the notification call
                 // below is then never sent.
                 if(!responMsg.IsSuccessStatusCode)
@@ -170,7 +171,7 @@ namespace GalbeRio.Client.Services
                 // The notification request is not awaited, so the method returns without waiting
                 // for it and any failure it raises is never observed here; it is sent only after
                 // the offer response succeeded.
-                CustomSendAsync(EndpointName.FirstEndpoints.AcceptGroupShiftOfferNotification, body: acceptShiftRequest);
+                CustomSendAsync(EndpointName.FirstEndpoints.AcceptGroupShiftOfferNotification, bodyRequest: acceptShiftRequest);
                 var result = await responMsg.Content.ReadAsStringAsync();
                 return JsonConvert.DeserializeObject<ResponseData<List<ScheduleShiftStaffOffer>>>(result).Data;
             }
@@ -209,7 +210,7 @@ namespace GalbeRio.Client.Services
             {
                 StartTime = startDate,
             };
-            var result = await CustomSendAsync(EndpointName.FirstEndpoints.GetEmployeeUnseenOfferedShiftsCount, body: request);
+            var result = await CustomSendAsync(EndpointName.FirstEndpoints.GetEmployeeUnseenOfferedShiftsCount, bodyRequest: request);
             var stringResult = result.Content.ReadAsStringAsync().Result;
             // The body is read as a bare JSON integer, with no response wrapper around it.
             return JsonConvert.DeserializeObject<int>(stringResult);
@@ -222,7 +223,7 @@ namespace GalbeRio.Client.Services
             {
                 StartTime = startDate,
             };
-            return await CustomSendAsync<OfferedShiftList>(EndpointName.FirstEndpoints.GetEmployeeOfferedShifts, body: request);
+            return await CustomSendAsync<OfferedShiftList>(EndpointName.FirstEndpoints.GetEmployeeOfferedShifts, bodyRequest: request);
         }
 
         public async Task<List<BroadCastEmployeeModel>> GetBroadCastMessageEmployeeList()
@@ -241,7 +242,7 @@ namespace GalbeRio.Client.Services
             // validation exception, so the caller never sees the real status.
             if(result.StatusCode != System.Net.HttpStatusCode.OK)
             {
-                throw new GalbeRio.Client.BaseHttpClient.APIVersion1.ApiValidationException(ErrorCode.GenericException, new List<ErrorCode>(), "Internal Server Error");
+                throw new GalbeRio.Client.BaseHttpClient.APIVersion1.ApiValidationException(Common.Models.CommonRequest.ErrorCode.GenericException, new List<Common.Models.CommonRequest.ErrorCode>(), "Internal Server Error");
             }
             string stringResult = result.Content.ReadAsStringAsync().Result;
             return JsonConvert.DeserializeObject<HumanResourceRequestViewModel>(stringResult);
@@ -252,7 +253,7 @@ namespace GalbeRio.Client.Services
         {
             HumanResourceDetailSaveRequestModel model = new HumanResourceDetailSaveRequestModel(employeeId, personId, contactName,
                 contactNumber, address, notes);
-            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.SaveHumanResourceDetail, body: model);
+            return await CustomSendAsync<EmployeeModel>(EndpointName.FirstEndpoints.SaveHumanResourceDetail, bodyRequest: model);
         }
 
         public async Task<EmployeeModel> SaveBankDetailWithAttachment(List<MultipartRequestFile> addedFiles, int employeeId, BankTaxInformation bankTaxInformation,
@@ -290,12 +291,12 @@ namespace GalbeRio.Client.Services
 
         public async Task<PasswordUpdate> SendPasswordReset(PasswordUpdate passwordUpdate)
         {
-            return await CustomSendAsync<PasswordUpdate>(EndpointName.FirstEndpoints.SendPasswordReset, body: passwordUpdate);
+            return await CustomSendAsync<PasswordUpdate>(EndpointName.FirstEndpoints.SendPasswordReset, bodyRequest: passwordUpdate);
         }
 
         public async Task WelfareCheckInitialResponse(WelfareCheckResponse welfareCheckResponse)
         {
-            await CustomSendAsync(EndpointName.FirstEndpoints.WelfareCheckInitialResponse, body: welfareCheckResponse);
+            await CustomSendAsync(EndpointName.FirstEndpoints.WelfareCheckInitialResponse, bodyRequest: welfareCheckResponse);
         }
 
         public async Task<WelfareCheckNotification> GetWelfareCheckDetails(int employeeId, int companyId)
@@ -386,7 +387,7 @@ namespace GalbeRio.Client.Services
                 WeekEnd = weekEnd
             };
 
-            return await CustomSendAsync<ShiftRatesForHireAcceptOfferedShift>(EndpointName.SecondEndpoints.GetOfferedShiftPayRateDetails, body: request);
+            return await CustomSendAsync<ShiftRatesForHireAcceptOfferedShift>(EndpointName.SecondEndpoints.GetOfferedShiftPayRateDetails, bodyRequest: request);
         }
     }
 }

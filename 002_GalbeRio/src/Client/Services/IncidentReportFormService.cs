@@ -13,7 +13,6 @@ using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceForm;
-using GalbeRio.Common.Models.NotificationData;
 using GalbeRio.Helpers;
 
 namespace GalbeRio.Client.Services
@@ -55,13 +54,13 @@ namespace GalbeRio.Client.Services
             return getOptionTask;
         }
 
-        public async Task<List<Location>> GetCheckpointOptions(int positionId)
+        public async Task<List<Common.Models.ComplianceForm.Location>> GetCheckpointOptions(int positionId)
         {
             KeyValuePair<string, string>[] parameters = new[] {
                 new KeyValuePair<string,string>("positionId", positionId.ToString())
             };
 
-            var getOptionTask = await CustomSendAsync<List<Location>>(EndpointName.FirstEndpoints.GetCheckpointOptions, parameters);
+            var getOptionTask = await CustomSendAsync<List<Common.Models.ComplianceForm.Location>>(EndpointName.FirstEndpoints.GetCheckpointOptions, parameters);
 
             return getOptionTask;
         }
@@ -693,7 +692,7 @@ namespace GalbeRio.Client.Services
                                 ImageByteArray = a.StreamByteArray,
                                 FileName = a.FileName,
                                 CompleteFilePath = a.ComplianceQuestionValue,
-                                MultiPartFileType = a.Description == Constants.ACTIONSHEETVIEW_PHOTO_OPTION_FILE ? MultipartFileType.PICTURE : MultipartFileType.DOCUMENT,
+                                MultiPartFileType = a.Description == Constants.ACTIONSHEETVIEW_PHOTO_OPTION_FILE ? MultipartFileType.pdf : MultipartFileType.jpeg,
                                 Type = a.Description
                             }
                         )

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 using GalbeRio.Helpers;
 
 namespace GalbeRio.Client.Services

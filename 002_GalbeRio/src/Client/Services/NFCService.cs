@@ -43,7 +43,7 @@ namespace GalbeRio.Client.Services
                 SiteCoordinates = siteCoordinates,
                 CompanyId = companyId
             };
-            return await CustomSendAsync<NFCCheckpoint>(EndpointName.FirstEndpoints.SaveNfcCheckPoint, body: checkPoint);
+            return await CustomSendAsync<NFCCheckpoint>(EndpointName.FirstEndpoints.SaveNfcCheckPoint, bodyRequest: checkPoint);
         }
 
         /// <summary>

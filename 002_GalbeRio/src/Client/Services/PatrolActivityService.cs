@@ -32,7 +32,7 @@ namespace GalbeRio.Client.Services
                 UserId = UserDefaultsManager.CurrentUserEmployeeId,
                 PatrolSiteId = patrolSiteId,
                 DeviceTime = new DateTime(deviceTime.Year, deviceTime.Month, deviceTime.Day, deviceTime.Hour, deviceTime.Minute, deviceTime.Second, DateTimeKind.Unspecified),
-                Activity = patrolActivityType == PatrolActivityType.Start ? "in" : "out",
+                Activity = patrolActivityType == PatrolActivityType.In ? "in" : "out",
                 IsWithinRange = false,
                 UserCoordinates = JsonConvert.SerializeObject(userCoordinates),
                 PatrolSiteLatitude = patrolSiteLatitude,

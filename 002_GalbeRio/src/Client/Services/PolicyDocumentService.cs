@@ -42,7 +42,7 @@ namespace GalbeRio.Client.Services
 
         public async Task<EmployeeAcknowledgedDocument> SubmitAgreement(EmployeeAcknowledgedDocument employeeAcknowledgement)
         {
-            return await CustomSendAsync<EmployeeAcknowledgedDocument>(EndpointName.FirstEndpoints.SubmitAgreement, body: employeeAcknowledgement);
+            return await CustomSendAsync<EmployeeAcknowledgedDocument>(EndpointName.FirstEndpoints.SubmitAgreement, bodyRequest: employeeAcknowledgement);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace GalbeRio.Client.Services
             // The endpoint URL is a format template whose placeholder takes the current company
             // id, so the company appears both in the path and in the request body.
             endpoint.URL = string.Format(endpoint.URL, UserDefaultsManager.CurrentUserCompanyId.ToString());
-            var response = await CustomSendAsync(endpoint: endpoint, data: request);
+            var response = await CustomSendAsync(endpoint: endpoint, bodyRequest: request);
             // The response body is ignored and any non-success status code is reported as false.
             return response.IsSuccessStatusCode;
         }

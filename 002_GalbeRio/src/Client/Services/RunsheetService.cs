@@ -5,16 +5,11 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
-using GalbeRio.Common.Models.Employee;
-
+using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.Helpers;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Helpers;
 using GalbeRio.Common;
-using GalbeRio.Common.Models.Chat.History;
-using GalbeRio.Common.Models.Chat.MessageLogs;
-using GalbeRio.Common.Models.Chat.Request;
-using GalbeRio.Common.Models.Chat.RoomHistory;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models.DigitalOccurence;
 using GalbeRio.Common.Models.Runsheet;
@@ -40,7 +35,7 @@ namespace GalbeRio.Client.Services
             // returned: company id goes to slot {0}, employee id to {1}.
             activeRunsheetEndpoint.URL = string.Format(activeRunsheetEndpoint.URL, UserDefaultsManager.CurrentUserCompanyId.ToString(), UserDefaultsManager.CurrentUserEmployeeId.ToString());
 
-            var result = await CustomSendAsync<List<RunsheetSession>>(activeRunsheetEndpoint, arguments: arguments);
+            var result = await CustomSendAsync<List<RunsheetSession>>(activeRunsheetEndpoint, queryStringParameters: arguments);
 
             return result?.FirstOrDefault();
         }
@@ -57,7 +52,7 @@ namespace GalbeRio.Client.Services
 
             var runsheetsEndpoint = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetRunsheetsForTheDay);
             runsheetsEndpoint.URL = string.Format(runsheetsEndpoint.URL, UserDefaultsManager.CurrentUserCompanyId.ToString(), UserDefaultsManager.CurrentUserEmployeeId.ToString());
-            var result = await CustomSendAsync<List<RunsheetSession>>(runsheetsEndpoint, arguments: arguments);
+            var result = await CustomSendAsync<List<RunsheetSession>>(runsheetsEndpoint, queryStringParameters: arguments);
 
             return result;
         }
@@ -79,7 +74,7 @@ namespace GalbeRio.Client.Services
                 RunsheetTemplateId = runsheetTemplateId
             };
 
-            var result = await CustomSendAsync<RunsheetSession>(postEP, postData: request);
+            var result = await CustomSendAsync<RunsheetSession>(postEP, bodyRequest: request);
 
             return result;
         }
@@ -99,7 +94,7 @@ namespace GalbeRio.Client.Services
 				UpdatedByEmployeeId = UserDefaultsManager.CurrentUserEmployeeId
 			};
 
-			var result = await CustomSendAsync<RunsheetSession>(postEP, postData: request);
+			var result = await CustomSendAsync<RunsheetSession>(postEP, bodyRequest: request);
 
 			return result;
 		}

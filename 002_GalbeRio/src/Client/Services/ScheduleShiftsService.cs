@@ -6,7 +6,6 @@ using GalbeRio.Client.Adapters;
 using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Common.Enums;
 using GalbeRio.Common.Models;
 using GalbeRio.Common;
 using GalbeRio.Helpers;

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.Services;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Interfaces;
-using GalbeRio.Common.Models.Response;
 using GalbeRio.Helpers;
 using GalbeRio.Client.Helpers;
 
@@ -28,13 +28,13 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("invoiceId", invoiceId.ToString()),
             };
 
-            var result = await CustomSendAsync<SelfEmployedGeneratedInvoice>(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoiceDetails, arguments: arguments);
+            var result = await CustomSendAsync<SelfEmployedGeneratedInvoice>(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoiceDetails, queryStringParameters: arguments);
             return result;
         }
 
         public async Task<SelfEmployedGeneratedInvoice> GenerateInvoice(GenerateSelfEmployedInvoice request)
         {
-            var result = await CustomSendAsync<SelfEmployedGeneratedInvoice>(EndpointName.SecondEndpoints.GenerateSelfEmployedInvoice, postData: request);
+            var result = await CustomSendAsync<SelfEmployedGeneratedInvoice>(EndpointName.SecondEndpoints.GenerateSelfEmployedInvoice, bodyRequest: request);
             return result;
         }
 
@@ -51,13 +51,13 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("limit", 20.ToString())
             };
 
-            var result = await CustomSendAsync<List<PayCycleWithInvoice>>(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoices, arguments: arguments);
+            var result = await CustomSendAsync<List<PayCycleWithInvoice>>(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoices, queryStringParameters: arguments);
             return result;
         }
 
         public async Task<SelfEmployedPaySheet> GetInvoicesByPeriod(SelfEmployedInvoiceDetailsByPeriodRequest request)
         {
-            var result = await CustomSendAsync<SelfEmployedPaySheet>(EndpointName.SecondEndpoints.GetSelfEmployedInvoicesByPayPeriod, postData: request);
+            var result = await CustomSendAsync<SelfEmployedPaySheet>(EndpointName.SecondEndpoints.GetSelfEmployedInvoicesByPayPeriod, bodyRequest: request);
             return result;
         }
 
@@ -68,7 +68,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("companyId", companyId.ToString())
             };
 
-            var result = await CustomSendAsync<EmployeeSelfEmployedInvoiceNumber>(EndpointName.SecondEndpoints.GetLatestInvoiceNumber, arguments: arguments);
+            var result = await CustomSendAsync<EmployeeSelfEmployedInvoiceNumber>(EndpointName.SecondEndpoints.GetLatestInvoiceNumber, queryStringParameters: arguments);
             return result;
         }
 
@@ -87,7 +87,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("limit", 20.ToString())
             };
 
-            var result =  await CustomSendAsync<List<SelfEmployedInvoicePeriod>>(EndpointName.SecondEndpoints.GetSelfEmployedPayCycle, arguments: arguments);
+            var result =  await CustomSendAsync<List<SelfEmployedInvoicePeriod>>(EndpointName.SecondEndpoints.GetSelfEmployedPayCycle, queryStringParameters: arguments);
 
             return result;
         }
@@ -103,7 +103,7 @@ namespace GalbeRio.Client.Services
 
             // Posts ids in the body instead of the query string; unlike GetDigitalOccurrencePDF it
             // throws on a non-success status, before anything is read from the body.
-            var result = await CustomSendAsync(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoiceDetailsPdf, postData: request);
+            var result = await CustomSendAsync(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoiceDetailsPdf, bodyRequest: request);
             if (!result.IsSuccessStatusCode) {
                 throw new APIException("Status Code : " + result.StatusCode.ToString());
             }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GalbeRio.Client.BaseHttpClient;
+using APIVersion1 = GalbeRio.Client.BaseHttpClient.APIVersion1;
 using GalbeRio.Common.Models;
 using GalbeRio.Helpers;
 

@@ -48,7 +48,7 @@ namespace GalbeRio.Client.Services
                 SitePositionId = sitePositionId,
                 CustomerId = customerId
             };
-            return await CustomSendAsync<GetSitePositionDefaultResponse>(EndpointName.SecondEndpoints.GetSitePositionDefaults, body: request);
+            return await CustomSendAsync<GetSitePositionDefaultResponse>(EndpointName.SecondEndpoints.GetSitePositionDefaults, bodyRequest: request);
         }
     }
 }

@@ -165,7 +165,7 @@ namespace GalbeRio.Client.Services
             entry.SignatureByteArray = signatureByteArray;
             entry.PhotoByteArray = photoCaptureByteArray;
 
-            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.AddTimeClockEntry, body: entry);
+            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.AddTimeClockEntry, bodyRequest: entry);
             if (response.IsSuccessStatusCode)
             {
                 // Blocks on .Result inside an async method; this can deadlock on a thread with a
@@ -183,7 +183,7 @@ namespace GalbeRio.Client.Services
 
         public async Task<TimesheetEntry> MobileTimeClockStartBreak(AddClockEntryDto entry)
         {
-            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.MobileTimeClockStartBreak, body: entry);
+            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.MobileTimeClockStartBreak, bodyRequest: entry);
             if (response.IsSuccessStatusCode)
             {
                 return JsonConvert.DeserializeObject<TimesheetEntry>(response.Content.ReadAsStringAsync().Result);
@@ -205,7 +205,7 @@ namespace GalbeRio.Client.Services
                 Entries = entries
             };
 
-            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.MobileTimeClockEndBreak, body: UpdateTimeClockEntrydto);
+            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.MobileTimeClockEndBreak, bodyRequest: UpdateTimeClockEntrydto);
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 return JsonConvert.DeserializeObject<TimesheetEntry>(response.Content.ReadAsStringAsync().Result);
@@ -227,7 +227,7 @@ namespace GalbeRio.Client.Services
                 Note = note,
 
             };
-            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddTimeSheetNote, body: addTimeSheetNoteRequestModel);
+            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddTimeSheetNote, bodyRequest: addTimeSheetNoteRequestModel);
             // Any status other than 200 returns null instead of throwing, so callers must check
             // for null.
             return response.StatusCode == HttpStatusCode.OK ? JsonConvert.DeserializeObject<TimeSheetNote>(await response.Content.ReadAsStringAsync()) : null;
@@ -256,7 +256,7 @@ namespace GalbeRio.Client.Services
                 CustomerSignatureByteArray = customerSignatureByteArray
             };
 
-            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.UpdateTimeClockEntry, body: updateTimeClockEntrydto);
+            HttpResponseMessage response = await CustomSendAsync(EndpointName.FirstEndpoints.UpdateTimeClockEntry, bodyRequest: updateTimeClockEntrydto);
 
 
             // Only 200 counts as success; 201 or 204 throw with the reason phrase.
@@ -343,7 +343,7 @@ namespace GalbeRio.Client.Services
 
             };
 
-            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddMobileTimeClockLog, body: mobileTimeClockLog);
+            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddMobileTimeClockLog, bodyRequest: mobileTimeClockLog);
             return response.StatusCode == HttpStatusCode.OK;
         }
 
@@ -372,7 +372,7 @@ namespace GalbeRio.Client.Services
                 CompanyId = UserDefaultsManager.CurrentUserCompanyId
             };
 
-            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddQrCheckpoint, body: model);
+            var response = await CustomSendAsync(EndpointName.FirstEndpoints.AddQrCheckpoint, bodyRequest: model);
             return response.StatusCode == HttpStatusCode.OK;
 
         }

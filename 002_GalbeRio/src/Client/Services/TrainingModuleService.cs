@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using GalbeRio.Common.Models;
 using GalbeRio.Client.BaseHttpClient;
+using APIVersion1 = GalbeRio.Client.BaseHttpClient.APIVersion1;
 
 namespace GalbeRio.Client.Services
 {

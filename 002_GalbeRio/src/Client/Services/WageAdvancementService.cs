@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using GalbeRio.Client.BaseHttpClient;
 using GalbeRio.Client.Services;
 using GalbeRio.Common;
 using GalbeRio.Common.Interfaces;
-using GalbeRio.Common.Models.Response;
 using Xamarin.Forms;
 using GalbeRio.Helpers;
 using GalbeRio.Client.Helpers;
@@ -30,7 +30,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string , string>("DeviceTime", currentDate.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("DeviceId", DependencyService.Get<IDeviceController>().GetIdentifier())
             };
-            var result = await CustomSendAsync<EmployeeAvailableFund>(EndpointName.SecondEndpoints.GetEmployeeWadgeAdvancementAvailableFund, arguments: arguments);
+            var result = await CustomSendAsync<EmployeeAvailableFund>(EndpointName.SecondEndpoints.GetEmployeeWadgeAdvancementAvailableFund, queryStringParameters: arguments);
             return result;
         }
 
@@ -40,7 +40,7 @@ namespace GalbeRio.Client.Services
 			var arguments = new[]{
                 new KeyValuePair<string, string>("TimeClockEntryId", timeClockEntryId.ToString())
             };
-			var result = await CustomSendAsync<EmployeeClockOutFund>(EndpointName.SecondEndpoints.AddWageAdvancementFundViaTimeClockEntryId, arguments: arguments);
+			var result = await CustomSendAsync<EmployeeClockOutFund>(EndpointName.SecondEndpoints.AddWageAdvancementFundViaTimeClockEntryId, queryStringParameters: arguments);
 			return result;
 		}
 
@@ -54,7 +54,7 @@ namespace GalbeRio.Client.Services
                 Amount = amount,
                 DeviceId = DependencyService.Get<IDeviceController>().GetIdentifier()
             };
-            var result = await CustomSendAsync<Disbursement>(EndpointName.SecondEndpoints.WithdraWageAdvancementFund, postData: request);
+            var result = await CustomSendAsync<Disbursement>(EndpointName.SecondEndpoints.WithdraWageAdvancementFund, bodyRequest: request);
             return result;
         }        
 
@@ -68,7 +68,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("ReferenceId", referenceId?.ToString()),
                 new KeyValuePair<string, string>("ReferenceName", referenceName)
             };
-            var result = await CustomSendAsync<List<EmployeeWageAdvancementLedger>>(EndpointName.SecondEndpoints.GetEmployeeWadgeAdvancementHistory, arguments: arguments);
+            var result = await CustomSendAsync<List<EmployeeWageAdvancementLedger>>(EndpointName.SecondEndpoints.GetEmployeeWadgeAdvancementHistory, queryStringParameters: arguments);
             return result;
         }
     }

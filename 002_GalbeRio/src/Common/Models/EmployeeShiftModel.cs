@@ -86,7 +86,7 @@ namespace GalbeRio.Common.Models
 			{
 				var endTimeDisplay = Utils.GetTimeDisplayText(EndTime);
 
-				if (EndType != EndTypeEnum.Full)
+				if (EndType != EndTypeEnum.Time)
 					endTimeDisplay = EndType == EndTypeEnum.Close ? "Close" : "Required";
 
 				return $"{Utils.GetTimeDisplayText(StartTime)} - {endTimeDisplay}";
@@ -102,7 +102,7 @@ namespace GalbeRio.Common.Models
 			{
 				var endTimeDisplay = Utils.GetTimeDisplayText(EndTime);
 
-				if (EndType != EndTypeEnum.Full)
+				if (EndType != EndTypeEnum.Time)
 					endTimeDisplay = EndType == EndTypeEnum.Close ? "Close" : "Required";
 
 				// When an employee or subcontractor is set, the real EndTime is shown even if

@@ -4,10 +4,7 @@ using GalbeRio.Common.Helpers;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.OfferedShift;
 using GalbeRio.Common.Models.Renewal;
-using GalbeRio.Common.Models.Subcontractor;
 using GalbeRio.Common.Models.TimeClock;
-using GalbeRio.Common.Models.TimeSheet;
-using GalbeRio.Common.Models.Shift;
 using GalbeRio.Client.Models;
 using GalbeRio.Common.Models.ComplianceRenewal;
 using GalbeRio.Common.Models.NFC;
@@ -42,9 +39,9 @@ namespace GalbeRio.Common.Models
                 // The end time is formatted first and only replaced when the shift does not end
                 // with the shift itself.
                 string shiftToText =  Utils.GetTimeDisplayText(EndTime, true);
-                // Any EndType other than EndsWithShift or Close shows "Required", so a new enum
+                // Any EndType other than Time or Close shows "Required", so a new enum
                 // value falls into that branch.
-                if (EndType != (int)EndTypeEnum.EndsWithShift)
+                if (EndType != (int)EndTypeEnum.Time)
                     shiftToText = (EndType == (int)EndTypeEnum.Close) ? "Close" : "Required";
                 return Utils.GetTimeDisplayText(StartTime, true) + " - " + shiftToText;
             }

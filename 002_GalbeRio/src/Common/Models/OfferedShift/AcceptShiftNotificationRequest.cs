@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GalbeRio.Common.Models.Shift;
 
 namespace GalbeRio.Common.Models.OfferedShift
 {

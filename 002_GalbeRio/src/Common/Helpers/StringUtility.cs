@@ -1,0 +1,24 @@
+namespace GalbeRio.Common.Helpers
+{
+    /// <summary>
+    /// String helpers, callable as extension methods.
+    /// </summary>
+    public static class StringUtility
+    {
+        /// <summary>
+        /// Cuts the text to at most maxLength characters; null stays null.
+        /// </summary>
+        public static string Truncate(this string value, int maxLength)
+        {
+            return value == null || value.Length <= maxLength ? value : value.Substring(0, maxLength);
+        }
+
+        /// <summary>
+        /// Upper-cases the first character and leaves the rest as it is.
+        /// </summary>
+        public static string CapitalizeFirstLetter(this string value)
+        {
+            return string.IsNullOrEmpty(value) ? value : char.ToUpper(value[0]) + value.Substring(1);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace GalbeRio.Common.Models.Runsheet
+{
+    /// <summary>
+    /// One run of a runsheet template by an employee.
+    /// </summary>
+    public class RunsheetSession
+    {
+        public int Id { get; set; }
+        public int RunsheetTemplateId { get; set; }
+        public string Status { get; set; }
+    }
+}
