@@ -11,6 +11,8 @@ namespace GalbeRio.Stubs.Phone
 
         public MainThread MainThread { get; } = new MainThread();
 
+        public Alerts Alerts { get; private set; }
+
         /// <summary>Sets up the Forms platform once per process and returns the phone.</summary>
         public static Phone Boot()
         {
@@ -22,6 +24,7 @@ namespace GalbeRio.Stubs.Phone
             Device.PlatformServices = new PlatformServices(phone.MainThread);
             Device.Info = new PhoneDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
+            phone.Alerts = new Alerts();
             return _booted = phone;
         }
     }
