@@ -25,6 +25,7 @@ namespace GalbeRio.Stubs.Phone
             Device.Info = new PhoneDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             phone.Alerts = new Alerts();
+            DependencyService.Register<GalbeRio.Common.Interfaces.IDeviceController, PhoneDeviceController>();
             return _booted = phone;
         }
     }
