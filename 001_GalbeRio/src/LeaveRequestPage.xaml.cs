@@ -30,7 +30,7 @@ namespace GalbeRio
             // The view model is built before any control because the leave type buttons and the
             // manager button read its state while they are created.
             BindingContext = viewModel = new LeaveRequestViewModel(this, existingPendingLeave, startDate, endDate, newLeaves, updateLeaves, updatedCalendarEventModels, DependencyService.Get<INavigationService>());
-            SetBinding(TitleProperty, "Title");
+            this.SetBinding(TitleProperty, "Title");
 
             AvailabilityPage = availabilityPage;
             _navigationService = DependencyService.Get<INavigationService>();
@@ -165,8 +165,8 @@ namespace GalbeRio
             // Any leave type other than Unpaid shows as PAID, so only Unpaid lights the right
             // button. LeaveType must be non-null here; FirstOrDefault can return null when the
             // cache lacks the id.
-            paidButton = InitializeButton("PAID", viewModel.LeaveType.Id != (int)LeaveTypes.Unpaid ? App.BlueGreenBgColor : Color.White);
-            unpaidButton = InitializeButton("UNPAID", viewModel.LeaveType.Id == (int)LeaveTypes.Unpaid ? App.BlueGreenBgColor : Color.White);
+            paidButton = InitializeButton("PAID", viewModel.LeaveType.Id != (int)LeaveTypeKind.Unpaid ? App.BlueGreenBgColor : Color.White);
+            unpaidButton = InitializeButton("UNPAID", viewModel.LeaveType.Id == (int)LeaveTypeKind.Unpaid ? App.BlueGreenBgColor : Color.White);
 
             paidButton.Clicked += SetViewModelLeaveType;
             unpaidButton.Clicked += SetViewModelLeaveType;
@@ -275,19 +275,19 @@ namespace GalbeRio
 
         /// <summary>
         /// Both buttons share this handler and tell themselves apart by their Text, so renaming
-        /// "PAID" in InitializeLeaveTypeLayout breaks it. PAID maps to the Sick entry type.
+        /// "PAID" in InitializeLeaveTypeLayout breaks it. PAID maps to the Paid entry type.
         /// </summary>
         void SetViewModelLeaveType(object sender, EventArgs e)
         {
             viewModel.LeaveType = (sender as CustomButton).Text == "PAID"
-                ? CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypes.Sick).FirstOrDefault()
-                : CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypes.Unpaid).FirstOrDefault();
+                ? CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypeKind.Paid).FirstOrDefault()
+                : CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypeKind.Unpaid).FirstOrDefault();
 
             // Colours are worked out from the resulting LeaveType, not from the button pressed, so
             // a missing cache entry makes this line throw.
-            paidButton.BackgroundColor = viewModel.LeaveType.Id != (int)LeaveTypes.Unpaid ? App.BlueGreenBgColor : Color.White;
+            paidButton.BackgroundColor = viewModel.LeaveType.Id != (int)LeaveTypeKind.Unpaid ? App.BlueGreenBgColor : Color.White;
             paidButton.TextColor = paidButton.BackgroundColor != Color.White ? Color.White : App.BlueGreenBgColor;
-            unpaidButton.BackgroundColor = viewModel.LeaveType.Id == (int)LeaveTypes.Unpaid ? App.BlueGreenBgColor : Color.White;
+            unpaidButton.BackgroundColor = viewModel.LeaveType.Id == (int)LeaveTypeKind.Unpaid ? App.BlueGreenBgColor : Color.White;
             unpaidButton.TextColor = unpaidButton.BackgroundColor != Color.White ? Color.White : App.BlueGreenBgColor;
         }
 

@@ -76,7 +76,7 @@ namespace GalbeRio
             this.startDate = startDate;
             this.endDate = endDate;
             selectedManagers = new List<EmployeeDto>();
-            LeaveType = CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypes.Unpaid).FirstOrDefault();
+            LeaveType = CachedData.Instance.LeaveTypes.Where(l => l.Id == (int)LeaveTypeKind.Unpaid).FirstOrDefault();
 
             if (existingPendingLeave != null)
             {

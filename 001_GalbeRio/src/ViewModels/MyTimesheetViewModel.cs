@@ -276,10 +276,10 @@ namespace GalbeRio.ViewModels
 				if (_employeePayCalendar.IsFixed.Value) {
 					if (payPeriodDays > 0) {
 						if (ctrDate > sDate) {
-							sDate.AddMonths (1);
+							sDate = sDate.AddMonths (1);
 							ctrDate = sDate;
 						} else {
-							todaysDate.AddDays (payPeriodDays);
+							ctrDate = ctrDate.AddDays (payPeriodDays);
 						}
 					} else {
 						ctrDate = ctrDate.AddMonths (1);
@@ -435,7 +435,7 @@ namespace GalbeRio.ViewModels
 					// unscheduled note.
 					if (TimeSheetModel == null) 
 					{
-						UnscheduledTimeSheetNote.Source = TimeSheetNoteSource.Employee;
+						UnscheduledTimeSheetNote.Source = TimeSheetNoteSource.MobileSubmitTimeSheet;
 						timesheet.TimeSheetNote = UnscheduledTimeSheetNote;
 					}
 					else
@@ -451,7 +451,7 @@ namespace GalbeRio.ViewModels
 								{
 									ID = 0,
 									Note = timeSheetNotes,
-									Source = TimeSheetNoteSource.Employee
+									Source = TimeSheetNoteSource.MobileSubmitTimeSheet
 								};
 							}
 						} 

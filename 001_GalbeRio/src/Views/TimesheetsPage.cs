@@ -4,7 +4,6 @@ using System.Linq;
 using GalbeRio.Common;
 using Xamarin.Forms;
 using GalbeRio.CustomControls;
-using GalbeRio.Models;
 using GalbeRio.ViewModels;
 using GalbeRio.Helpers;
 using GalbeRio.CustomControls.ViewCell;

@@ -7,6 +7,37 @@ using Xamarin.Forms;
 namespace GalbeRio.CustomControls.Calendar
 {
     /// <summary>
+    /// Each calendar day maps to one state; requested and approved variants let a day show pending
+    /// versus confirmed absence.
+    /// </summary>
+    public enum CalendarDateViewEvent {
+        None,
+        Available,
+        RequestedUnavailable,
+        RequestedPartlyUnavailable,
+        RequestedLeave,
+        ApprovedUnavailable,
+        ApprovedPartlyUnavailable,
+        ApprovedLeave
+    }
+
+    internal enum HeaderNavigation
+    {
+        Next,
+        Previous
+    }
+
+    /// <summary>
+    /// Callback contract for the calendar's host, raised when the visible month or the selected day
+    /// changes.
+    /// </summary>
+    public interface ICalendarView
+    {
+        void ICalendarViewMonthChanged(DateTime calendarStartDate);
+        void ICalendarViewSelectedDateChanged(CalendarDateView calendarDateView);
+    }
+
+    /// <summary>
     /// Android-only overlay placed in the same grid cell as a date view, carrying a reference to
     /// that view so the tap handler can recover which date was tapped.
     /// </summary>

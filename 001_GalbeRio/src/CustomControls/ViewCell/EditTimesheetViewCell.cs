@@ -8,7 +8,7 @@ namespace GalbeRio.CustomControls.ViewCell
     {
         StackLayout layout;
 
-        public EditTimesheetViewCell(string title, string message, bool isEnabled)
+        public EditTimesheetViewCell(string title, string message, bool isEnabled = false)
         {
 			layout = new StackLayout
             {

@@ -33,7 +33,7 @@ namespace GalbeRio.ValueConverter.MyRoster
 
             // Break entries are ignored; only clock in/out rows count. TimeClockEntries must not
             // be null here.
-            List<TimeClockEntryDto> timeClocks = scheduleShift.PublishedShift.TimeSheetEntry.TimeClockEntries.Where((tce) => { return tce.EntryType == TimeClockEntryType.TimeClockInOut; }).ToList();
+            List<TimeClockEntryDto> timeClocks = scheduleShift.PublishedShift.TimeSheetEntry.TimeClockEntries.Where((tce) => { return tce.EntryType == TimeClockEntryType.Work; }).ToList();
             if(timeClocks.Count == 0)
             {
                 return false;

@@ -8,7 +8,6 @@ using GalbeRio.Common.Models;
 using Xamarin.Forms;
 using XFShapeView;
 using GalbeRio.CustomControls;
-using GalbeRio.Common.Services.Interfaces;
 using GalbeRio.CustomNavigationService;
 using GalbeRio.CustomControls.ViewCell;
 using GalbeRio.ViewModels;
@@ -36,7 +35,7 @@ namespace GalbeRio.Views.Employee
         public PartiallyUnavailablePage(Page _page, CalendarEventModel selectedCalendarEvent, List<DateTime> selectedDates,
             List<CalendarEventModel> partialSchedules, AvailabilityViewModel viewModel, List<LeaveRequestModel> updateLeaves)
         {
-            var availabilityService = DependencyService.Get<IEmployeeLeaveService>();
+            var availabilityService = DependencyService.Get<IAvailabilityService>();
 
             this.groupedByEvtTime = new List<List<CalendarEventModel>>();
             this.partlyUnavailableList = partialSchedules.OrderBy(p => p.Id).ToList();

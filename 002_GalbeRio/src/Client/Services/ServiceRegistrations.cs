@@ -4,6 +4,7 @@ using Xamarin.Forms;
 [assembly: Dependency(typeof(GalbeRio.Client.ApplicationVersionService))]
 [assembly: Dependency(typeof(GalbeRio.Client.LocationsService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.ActionLogService))]
+[assembly: Dependency(typeof(GalbeRio.Client.Services.AvailabilityService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.CompanyService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.ComplianceRoleTemplateService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.DeviceSessionService))]

@@ -5,11 +5,9 @@ using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
 using System.Collections.Generic;
 using System.Linq;
-using GalbeRio.ShiftStates;
 using Xamarin.Essentials;
 using System;
 using System.Threading.Tasks;
-using GalbeRio.Services;
 
 namespace GalbeRio.Views.Common.OfferedShifts
 {
@@ -193,9 +191,9 @@ namespace GalbeRio.Views.Common.OfferedShifts
             {
                 // "hh" is the 12-hour clock with a leading zero, so 9:05 PM reads "09:05 PM".
                 var endTime = EndTime.ToString("hh:mm tt");
-                // Open shifts show "Close" as their end. Any other non-default end type shows
+                // Close shifts show "Close" as their end. Any other non-default end type shows
                 // "Required" instead of a clock time. Only the default type shows EndTime.
-                if (EndType == EndTypeEnum.Open)
+                if (EndType == EndTypeEnum.Close)
                     endTime = "Close";
                 else if (EndType != default(EndTypeEnum))
                     endTime = "Required";

@@ -1,6 +1,6 @@
 using System;
 using Xamarin.Forms;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 using GalbeRio.CustomControls;
 using GalbeRio.Helpers;
 

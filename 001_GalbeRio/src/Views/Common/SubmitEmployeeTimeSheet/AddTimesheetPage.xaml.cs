@@ -7,7 +7,6 @@ using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.StaffTimeSheet;
-using GalbeRio.CustomViews.SmallViews.EntryView;
 using GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel;
 
 namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet

@@ -92,7 +92,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet
             // another type makes the cast yield null and the property read throw.
             selectionListPage.MyListView.ItemTapped += async (s, itemTapped) =>
             {
-                StaffTimeSheet.BreakMinute breakMinute = itemTapped.Item as StaffTimeSheet.BreakMinute;
+                GalbeRio.Common.Models.StaffTimeSheet.BreakMinute breakMinute = itemTapped.Item as GalbeRio.Common.Models.StaffTimeSheet.BreakMinute;
                 _viewModel.SelectedBreakMinutes = breakMinute.Minute;
                 await this.Navigation.PopAsync();   
             };

@@ -7,9 +7,7 @@ using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.StaffTimeSheet;
-using GalbeRio.Common.Utility;
 using GalbeRio.CustomViews;
-using GalbeRio.CustomViews.SmallViews.EntryView;
 using GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel;
 using GalbeRio.Views.GenericView.TabbedViewBase;
 

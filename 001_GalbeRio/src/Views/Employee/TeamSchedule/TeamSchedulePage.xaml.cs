@@ -3,11 +3,7 @@ using Xamarin.Forms.Xaml;
 
 using GalbeRio.ViewModels;
 using GalbeRio.Common.Models;
-using GalbeRio.Views.Common.Time.Cells;
-using GalbeRio.Common.Utils;
-using GalbeRio.Common.Enums;
 using Akavache;
-using GalbeRio.Views.Collaborate;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.CustomViews;
 

@@ -8,7 +8,6 @@ using GalbeRio.CustomViews.SelectionListView;
 using GalbeRio.ViewModels;
 using GalbeRio.Common;
 using GalbeRio.Client.Models;
-using GalbeRio.Views.Manager.Schedule;
 
 namespace GalbeRio.Views.Manager.Timesheets
 {
@@ -89,7 +88,7 @@ namespace GalbeRio.Views.Manager.Timesheets
             // Index 0 means no site is chosen yet, so there is nothing to list positions for.
             if (timesheetVm.SelectedPositionIndex == 0)
             {
-                DisplayAlert(Common.Constants.ALERTVIEW_FAILED_TITLE, Common.Constants.ALERTVIEW_TIMESHEET_NO_SITE_MESSAGE, Common.Constants.ALERTVIEW_OK);
+                DisplayAlert(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMESHEET_NO_SITE_MESSAGE, Constants.ALERTVIEW_OK);
                 return;
             }
 

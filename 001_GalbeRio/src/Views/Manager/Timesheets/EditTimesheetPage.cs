@@ -42,7 +42,7 @@ namespace GalbeRio.Views.Manager.Timesheets
                 model.TimeSheetNotes.Add(new TimeSheetNote()
                 {
                     Note = tableView.addNotesPage.notesTextView.Text,
-                    Source = TimeSheetNoteSource.Manager,
+                    Source = TimeSheetNoteSource.MobileApproveTimeSheet,
                     CreatedBy = UserDefaultsManager.CurrentUserEmployeeId,
                     TimeSheetEntryID = model.Id ?? 0
                 });

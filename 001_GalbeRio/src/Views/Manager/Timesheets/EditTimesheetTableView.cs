@@ -112,7 +112,7 @@ namespace GalbeRio.Views.Manager.Timesheets
             
             // Only notes the current employee created, from the office or the employee app, are
             // listed. Notes from any other source or author stay on the model but are not shown.
-            foreach (TimeSheetNote tNotes in model.TimeSheetNotes.Where(t => (t.Source == TimeSheetNoteSource.OfficeCreated || t.Source == TimeSheetNoteSource.EmployeeApp) && t.CreatedBy == UserDefaultsManager.CurrentUserEmployeeId).ToList())
+            foreach (TimeSheetNote tNotes in model.TimeSheetNotes.Where(t => (t.Source == TimeSheetNoteSource.WebManagerTimeSheet || t.Source == TimeSheetNoteSource.MobileApproveTimeSheet) && t.CreatedBy == UserDefaultsManager.CurrentUserEmployeeId).ToList())
             {
                 mainNotesLayout.Children.Add(InitializeNotesLayout(tNotes));
             }

@@ -10,7 +10,6 @@ using Xamarin.Forms;
 using GalbeRio.Client;
 using GalbeRio.Common;
 using GalbeRio.Helpers;
-using GalbeRio.Renderers;
 using GalbeRio.Common.Models;
 using GalbeRio.ViewModels;
 using GalbeRio.CustomControls;
@@ -563,9 +562,9 @@ namespace GalbeRio.Views.Manager.Timesheets
 
                 if (timesheetWithTimeClocks.TimeClockEntries != null)
                 {
-                    // The Open clock entry supplies the shift start and end. Its start and end are
+                    // The Work clock entry supplies the shift start and end. Its start and end are
                     // written onto the timeclock entry so that "Use Times" copies them.
-                    var clockTimes = timesheetWithTimeClocks.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.Open).FirstOrDefault();
+                    var clockTimes = timesheetWithTimeClocks.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.Work).FirstOrDefault();
 
                     // DateTime.MinValue marks a shift with no clock-out. It hides the Use Times
                     // button and shows "Open" in the Actual section.
@@ -581,9 +580,9 @@ namespace GalbeRio.Views.Manager.Timesheets
                         shift = $"Shift: { Utils.GetTimeDisplayText(clockTimes.TimeIn)} - Open";
                     }
 
-                    // The meal break is the sum of all BreakOut entries that have ended. For
+                    // The meal break is the sum of all Break entries that have ended. For
                     // example, 12:00–12:30 plus 15:00–15:10:24 gives 40.4 minutes, shown as 40.
-                    var breakTimes = timesheetWithTimeClocks.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.BreakOut).ToList();
+                    var breakTimes = timesheetWithTimeClocks.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.Break).ToList();
                     double totalMinutes = 0;
                     if (breakTimes != null)
                     {
@@ -686,13 +685,13 @@ namespace GalbeRio.Views.Manager.Timesheets
         }
 
         /// <summary>
-        /// Uses the same rule as the Timeclock label: only ended BreakOut entries count, and the
+        /// Uses the same rule as the Timeclock label: only ended Break entries count, and the
         /// total is in minutes.
         /// </summary>
         double GetTotatlBreakMinutes(TimesheetEntry entry)
         {
             double totalMinutes = 0;
-            var breakEntries = entry.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.BreakOut).ToList();
+            var breakEntries = entry.TimeClockEntries.Where(t => t.EntryType == TimeClockEntryType.Break).ToList();
             if (breakEntries != null)
             {
                 foreach (var breakEntry in breakEntries)
@@ -747,7 +746,7 @@ namespace GalbeRio.Views.Manager.Timesheets
             };
 
             // Only the first staff note is shown, even when several exist.
-            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.Staff || t.Source == TimeSheetNoteSource.StaffTimeSheets).FirstOrDefault();
+            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.WebStaffEntry || t.Source == TimeSheetNoteSource.MobileSubmitTimeSheet).FirstOrDefault();
 
             if (entries == null)
             {
@@ -787,10 +786,10 @@ namespace GalbeRio.Views.Manager.Timesheets
                 Orientation = StackOrientation.Vertical
             };
 
-            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.MobileClockIn
-                                                || t.Source == TimeSheetNoteSource.MobileClockOutBreakStart
-                                                || t.Source == TimeSheetNoteSource.MobileClockOutBreakEnd
-                                                || t.Source == TimeSheetNoteSource.MobileClockOut).ToList();
+            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.MobileTimeClockClockIn
+                                                || t.Source == TimeSheetNoteSource.MobileTimeClockStartBreak
+                                                || t.Source == TimeSheetNoteSource.MobileTimeClockEndBreak
+                                                || t.Source == TimeSheetNoteSource.MobileTimeClockClockOut).ToList();
 
             if (entries == null || entries.Count() == 0)
             {
@@ -808,7 +807,7 @@ namespace GalbeRio.Views.Manager.Timesheets
 
             // Fixed order, so notes appear as clock in, start break, end break, clock out,
             // whatever order they were stored in.
-            foreach (var source in new List<TimeSheetNoteSource> { TimeSheetNoteSource.MobileClockIn, TimeSheetNoteSource.MobileClockOutBreakStart, TimeSheetNoteSource.MobileClockOutBreakEnd, TimeSheetNoteSource.MobileClockOut })
+            foreach (var source in new List<TimeSheetNoteSource> { TimeSheetNoteSource.MobileTimeClockClockIn, TimeSheetNoteSource.MobileTimeClockStartBreak, TimeSheetNoteSource.MobileTimeClockEndBreak, TimeSheetNoteSource.MobileTimeClockClockOut })
             {
                 var getNotes = entries.Where(t => t.Source == source).ToList();
                 if (getNotes.Count() == 0)
@@ -857,10 +856,10 @@ namespace GalbeRio.Views.Manager.Timesheets
                 Orientation = StackOrientation.Vertical
             };
 
-            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.TabletClockIn
-                                                || t.Source == TimeSheetNoteSource.TabletClockOutBreakStart
-                                                || t.Source == TimeSheetNoteSource.TabletClockOutBreakEnd
-                                                || t.Source == TimeSheetNoteSource.TabletClockOut).ToList();
+            var entries = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.TabletTimeClockClockIn
+                                                || t.Source == TimeSheetNoteSource.TabletTimeClockStartBreak
+                                                || t.Source == TimeSheetNoteSource.TabletTimeClockEndBreak
+                                                || t.Source == TimeSheetNoteSource.TabletTimeClockClockOut).ToList();
 
             if (entries == null || entries.Count() == 0)
             {
@@ -876,7 +875,7 @@ namespace GalbeRio.Views.Manager.Timesheets
 
             tabletTimeClockNotesLayout.Children.Add(tabletClockLabel);
 
-            foreach (var source in new List<TimeSheetNoteSource> { TimeSheetNoteSource.TabletClockIn, TimeSheetNoteSource.TabletClockOutBreakStart, TimeSheetNoteSource.TabletClockOutBreakEnd, TimeSheetNoteSource.TabletClockOut })
+            foreach (var source in new List<TimeSheetNoteSource> { TimeSheetNoteSource.TabletTimeClockClockIn, TimeSheetNoteSource.TabletTimeClockStartBreak, TimeSheetNoteSource.TabletTimeClockEndBreak, TimeSheetNoteSource.TabletTimeClockClockOut })
             {
                 var getNotes = entries.Where(t => t.Source == source).ToList();
                 if (getNotes.Count() == 0)
@@ -925,7 +924,7 @@ namespace GalbeRio.Views.Manager.Timesheets
                 Orientation = StackOrientation.Vertical
             };
 
-            var managerNotes = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.ManagerTimeClockAmend || t.Source == TimeSheetNoteSource.TabletTimeClockAmend).ToList();
+            var managerNotes = timesheetVm.TimeSheetNotes.Where(t => t.Source == TimeSheetNoteSource.WebManagerTimeSheet || t.Source == TimeSheetNoteSource.MobileApproveTimeSheet).ToList();
 
             if (managerNotes == null || managerNotes.Count() == 0)
             {
@@ -1332,23 +1331,23 @@ namespace GalbeRio.Views.Manager.Timesheets
         {
             switch (source)
             {
-                case TimeSheetNoteSource.MobileClockIn:
-                case TimeSheetNoteSource.TabletClockIn:
+                case TimeSheetNoteSource.MobileTimeClockClockIn:
+                case TimeSheetNoteSource.TabletTimeClockClockIn:
                     {
                         return "Clock In";
                     }
-                case TimeSheetNoteSource.MobileClockOutBreakStart:
-                case TimeSheetNoteSource.TabletClockOutBreakStart:
+                case TimeSheetNoteSource.MobileTimeClockStartBreak:
+                case TimeSheetNoteSource.TabletTimeClockStartBreak:
                     {
                         return "Start Break";
                     }
-                case TimeSheetNoteSource.MobileClockOutBreakEnd:
-                case TimeSheetNoteSource.TabletClockOutBreakEnd:
+                case TimeSheetNoteSource.MobileTimeClockEndBreak:
+                case TimeSheetNoteSource.TabletTimeClockEndBreak:
                     {
                         return "End Break";
                     }
-                case TimeSheetNoteSource.MobileClockOut:
-                case TimeSheetNoteSource.TabletClockOut:
+                case TimeSheetNoteSource.MobileTimeClockClockOut:
+                case TimeSheetNoteSource.TabletTimeClockClockOut:
                     {
                         return "Clock Out";
                     }

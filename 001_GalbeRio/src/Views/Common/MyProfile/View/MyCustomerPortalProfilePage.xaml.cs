@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common.DependencyService;
 
-using GalbeRio.CustomControlls;
 using GalbeRio.CustomViews;
 using GalbeRio.ViewModels;
 using GalbeRio.Views.Common.MyProfile.ViewModel;

@@ -141,7 +141,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                             var employeePayCalendar = await GetEmployeePayCalendar();
                             if (employeePayCalendar == null)
                             {
-                                await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_FAILED_MESSAGE, ErrorCode.PayCycleSetupRequired, false);
+                                await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_FAILED_MESSAGE, ErrorCode.PayCalendarNotFound, false);
                                 // Returning from inside try still runs finally, so IsBusy is
                                 // cleared after this alert too.
                                 return;
@@ -271,7 +271,10 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                     {
                         payCycleEnd = payCycleStart.AddDays(13);
                     }
-                    payCycleEnd = payCycleStart.AddDays(14);
+                    else
+                    {
+                        payCycleEnd = payCycleStart.AddDays(14);
+                    }
                     break;
                 // Ends the day before the same day next month: a start on the 15th ends on the
                 // 14th.
@@ -344,7 +347,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
 
         /// <summary>
         /// Previous Clicked Week Button Command
-        /// Decreases the selected start date by 1 week
+        /// Decreases the selected start and end dates by 1 week
         /// On each click, it will trigger the LoadEmployeeTimesheetCommand
         /// </summary>
         public ICommand PreviousWeekCommand
@@ -358,6 +361,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                     if (IsBusy)
                         return;
                     SelectedStartDate = SelectedStartDate.AddDays(-7);
+                    SelectedEndDate = SelectedEndDate.AddDays(-7);
                     LoadEmployeeTimesheetCommand.Execute(null);
                 });
             }
@@ -365,7 +369,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
 
         /// <summary>
         /// Next Clicked Week Button Command
-        /// Increases the selected start date by 1 week
+        /// Increases the selected start and end dates by 1 week
         /// On each click, it will trigger the LoadEmployeeTimesheetCommand
         /// </summary>
         public ICommand NextWeekCommand
@@ -379,6 +383,7 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                         return;
 
                     SelectedStartDate = SelectedStartDate.AddDays(7);
+                    SelectedEndDate = SelectedEndDate.AddDays(7);
                     LoadEmployeeTimesheetCommand.Execute(null);
                 });
             }

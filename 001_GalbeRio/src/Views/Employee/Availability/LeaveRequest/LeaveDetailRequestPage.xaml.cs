@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GalbeRio.Common.Services;
 using GalbeRio.CustomViews;
 using GalbeRio.Common.Models;
 using Xamarin.Forms;
@@ -20,7 +19,7 @@ namespace GalbeRio.Views.Employee.Availability.LeaveRequest
             BindingContext =
                 viewModel = new LeaveDetailRequestViewModel(DependencyService.Get<Client.Interfaces.IScheduleService>(),
                                                             DependencyService.Get<Client.Interfaces.IEmployeeLeaveService>(),
-                                                            DependencyService.Get<Common.DependencyService.IDialogService>(),
+                                                            DependencyService.Get<GalbeRio.Common.DependencyService.IDialogService>(),
                                                             existingPendingLeave,
                                                             startDate, endDate, newLeaves, updateLeaves, updatedCalendarEventModels);
             viewModel.NavigateToListEventHandler += (sender, q) =>
