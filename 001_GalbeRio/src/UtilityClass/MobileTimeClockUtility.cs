@@ -1,6 +1,7 @@
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Plugin.Geolocator.Abstractions;
+using Position = Plugin.Geolocator.Abstractions.Position;
 using System;
 using System.Collections.Generic;
 using GalbeRio.Common;
@@ -59,13 +60,13 @@ namespace GalbeRio.UtilityClass
 
         /// <summary>
         /// The accuracy and timestamp checks only run when the device is near the site. A fix far
-        /// from the site returns NoError, since a bad fix cannot explain that distance.
+        /// from the site returns None, since a bad fix cannot explain that distance.
         /// </summary>
         public static TimeClockOffSiteType GetTimeClockOffSiteType(PositionModel site, Position devicePosition)
         {
             // A latitude or longitude of exactly zero is taken as no location data.
             if (devicePosition.Latitude == 0 || devicePosition.Longitude == 0)
-                return TimeClockOffSiteType.LocationDataNull;
+                return TimeClockOffSiteType.NoLatLongReading;
 
             var geolocatorManager = new GeolocatorManager();
             var sitePosition = GeolocatorManager.ConstructPosition(site.Longitude, site.Latitude);
@@ -80,13 +81,13 @@ namespace GalbeRio.UtilityClass
             }
 
             if (siteDistance >= distanceLimit)
-                return TimeClockOffSiteType.NoError;
+                return TimeClockOffSiteType.None;
             if (devicePosition.Accuracy > ERROR_ACCURACY_OFF_SITE_LIMIT)
-                return TimeClockOffSiteType.AccuracyError;
+                return TimeClockOffSiteType.ErrorAccuracyTooHigh;
             // A fix older than 3 minutes by device time is stale.
             if ((DateTime.Now - devicePosition.Timestamp.LocalDateTime).TotalMinutes > GPS_TIME_DIFFERENCE_MINUTE_LIMIT)
-                return TimeClockOffSiteType.TimestampError;
-            return TimeClockOffSiteType.NoError;
+                return TimeClockOffSiteType.GPSTimeStampOutdated;
+            return TimeClockOffSiteType.None;
         }
 
         /// <summary>
@@ -96,14 +97,14 @@ namespace GalbeRio.UtilityClass
         public static TimeClockOffSiteType GetTimeClockOutOffSiteType(Position devicePosition, bool isPositionWithinRange)
         {
             if (devicePosition.Accuracy > ERROR_ACCURACY_OFF_SITE_LIMIT)
-                return TimeClockOffSiteType.AccuracyError;
+                return TimeClockOffSiteType.ErrorAccuracyTooHigh;
             if (devicePosition.Latitude == 0 || devicePosition.Longitude == 0)
-                return TimeClockOffSiteType.LocationDataNull;
+                return TimeClockOffSiteType.NoLatLongReading;
             if ((DateTime.Now - devicePosition.Timestamp.LocalDateTime).TotalMinutes > GPS_TIME_DIFFERENCE_MINUTE_LIMIT)
-                return TimeClockOffSiteType.TimestampError;
+                return TimeClockOffSiteType.GPSTimeStampOutdated;
             if (isPositionWithinRange)
-                return TimeClockOffSiteType.NoError;
-            return TimeClockOffSiteType.OffSite;
+                return TimeClockOffSiteType.None;
+            return TimeClockOffSiteType.ClockOutOfRange;
         }
 
         public static string GetForceClockOutAlertViewMessage(EmployeeScheduleShift forceClockOutScheduleShift)

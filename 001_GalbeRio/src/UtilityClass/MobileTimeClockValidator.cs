@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Plugin.Geolocator.Abstractions;
+using Position = Plugin.Geolocator.Abstractions.Position;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
@@ -104,9 +105,9 @@ namespace GalbeRio.UtilityClass
                 TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.ClockOutDateTimeIsLessThanShitStartTime);
                 return TimeClockValidationResult;
             }
-            // Only the first open entry of type Normal is checked. Entries that are already
+            // Only the first open entry of type Work is checked. Entries that are already
             // clocked out, or of other types, are ignored.
-            var timeClockEntryDto = timesheetEntry?.TimeClockEntries?.Where(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Normal)?.FirstOrDefault();
+            var timeClockEntryDto = timesheetEntry?.TimeClockEntries?.Where(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Work)?.FirstOrDefault();
             if (timeClockEntryDto == null)
             {
                 TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.TimeClockEntryNull);
@@ -153,7 +154,7 @@ namespace GalbeRio.UtilityClass
                 TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.EmployeeScheduleShiftNull);
                 return TimeClockValidationResult;
             }
-            var timeClockEntryDto = timesheetEntry?.TimeClockEntries?.Where(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Normal)?.FirstOrDefault();
+            var timeClockEntryDto = timesheetEntry?.TimeClockEntries?.Where(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Work)?.FirstOrDefault();
             if (timeClockEntryDto == null)
             {
                 TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.TimeClockEntryNull);
@@ -460,9 +461,9 @@ namespace GalbeRio.UtilityClass
 
             TimeClockValidationResult.IsClockOutOffSite = true;
 
-            // For a Back type, a note of at least 3 characters is required, and the published
+            // For a ClockOutOfRange type, a note of at least 3 characters is required, and the published
             // shift end time is used. Any other off-site type only needs the user to confirm.
-            if (TimeClockValidationResult.TimeClockOffSiteType == TimeClockOffSiteType.Back)
+            if (TimeClockValidationResult.TimeClockOffSiteType == TimeClockOffSiteType.ClockOutOfRange)
             {
                 if (timeSheetNote.Length < 3)
                 {
@@ -491,7 +492,7 @@ namespace GalbeRio.UtilityClass
                     TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.TimeSheetEntryNull);
                     return;
                 }
-                var timeClockEntryDto = employeeScheduleShift.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Normal);
+                var timeClockEntryDto = employeeScheduleShift.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.TimeOut == null && tce.EntryType == TimeClockEntryType.Work);
                 if (timeClockEntryDto == null)
                 {
                     TimeClockValidationResult.SetValidationResultCode(TimeClockValidationResultCode.TimeClockEntryNull);

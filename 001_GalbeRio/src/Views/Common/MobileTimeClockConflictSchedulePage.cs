@@ -5,8 +5,6 @@ using GalbeRio.Common.Models;
 using GalbeRio.CustomControls;
 using GalbeRio.CustomNavigationService;
 using GalbeRio.Helpers;
-using GalbeRio.Helpers.Models;
-using GalbeRio.Services;
 using GalbeRio.Views.Common.MobileTimeClock;
 
 namespace GalbeRio.Views.Common

@@ -11,6 +11,17 @@ namespace GalbeRio.Common.Models
 		CloseUnscheduleShift,
 		OpenUnscheduledShift,
 		AddUnscheduleShift,
-		OnBreak
+		OnBreak,
+		NoShiftWithGPSState,
+		ManagerScheduled,
+		ManagerRequestTimeOff,
+		SelfScheduled,
+		YourDay,
+		OnRosterEmployeeNotClockedIn,
+		TimeClockedIn,
+		TimeClockedOut,
+		TimeClockOffShift,
+		TimeClockCustomEmployee,
+		EmployeeOnLeave
 	}
 }

@@ -21,6 +21,7 @@ namespace GalbeRio.Common.Models
         TabletTimeClockClockOut,
         MobileTimeClockFinishedShift,
         MobileTimeClockManagerClockIn,
-        MobileTimeClockManagerClockOut
+        MobileTimeClockManagerClockOut,
+        MobileUnscheduledTimeclockNote
 	}
 }

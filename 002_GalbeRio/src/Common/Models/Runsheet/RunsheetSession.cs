@@ -10,5 +10,6 @@ namespace GalbeRio.Common.Models.Runsheet
         public int Id { get; set; }
         public int RunsheetTemplateId { get; set; }
         public string Status { get; set; }
+        public string RunsheetTemplateName { get; set; }
     }
 }

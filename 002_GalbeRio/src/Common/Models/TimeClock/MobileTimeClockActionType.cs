@@ -8,6 +8,7 @@ namespace GalbeRio.Common.Models.TimeClock
         ClockIn = 1,
         StartBreak = 2,
         EndBreak = 3,
-        ClockOut = 4
+        ClockOut = 4,
+        ForceClockOut = 5
     }
 }

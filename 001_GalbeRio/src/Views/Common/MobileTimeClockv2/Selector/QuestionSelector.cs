@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using GalbeRio.Common.Models.Question;
-using GalbeRio.Common.Models.TimeClockQuestion;
 namespace GalbeRio.Views.Common.MobileTimeClockv2.Selector
 {
     /// <summary>

@@ -15,17 +15,11 @@ using GalbeRio.Common.Models;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.UtilityClass;
 using GalbeRio.CustomNavigationService;
-using GalbeRio.Helpers.TimeClock.TimeClockValidator;
-using GalbeRio.Models;
-using GalbeRio.Common.EventParams;
-using GalbeRio.CustomEntries;
 using GalbeRio.Common.Models.PolicyDocument;
-using GalbeRio.UserInterface.Utilities;
-using GalbeRio.Common.Models.MobileShift;
-using GalbeRio.FormatterPatternHandler;
 using Plugin.Geolocator;
 using System.Collections.Generic;
 using Plugin.Geolocator.Abstractions;
+using Position = Plugin.Geolocator.Abstractions.Position;
 using System.Threading.Tasks;
 using System;
 using Newtonsoft.Json;
@@ -34,17 +28,13 @@ using GalbeRio.Helpers;
 using GalbeRio.ViewModels;
 using GalbeRio.CustomNavigationService;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.CustomEntries;
 using GalbeRio.Common.Models;
 using GalbeRio.UtilityClass;
 using GalbeRio.Common;
 using System.Linq;
-using GalbeRio.Common.Models.WageAdvancement;
 using GalbeRio.Common.Interfaces;
-using GalbeRio.Helpers.TimeClock.TimeClockValidator;
 using Microsoft.AppCenter.Crashes;
 using GalbeRio.Common.Models.TimeClock;
-using GalbeRio.Models;
 using Xamarin.Essentials;
 
 namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
@@ -295,7 +285,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 {
                     CustomerName = CustomerName,
                     Note = CustomerTimeShetNote,
-                    Source = TimeSheetNoteSource.MobileApp
+                    Source = TimeSheetNoteSource.MobileTimeClockClockOut
                 };
             }
 
@@ -303,14 +293,14 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 activeClockEntries,
                 TimeSheetNoteString,
                 customerTimeClockNoteDTO,
-                TimeSheetNoteSource.MobileApp, 
+                TimeSheetNoteSource.MobileTimeClockClockOut, 
                 signatureByteArray, 
                 customerSignatureByteArray, 
                 photoByteArray);
 
-            // The id of the first ShiftTimeClock entry in the returned log becomes the result. It
+            // The id of the first Work entry in the returned log becomes the result. It
             // is 0 when there is no such entry. A null log from the service would throw here.
-            int timeClockEntryId = updatedLog.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.ShiftTimeClock).Select(tce => tce.Id).FirstOrDefault();
+            int timeClockEntryId = updatedLog.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.Work).Select(tce => tce.Id).FirstOrDefault();
 
             return timeClockEntryId;
         }
@@ -376,20 +366,20 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 {
                     CustomerName = CustomerName,
                     Note = CustomerTimeShetNote,
-                    Source = TimeSheetNoteSource.MobileApp
+                    Source = TimeSheetNoteSource.MobileTimeClockClockOut
                 };
             }
 
             updatedLog = await _timeClockService.UpdateTimeClockEntry(activeClockEntries,
                                                                   TimeSheetNoteString,
                                                                   customerTimeClockNoteDTO,
-                                                                  TimeSheetNoteSource.MobileApp, 
+                                                                  TimeSheetNoteSource.MobileTimeClockClockOut, 
                                                                   signatureByteArray, 
                                                                   customerSignatureByteArray, 
                                                                   photoByteArray);
 
-            // Returns 0 when the updated log has no ShiftTimeClock entry.
-            int timeClockEntryId = updatedLog.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.ShiftTimeClock).Select(tce => tce.Id).FirstOrDefault();
+            // Returns 0 when the updated log has no Work entry.
+            int timeClockEntryId = updatedLog.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.Work).Select(tce => tce.Id).FirstOrDefault();
             return timeClockEntryId;
         }
 
@@ -478,22 +468,22 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         /// </summary>
         internal async Task ClosePage()
         {
-            MessagingCenter.Send<Object>(this, Constants.MessagingCenterKey.TIMECLOCK_CHANGED.ToString());
+            MessagingCenter.Send<Object>(this, Constants.MessagingCenterKey.SliderTimeClockUpdate.ToString());
             await _navigationService.PopModalAsync();
         }
 
         /// <summary>
         /// Failed readings re-ask through recursion, and each one raises GPSRefreshCounter before
-        /// retrying. The counter is passed to GetGPSStatus, which decides when to return Cancelled
+        /// retrying. The counter is passed to GetGPSStatus, which decides when to return NoGPSRecord
         /// instead of Failed. The "of 3" in the alert text assumes that limit.
         /// </summary>
         internal async Task<GPSRefetch> GetGPSLocation()
         {
             var gpsStatus = await GPSRefetchUtility.GetGPSStatus(GPSRefreshCounter);
 
-            // After Cancelled, the status is returned unchanged, so callers must check for it and
+            // After NoGPSRecord, the status is returned unchanged, so callers must check for it and
             // stop the clock action.
-            if (gpsStatus.GPSStatus == GPSStatusEnum.Cancelled)
+            if (gpsStatus.GPSStatus == GPSStatusEnum.NoGPSRecord)
             {
                 await _dialogService.ShowFailedDisplayAlertView("Unable to find accurate location. Please try again.", false);
                 return gpsStatus;

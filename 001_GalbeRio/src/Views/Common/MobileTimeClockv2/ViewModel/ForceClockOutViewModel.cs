@@ -135,9 +135,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             CompanyConfig wageAdvancementConfiguration = null;
             EmployeeClockOutFund employeeClockOutFund = null;
             IsBusy = true;
-            // Force clock-outs are always recorded as off site, with the Other type.
+            // Force clock-outs are always recorded as off site, with the ForceClockOut type.
             var isClockOutOffSite = true;
-            var timeClockOffSiteType = TimeClockOffSiteType.Other;
+            var timeClockOffSiteType = TimeClockOffSiteType.ForceClockOut;
 
             TimeClockValidationResult timeClockValidationResult = null;
             try
@@ -164,7 +164,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     // A mock location is logged to the server and tracked in analytics before the
                     // user is told, so the attempt is recorded even if the alert is dismissed.
                     case TimeClockValidationResultCode.UsingMockLocation:
-                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.FakeGPSDetected, MobileTimeClockActionType.ForceClockOut,
+                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.MockLocation, MobileTimeClockActionType.ForceClockOut,
                            EmployeeScheduleShift.EmployeeSchedule.LocationId, timeClockValidationResult.Site, null);
                         
                         Analytics.TrackEvent(Constants.ANALYTICS_MOBILETIMECLOCK_ISMOCKLOCATION_KEY, new Dictionary<string, string>
@@ -194,7 +194,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     // site before the clock-out is refused.
                     case TimeClockValidationResultCode.DeviceTimeTampered:
                         var dicArgs = MobileTimeClockUtility.GenerateDeviceTamperedArguments(timeClockValidationResult.Site );
-                       await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeTampered,
+                       await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered,
                             MobileTimeClockActionType.ForceClockOut, EmployeeScheduleShift.EmployeeSchedule.LocationId, timeClockValidationResult.Site, dicArgs);
                         await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                             Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE,
@@ -241,10 +241,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
             catch (ApiValidationException ex)
             {
-                // A failed ADP expense report is treated as a completed clock-out: the shift was
+                // An invalid virtual account setup is treated as a completed clock-out: the shift was
                 // recorded, so the success path runs and appends the virtual account setup notice
                 // instead of showing an error.
-                if (ex.GetFirstErrorCode() == ApiErrorConstants.CreateADPExpenseReportFailed)
+                if (ex.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     isSuccess = true;
                     hasInvalidVirtualAccountSetup = true;
@@ -341,7 +341,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             EmployeeClockOutFund employeeClockOutFund = null;
             IsBusy = true;
             var isClockOutOffSite = true;
-            var timeClockOffSiteType = TimeClockOffSiteType.Other;
+            var timeClockOffSiteType = TimeClockOffSiteType.ForceClockOut;
 
 
             TimeClockValidationResult timeClockValidationResult = null;
@@ -370,7 +370,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                         await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_TIMECLOCK_NEEDS_GPS_MESSAGE);
                         return;
                     case TimeClockValidationResultCode.UsingMockLocation:
-                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.FakeGPSDetected, MobileTimeClockActionType.ForceClockOut,
+                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.MockLocation, MobileTimeClockActionType.ForceClockOut,
                             EmployeeScheduleShift.TimeSheetEntry.LocationId, timeClockValidationResult.Site, null);
                         
                         Analytics.TrackEvent(Constants.ANALYTICS_MOBILETIMECLOCK_ISMOCKLOCATION_KEY, new Dictionary<string, string>
@@ -397,7 +397,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                         return;
                     case TimeClockValidationResultCode.DeviceTimeTampered:
                         var dicArgs = MobileTimeClockUtility.GenerateDeviceTamperedArguments(timeClockValidationResult.Site);
-                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeTampered,
+                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered,
                             MobileTimeClockActionType.ForceClockOut, EmployeeScheduleShift.TimeSheetEntry.LocationId, timeClockValidationResult.Site, dicArgs);
                         await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                             Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE,
@@ -443,9 +443,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
             catch (ApiValidationException ex)
             {
-                // Same rule as the scheduled path: a failed ADP expense report still counts as a
+                // Same rule as the scheduled path: an invalid virtual account setup still counts as a
                 // successful clock-out, with an extra notice added to the success message.
-                if (ex.GetFirstErrorCode() == ApiErrorConstants.CreateADPExpenseReportFailed)
+                if (ex.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     isSuccess = true;
                     hasInvalidVirtualAccountSetup = true;

@@ -13,7 +13,6 @@ using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.Question;
 using GalbeRio.Helpers;
-using GalbeRio.Resx;
 using GalbeRio.UtilityClass;
 
 namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
@@ -92,10 +91,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         }
 
         /// <summary>
-        /// Clock-in is offered when no entries exist at all, or when no entry has the CLOCK_IN
+        /// Clock-in is offered when no entries exist at all, or when no entry has the Work
         /// type. A null entry list counts as "not clocked in yet".
         /// </summary>
-        public bool IsClockInButtonVisible => ManagerTimeClockContext?.TimeSheetEntry?.TimeClockEntries == null ? true : ManagerTimeClockContext.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.EntryType == TimeClockEntryType.CLOCK_IN) == null;
+        public bool IsClockInButtonVisible => ManagerTimeClockContext?.TimeSheetEntry?.TimeClockEntries == null ? true : ManagerTimeClockContext.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.EntryType == TimeClockEntryType.Work) == null;
 
         /// <summary>
         /// Clock-out is offered only when a clock-in entry exists and still has no TimeOut, and
@@ -111,8 +110,8 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     return false;
                 }
 
-                var lastClockIn = ManagerTimeClockContext.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.EntryType == TimeClockEntryType.CLOCK_IN);
-                // Only the first CLOCK_IN entry is checked; later clock-in entries do not affect
+                var lastClockIn = ManagerTimeClockContext.TimeSheetEntry.TimeClockEntries.FirstOrDefault(tce => tce.EntryType == TimeClockEntryType.Work);
+                // Only the first Work entry is checked; later clock-in entries do not affect
                 // visibility.
                 return lastClockIn == null ? false : lastClockIn.TimeOut == null ? true : false;
             }
@@ -246,7 +245,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             catch (Exception e)
             {
                 isSuccess = false;
-                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerMobileTimeClockViewModel) + "." + nameof(ManagerMobileTimeClockViewModel.ClockInPublishedShift));
+                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerTimeClockViewModel) + "." + nameof(ManagerClockInCommand));
                 await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_FAILED_MESSAGE, Constants.ALERTVIEW_OK);
             }
             finally
@@ -346,7 +345,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 }
                 RequestType = MobileTimeClockRequestType.ClockOut;
                 var timeClockEntryId = await RequestManagerClockOut(SelectedTimeClockDateTime, timeClockValidationResult.Site, ManagerTimeClockContext.EmployeeSchedule?.StartTime, ManagerTimeClockContext.EmployeeSchedule?.EndTime, signatureByteArray, customerSignatureByteArray, PhotoByteArray);
-                // The returned id is 0 when no CLOCK_IN entry came back from the update, and then
+                // The returned id is 0 when no Work entry came back from the update, and then
                 // the wage advance is skipped.
                 if (timeClockEntryId != 0)
                 {
@@ -369,7 +368,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             {
                 // An invalid virtual account setup is still treated as a successful clock-out: the
                 // success message gets an extra note appended instead of an error being shown.
-                if (exception.GetFirstErrorCode() == ValidationErrorCodesEnum.InvalidVirtualAccountSetup)
+                if (exception.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     hasInvalidVirtualAccountSetup = true;
                     isSuccess = true;
@@ -389,7 +388,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             catch (Exception e)
             {
                 isSuccess = false;
-                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerMobileTimeClockViewModel) + "." + nameof(ManagerMobileTimeClockViewModel.ClockOutPublishedShift));
+                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerTimeClockViewModel) + "." + nameof(ManagerPublishedShiftClockOutCommand));
                 await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_FAILED_MESSAGE, Constants.ALERTVIEW_OK);
             }
             finally
@@ -488,7 +487,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
             catch (GalbeRio.Client.BaseHttpClient.APIVersion2.ApiValidationException exception)
             {
-                if (exception.GetFirstErrorCode() == ValidationErrorCodesEnum.InvalidVirtualAccountSetup)
+                if (exception.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     hasInvalidVirtualAccountSetup = true;
                     isSuccess = true;
@@ -506,7 +505,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             catch (Exception e)
             {
                 isSuccess = false;
-                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerMobileTimeClockViewModel) + "." + nameof(ManagerMobileTimeClockViewModel.ClockOutUnscheduledShift));
+                MobileTimeClockUtility.TrackError(e, timeClockValidationResult?.Site, EmployeeScheduleShift, nameof(ManagerTimeClockViewModel) + "." + nameof(ManagerUnscheduledShiftClockOutCommand));
                 await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_FAILED_MESSAGE, Constants.ALERTVIEW_OK);
             }
             finally
@@ -533,7 +532,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         {
             var timeSheetNote = new TimeSheetNote
             {
-                Source = TimeSheetNoteSource.MANAGER_MOBILE_TIMECLOCK,
+                Source = TimeSheetNoteSource.MobileTimeClockManagerClockIn,
                 Note = TimeSheetNoteString,
                 CreatedBy = UserDefaultsManager.CurrentUserEmployeeId
             };
@@ -548,7 +547,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 Entry = new TimeClockEntryDto
                 {
                     EmployeeId = ManagerTimeClockContext.EmployeeSchedule.EmployeeId.Value,
-                    EntryType = TimeClockEntryType.CLOCK_IN,
+                    EntryType = TimeClockEntryType.Work,
                     InEnteredById = UserDefaultsManager.CurrentUserEmployeeId,
                     TimeIn = new DateTime(clockInDateTime.Year, clockInDateTime.Month, clockInDateTime.Day, clockInDateTime.Hour, clockInDateTime.Minute, clockInDateTime.Second),
                     InComment = Constants.TIMECLOCK_MANAGER_CLOCK_IN_COMMENT
@@ -661,14 +660,14 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 {
                     CustomerName = CustomerName,
                     Note = CustomerTimeShetNote,
-                    Source = TimeSheetNoteSource.MANAGER_MOBILE_TIMECLOCK_CLOCK_OUT
+                    Source = TimeSheetNoteSource.MobileTimeClockManagerClockOut
                 };
             }            
 
-            var timeSheetEntry = await _timeClockService.UpdateTimeClockEntry(timeClockEntryList, TimeSheetNoteString, customerTimeClockNoteDto, TimeSheetNoteSource.MANAGER_MOBILE_TIMECLOCK_CLOCK_OUT, signatureByteArray, customerSignatureByteArray, photoByteArray);
-            // Returns the id of the first CLOCK_IN entry in the updated timesheet, or 0 when there
+            var timeSheetEntry = await _timeClockService.UpdateTimeClockEntry(timeClockEntryList, TimeSheetNoteString, customerTimeClockNoteDto, TimeSheetNoteSource.MobileTimeClockManagerClockOut, signatureByteArray, customerSignatureByteArray, photoByteArray);
+            // Returns the id of the first Work entry in the updated timesheet, or 0 when there
             // is none.
-            return timeSheetEntry.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.CLOCK_IN).Select(tce => tce.Id).FirstOrDefault();
+            return timeSheetEntry.TimeClockEntries.Where(tce => tce.EntryType == TimeClockEntryType.Work).Select(tce => tce.Id).FirstOrDefault();
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using Plugin.Geolocator;
 using Plugin.Geolocator.Abstractions;
+using Position = Plugin.Geolocator.Abstractions.Position;
 using Xamarin.Forms;
 using GalbeRio.Client;
 using GalbeRio.Client.Interfaces;
@@ -15,10 +16,8 @@ using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.Exceptions;
 using GalbeRio.Common.Models.Question;
 using GalbeRio.Common.Models.TimeClock;
-using GalbeRio.Common.Security;
 using GalbeRio.CustomNavigationService;
 using GalbeRio.Helpers;
-using GalbeRio.Helpers.WebInAppBrowser;
 using GalbeRio.UtilityClass;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
@@ -281,7 +280,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     // Seeds the position with the cached GPS reading so log calls have coordinates
                     // even when the site has no location to check against.
                     CurrentPosition = CachedData.Instance.MobilePositionGPS;
-                    TimeClockOffSiteType timeClockOffSiteType = TimeClockOffSiteType.Undefined;
+                    TimeClockOffSiteType timeClockOffSiteType = TimeClockOffSiteType.None;
 
                     try
                     {
@@ -339,7 +338,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                 // The time check passes the server-reported location data and its
                                 // tamper arguments to the log; the other log calls in this command
                                 // pass only arguments and rely on CurrentPosition being set.
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceKnownAccuracy, MobileTimeClockActionType.ClockIn, SelectedCustomer.LocationId, locationData, argument);
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn, SelectedCustomer.LocationId, locationData, argument);
                                 await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK);
                                 return;
                             }
@@ -361,10 +360,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
                             // The refetch helper may prompt the user and retry; its "{0} of 3"
                             // text is formatted by the helper with the attempt count. Failed,
-                            // declined or unset results stop the clock-in without a further alert,
+                            // declined or NoGPSRecord results stop the clock-in without a further alert,
                             // since the helper has already spoken to the user.
                             var gPSRefetchItem = await GPSRefetchUtility.GetGPSLocation(_dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
-                            if (gPSRefetchItem.GPSStatus == GPSStatusEnum.Failed || gPSRefetchItem.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gPSRefetchItem.GPSStatus == GPSStatusEnum.Unset)
+                            if (gPSRefetchItem.GPSStatus == GPSStatusEnum.Failed || gPSRefetchItem.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gPSRefetchItem.GPSStatus == GPSStatusEnum.NoGPSRecord)
                             {
                                 return;
                             }
@@ -385,7 +384,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             // below can record the reported coordinates through CurrentPosition.
                             if (await _geolocatorManager.IsUsingMockLocation())
                             {
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.UsingMockLocation, MobileTimeClockActionType.ClockIn, null);
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.MockLocation, MobileTimeClockActionType.ClockIn, null);
                                 Analytics.TrackEvent(Constants.ANALYTICS_MOBILETIMECLOCK_ISMOCKLOCATION_KEY, new Dictionary<string, string> { { "Employee Email", UserDefaultsManager.CurrentUserEmail } });
                                 await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_MOCK_LOCATION_DETECTED_MESSAGE, Constants.ALERTVIEW_OK);
                                 return;
@@ -393,16 +392,16 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
                             // Out of range has two outcomes: GetTimeClockOffSiteType returns a
                             // defined type when the user may clock in off site after confirming,
-                            // and Undefined when the reading is too far, which is logged and
+                            // and None when the reading is too far, which is logged and
                             // refused.
                             if (!MobileTimeClockUtility.IsDistanceWithinTheRange(UnsheduleSelectedSite, CurrentPosition))
                             {
-                                // Starts true so that an Undefined off-site type falls through to
+                                // Starts true so that a None off-site type falls through to
                                 // the refusal branch; a confirmed off-site clock-in clears it and
                                 // carries timeClockOffSiteType into the request.
                                 var hasTimeClockLogs = true;
                                 timeClockOffSiteType = MobileTimeClockUtility.GetTimeClockOffSiteType(UnsheduleSelectedSite, CurrentPosition);
-                                if (timeClockOffSiteType != TimeClockOffSiteType.Undefined)
+                                if (timeClockOffSiteType != TimeClockOffSiteType.None)
                                 {
                                     // is inside distance between site max distance and 3 times max distance
                                     hasTimeClockLogs = false;
@@ -425,7 +424,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                         {"GPSTimeStamp", CurrentPosition.Timestamp.ToLocalTime().ToString() },
                                         {"IsGPSListening", CrossGeolocator.Current.IsListening.ToString() }
                                     };
-                                    await RequestAddMobileTimeClockLog(MobileTimeClockLogType.AccuracyMoreThanXMaxDistance, MobileTimeClockActionType.ClockIn, argument);
+                                    await RequestAddMobileTimeClockLog(MobileTimeClockLogType.OutOfRange, MobileTimeClockActionType.ClockIn, argument);
                                     Analytics.TrackEvent(Constants.ANALYTICS_MOBILETIMECLOCK_OUTOFRANGE_FAILED_KEY, new Dictionary<string, string> { { "Employee Email", UserDefaultsManager.CurrentUserEmail } });
                                     await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_OUTOFRANGE_CLOCKIN_MESSAGE, Constants.ALERTVIEW_OK);
                                     return;
@@ -603,7 +602,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 Entry = new TimeClockEntryDto
                 {
                     EmployeeId = UserDefaultsManager.CurrentUserEmployeeId,
-                    EntryType = TimeClockEntryType.Unscheduled,
+                    EntryType = TimeClockEntryType.Work,
                     TimeIn = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second),
                     InEnteredById = UserDefaultsManager.CurrentUserEmployeeId
                 },
@@ -624,7 +623,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             addClockEntryDto.Entry.DeviceId = DependencyService.Get<IDeviceController>().GetIdentifier();
             // An entry counts as off site exactly when an off-site type was set during the range
             // check.
-            addClockEntryDto.Entry.IsOffSite = timeClockOffSiteType != TimeClockOffSiteType.Undefined;
+            addClockEntryDto.Entry.IsOffSite = timeClockOffSiteType != TimeClockOffSiteType.None;
             addClockEntryDto.Entry.OffSiteType = timeClockOffSiteType;
             addClockEntryDto.Entry.IsSignatureEnabled = UnsheduleSelectedSite.IsSignatureTimeClockEnabled;
             addClockEntryDto.Entry.IsPhotoCaptureEnabled = CachedData.Instance.CompanyConfig.MobilePhotoCaptureEnabled;
@@ -657,15 +656,15 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 // Requires SelectedCustomer, UnsheduleSelectedSite and CurrentPosition to be
                 // non-null; a null CurrentPosition throws here and is only reported, so logging
                 // never blocks the clock-in flow.
-                await _timeClockService.AddMobileTimeClockLog(employeeId: null,
+                await _timeClockService.AddMobileTimeClockLog(publishedShitId: null,
                                                   locationId: SelectedCustomer.LocationId,
                                                   positionId: UnsheduleSelectedSite.Id,
-                                                  gPSCoordinates: new Coordinates
+                                                  userCoordinates: new Coordinates
                                                   {
                                                       Latitude = CurrentPosition.Latitude,
                                                       Longitude = CurrentPosition.Longitude
                                                   },
-                                                  positionCoordinates: new Coordinates
+                                                  siteCoordinates: new Coordinates
                                                   {
                                                       Latitude = UnsheduleSelectedSite.Latitude,
                                                       Longitude = UnsheduleSelectedSite.Longitude
@@ -696,7 +695,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         private async System.Threading.Tasks.Task ClosePage()
         {
             // Tells the time clock screen to refresh before the modal is popped.
-            MessagingCenter.Send<object>(this, Constants.MessagingCenterKey.MOBILE_TIMECLOCK_REFRESH.ToString());
+            MessagingCenter.Send<object>(this, Constants.MessagingCenterKey.SliderTimeClockUpdate.ToString());
             
             await _navigationService.PopModalAsync();
         }
@@ -714,7 +713,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
             // Only the first question's category decides the form; the list is treated as all one
             // category.
-            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.Covid19)
+            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CovidClockInQuestion)
             {
                 IsQuestionViewShow = false;
                 return;
@@ -737,7 +736,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
             // In-app questions are shown only after a site is chosen; a site with its own
             // questions uses them, otherwise the company-level questions are shown.
-            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.InAppQuestion)
+            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CustomClockInQuestions)
             {
                 IsQuestionViewShow = false;
                 return;

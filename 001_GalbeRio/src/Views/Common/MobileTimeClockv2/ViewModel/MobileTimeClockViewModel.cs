@@ -23,7 +23,6 @@ using GalbeRio.UtilityClass;
 using GalbeRio.Views.Common.MobileTimeClockv2.View;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Views.Common.WelfareCheck;
-using GalbeRio.Common.Models.AzureBlob;
 using GalbeRio.Common.Models.Runsheet;
 using Device = Xamarin.Forms.Device;
 
@@ -116,7 +115,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     return false;
                 if (!CachedData.Instance.CompanyConfig.EnableTimeclockShiftBreaks)
                     return false;
-                return EmployeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShift;
+                return EmployeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.PublishedShiftClockIn;
             }
         }
 
@@ -126,8 +125,8 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             {
                 if (EmployeeScheduleShift == null)
                     return false;
-                return EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInPublished ||
-                       EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInUnPublished;
+                return EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockOut ||
+                       EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.CloseUnscheduleShift;
             }
         }
 
@@ -146,7 +145,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             get
             {
                 return IsShiftContentsVisible &&
-                       EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.NoShift;
+                       EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockIn;
             }
         }
 
@@ -168,8 +167,8 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 // shown.
                 if (IsSubmitToManagerForApprovalButtonShown)
                     return false;
-                if (IsShiftContentsVisible && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInPublished || EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.OnBreak ||
-               EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInUnPublished)
+                if (IsShiftContentsVisible && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockOut || EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.OnBreak ||
+               EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.CloseUnscheduleShift)
                     return true;
                 return false;
             }
@@ -182,9 +181,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 if (EmployeeScheduleShift == null)
                     return false;
 
-                bool ClockOutConditions = (IsShiftContentsVisible && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInPublished ||
+                bool ClockOutConditions = (IsShiftContentsVisible && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockOut ||
                     EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.OnBreak ||
-                    EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.ClockedInUnPublished);
+                    EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.CloseUnscheduleShift);
                 // Unscheduled shifts have no published schedule, so the sign-off flag comes from
                 // the time sheet entry.
                 var isManagerSignOffEnabled = EmployeeScheduleShift.EmployeeSchedule == null
@@ -201,7 +200,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             {
                 // An unscheduled shift can be started only when no shift is active.
                 return CachedData.Instance.CompanyConfig.UnScheduleShiftEnabled &&
-                       (EmployeeScheduleShift == null || EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.NoShift);
+                       (EmployeeScheduleShift == null || EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockIn);
             }
         }
 
@@ -364,7 +363,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeClockCheck, MobileTimeClockActionType.ClockIn,
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn,
                                     EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
@@ -402,11 +401,11 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
                             GPSRefetch gpsRefetch = await GPSRefetchUtility.GetGPSLocation(this._dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
 
-                            // None, Failed and a declined low-accuracy prompt all end the command
+                            // NoGPSRecord, Failed and a declined low-accuracy prompt all end the command
                             // silently. The refetch utility has already shown whatever the user
                             // needed to see.
                             if (gpsRefetch.GPSStatus == GPSStatusEnum.Failed ||
-                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.None)
+                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.NoGPSRecord)
                             {
                                 return;
                             }
@@ -654,7 +653,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeClockCheck, MobileTimeClockActionType.ClockIn,
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn,
                                     EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
@@ -694,10 +693,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
                             GPSRefetch gpsRefetch = await GPSRefetchUtility.GetGPSLocation(this._dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
 
-                            // None, Failed and a declined low-accuracy prompt all end the command
+                            // NoGPSRecord, Failed and a declined low-accuracy prompt all end the command
                             // silently.
                             if (gpsRefetch.GPSStatus == GPSStatusEnum.Failed ||
-                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.None)
+                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.NoGPSRecord)
                             {
                                 return;
                             }
@@ -834,7 +833,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeClockCheck, MobileTimeClockActionType.ClockIn,
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn,
                                     EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
@@ -873,10 +872,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
                             GPSRefetch gpsRefetch = await GPSRefetchUtility.GetGPSLocation(this._dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
 
-                            // None, Failed and a declined low-accuracy prompt all end the command
+                            // NoGPSRecord, Failed and a declined low-accuracy prompt all end the command
                             // silently.
                             if (gpsRefetch.GPSStatus == GPSStatusEnum.Failed ||
-                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.None)
+                                gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.NoGPSRecord)
                             {
                                 return;
                             }
@@ -1030,9 +1029,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             // Any shift already in progress (clocked in or on break) takes priority.
             // Not-yet-started shifts are listed only when nothing is active.
             var activeShifts = mobileTimeClockContext.EmployeeSchedules.Where(ess =>
-                    ess.EmployeeScheduleType == EmployeeScheduleType.ClockedInUnPublished ||
+                    ess.EmployeeScheduleType == EmployeeScheduleType.CloseUnscheduleShift ||
                     ess.EmployeeScheduleType == EmployeeScheduleType.OnBreak ||
-                    ess.EmployeeScheduleType == EmployeeScheduleType.ClockedInPublished)
+                    ess.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockOut)
                 .ToList();
 
             if (activeShifts.Count() >= 1)
@@ -1042,7 +1041,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             else
             {
                 ScheduleShifts = mobileTimeClockContext.EmployeeSchedules
-                    .Where(ess => ess.EmployeeScheduleType == EmployeeScheduleType.NoShift)
+                    .Where(ess => ess.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockIn)
                     .ToList();
             }
 
@@ -1086,10 +1085,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 if (mobileTimeClockValidator.SiteValidForCheckingGPS(scheduleShiftPosition))
                 {
                     GPSRefetch gpsRefetch = await GPSRefetchUtility.GetGPSLocation(this._dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
-                    // None, Failed and a declined low-accuracy prompt all end the clock-out
+                    // NoGPSRecord, Failed and a declined low-accuracy prompt all end the clock-out
                     // silently, before validation.
                     if (gpsRefetch.GPSStatus == GPSStatusEnum.Failed ||
-                        gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.None)
+                        gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.NoGPSRecord)
                     {
                         return;
                     }
@@ -1150,7 +1149,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     case TimeClockValidationResultCode.DeviceTimeTampered:
                         var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(timeClockValidationResult.Site);
-                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeClockCheck, MobileTimeClockActionType.ClockOut,
+                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockOut,
                             EmployeeScheduleShift.EmployeeSchedule.LocationId, timeClockValidationResult.Site, timeClockArguments);
                         await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                         return;
@@ -1161,7 +1160,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                         // anything is sent.
                         foreach (var userValidationCode in timeClockValidationResult.TimeClockUserValidationResultCodes)
                         {
-                            if (userValidationCode == TimeClockUserValidationResultCode.UserValidateSiteIsNotInRange)
+                            if (userValidationCode == TimeClockUserValidationResultCode.UserValidatesOffSiteClockOut)
                             {
                                 bool response = await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_TIMECLOCK_OFFSITE_TITLE, Constants.ALERTVIEW_TIMECLOCK_OFFSITE_CLOCKOUT_MESSAGE, Constants.ALERTVIEW_YES, Constants.ALERTVIEW_NO, false);
                                 if (!response)
@@ -1172,14 +1171,14 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 string publishedShiftEndTime = Utils.GetTimeDisplayText(EmployeeScheduleShift.EmployeeSchedule.EndTime);
                                 string currentTime = Utils.GetTimeDisplayText(DateTime.Now);
-                                string message = string.Format(Constants.ALERTVIEW_TIMECLOCK_LATE_CLOCKOUT_MESSAGE,
+                                string lateClockOutMessage = string.Format(Constants.ALERTVIEW_TIMECLOCK_LATE_CLOCKOUT_MESSAGE,
                                                            publishedShiftEndTime,
                                                            currentTime
                                                        );
 
                                 string[] options = { publishedShiftEndTime, currentTime };
                                 string response = await this._dialogService.ShowDisplayAcionSheetView(
-                                    message,
+                                    lateClockOutMessage,
                                     Constants.ALERTVIEW_CANCEL, null, options);
 
                                 // Cancel or dismissing the sheet gives -1 here, which abandons the
@@ -1246,11 +1245,11 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                         // a seconds-truncated timestamp. This runs before the
                                         // clock-out request so the patrol never outlives the
                                         // shift.
-                                        await _patrolActivityService.EndPatrolActivity(lastPatrolActivity.PatrolSiteId, datetimeMarked, coordinates, true, PatrolOffSiteType.NotMoreThanFiveHoursFromClockOut);
+                                        await _patrolActivityService.EndPatrolActivity(lastPatrolActivity.PatrolSiteId, datetimeMarked, coordinates, true, PatrolOffSiteType.MobileClockOut, null, null, null, null);
                                     }
                                     if (activeRunsheetSession != null)
                                     {
-                                        await _runsheetService.EndRunsheetSession(activeRunsheetSession.RunsheetSessionId);
+                                        await _runsheetService.EndRunsheetSession(activeRunsheetSession.Id);
                                     }
                                 }
                             }
@@ -1281,7 +1280,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
             catch (GalbeRio.Client.BaseHttpClient.APIVersion2.ApiValidationException ex)
             {
-                if (ex.GetFirstErrorCode() == RequestErrorCodeType.InvalidVirtualAccountSetup)
+                if (ex.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     // The server rejected only the wage-advance account setup, so the clock-out is
                     // treated as successful. The finally block then shows the normal success
@@ -1372,10 +1371,10 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 if (mobileTimeClockValidator.SiteValidForCheckingGPS(scheduleShiftPosition))
                 {
                     GPSRefetch gpsRefetch = await GPSRefetchUtility.GetGPSLocation(this._dialogService, GPSRefreshCounter, "Your location reading is too inaccurate. Do you want to proceed on saving using this location? Choosing 'No' will result to unsaved Timeclock. ", "({0} of 3) Your location reading is too inaccurate to record a timeclock.");
-                    // None, Failed and a declined low-accuracy prompt all end the clock-out
+                    // NoGPSRecord, Failed and a declined low-accuracy prompt all end the clock-out
                     // silently, before validation.
                     if (gpsRefetch.GPSStatus == GPSStatusEnum.Failed ||
-                        gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.None)
+                        gpsRefetch.GPSStatus == GPSStatusEnum.UserChooseNotToProceed || gpsRefetch.GPSStatus == GPSStatusEnum.NoGPSRecord)
                     {
                         return;
                     }
@@ -1433,7 +1432,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     case TimeClockValidationResultCode.DeviceTimeTampered:
                         var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(timeClockValidationResult.Site);
-                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.TimeClockCheck, MobileTimeClockActionType.ClockOut,
+                        await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockOut,
                             EmployeeScheduleShift.TimeSheetEntry.LocationId, timeClockValidationResult.Site, timeClockArguments);
                         await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                         return;
@@ -1441,7 +1440,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                     default:
                         foreach (var userValidationCode in timeClockValidationResult.TimeClockUserValidationResultCodes)
                         {
-                            if (userValidationCode == TimeClockUserValidationResultCode.UserValidateSiteIsNotInRange)
+                            if (userValidationCode == TimeClockUserValidationResultCode.UserValidatesOffSiteClockOut)
                             {
                                 bool response = await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_TIMECLOCK_OFFSITE_TITLE, Constants.ALERTVIEW_TIMECLOCK_OFFSITE_CLOCKOUT_MESSAGE, Constants.ALERTVIEW_YES, Constants.ALERTVIEW_NO, false);
                                 if (!response)
@@ -1483,7 +1482,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 // The server rejected only the wage-advance account setup, so the clock-out is
                 // treated as successful. The finally block then shows the success message with the
                 // invalid-account notice appended.
-                if (ex.GetFirstErrorCode() == RequestErrorCodeType.InvalidVirtualAccountSetup)
+                if (ex.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.InvalidVirtualAccountSetup)
                 {
                     hasInvalidVirtualAccountSetup = true;
                     isSuccess = true;
@@ -1588,7 +1587,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
 
             var timeSheetNote = new TimeSheetNote()
             {
-                Source = TimeSheetNoteSource.Timeclock,
+                Source = TimeSheetNoteSource.MobileTimeClockClockIn,
                 Note = TimeSheetNoteString,
                 CreatedBy = UserDefaultsManager.CurrentUserEmployeeId
             };
@@ -1603,7 +1602,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 Entry = new TimeClockEntryDto()
                 {
                     EmployeeId = UserDefaultsManager.CurrentUserEmployeeId,
-                    EntryType = TimeClockEntryType.Regular,
+                    EntryType = TimeClockEntryType.Work,
                     InEnteredById = UserDefaultsManager.CurrentUserEmployeeId,
                     TimeIn = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second),
                     HasRecognizedPolicyDocument = hasRecognizedPolicyDocument
@@ -1763,7 +1762,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         private async Task ClosePage()
         {
             // Listeners are told the time clock changed before the modal is popped.
-            MessagingCenter.Send<object>(this, Constants.MessagingCenterKey.TimeClockConfirmationSubmitted.ToString());
+            MessagingCenter.Send<object>(this, Constants.MessagingCenterKey.SliderTimeClockUpdate.ToString());
             await this._navigationService.PopModalAsync();
         }
 
@@ -1776,7 +1775,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
 
             // Questions apply only before clock-in, that is, to not-yet-started shifts.
-            if (_employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShift &&
+            if (_employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.PublishedShiftClockIn &&
                 _employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShiftWithGPSState)
             {
                 this.IsQuestionViewShow = false;
@@ -1790,7 +1789,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
 
             // The category of the first question decides the category of the whole set.
-            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.COVIDQuestions)
+            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CovidClockInQuestion)
             {
                 IsQuestionViewShow = false;
                 return false;
@@ -1810,14 +1809,14 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                 return;
             }
 
-            if (_employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShift && _employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShiftWithGPSState)
+            if (_employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.PublishedShiftClockIn && _employeeScheduleShift.EmployeeScheduleType != EmployeeScheduleType.NoShiftWithGPSState)
             {
                 this.IsQuestionViewShow = false;
                 return;
             }
 
             // The category of the first question decides the category of the whole set.
-            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CustomQuestions)
+            if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CustomClockInQuestions)
             {
                 IsQuestionViewShow = false;
                 return;
@@ -1859,7 +1858,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
         {
             // Custom IDs are collected only for not-yet-started shifts, one empty answer per
             // enabled configuration.
-            if (CachedData.Instance.CompanyConfig.EnableCustomId && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.NoShift)
+            if (CachedData.Instance.CompanyConfig.EnableCustomId && EmployeeScheduleShift.EmployeeScheduleType == EmployeeScheduleType.PublishedShiftClockIn)
             {
                 this.CustomIDAnswers = EmployeeScheduleShift.EmployeeSchedule.PositionCustomIDConfigurations.Where(pcc => pcc.IsEnabled).Select(pcc => new CustomIDAnswer()
                 {
