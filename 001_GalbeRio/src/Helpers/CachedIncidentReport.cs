@@ -5,7 +5,7 @@ using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Akavache;
 using Xamarin.Forms;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 using GalbeRio.Common.Models.ComplianceForm;
 
 namespace GalbeRio.Helpers
@@ -99,7 +99,7 @@ namespace GalbeRio.Helpers
             {
                 // Raised before the write below, so a listener reading the cache right away still
                 // sees the old status.
-                MessagingCenter.Send<object, int>(this, MessagingCenterKey.DemoCheckinSuccesfully.ToString(),
+                MessagingCenter.Send<object, int>(this, MessagingCenterKey.IncidentReportSuccessUI.ToString(),
                        report.NotificationID);
             }
 
@@ -131,8 +131,8 @@ namespace GalbeRio.Helpers
         public async Task RemoveAllSuccessReport()
         {
             // Collects numbers first because each RemoveReport reloads and rewrites the whole
-            // list; three done reports mean three full writes.
-            var ids = (await Reports(ReportType.All)).Where(x => x.UploadStatus == IncidentReporUploadStatus.Done).Select(r => r.NotificationID).ToList();
+            // list; three successful reports mean three full writes.
+            var ids = (await Reports(ReportType.All)).Where(x => x.UploadStatus == IncidentReporUploadStatus.Success).Select(r => r.NotificationID).ToList();
             if (ids == null) return;
             foreach (int notificationId in ids)
             {
@@ -167,14 +167,14 @@ namespace GalbeRio.Helpers
         }
 
         /// <summary>
-        /// A Done occurrence is blanked out; any other status replaces whatever occurrence was
+        /// A successful occurrence is blanked out; any other status replaces whatever occurrence was
         /// held, so only one is kept.
         /// </summary>
         private async Task AddOrUpdateIncidentReportDOL(Compliance compliance)
         {
             //override if it has digital occurrence in progress
 
-            if (compliance.UploadStatus == IncidentReporUploadStatus.Done)
+            if (compliance.UploadStatus == IncidentReporUploadStatus.Success)
             {
                 Compliance deleteCompliance = null;
                 // Stores null under the occurrence key rather than invalidating it, so

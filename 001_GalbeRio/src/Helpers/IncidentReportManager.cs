@@ -55,7 +55,7 @@ namespace GalbeRio.Helpers
                 await CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(compliance);
                 await Task.Delay(1000);
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_PENDING_UPDATE, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportListItemPending.ToString(), compliance.NotificationID);
+                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportProgress.ToString(), compliance.NotificationID);
                 // Android gets only the NotificationID, not the report, which is why the report is
                 // cached before this branch runs.
                 if (Device.RuntimePlatform == Device.Android)
@@ -82,7 +82,7 @@ namespace GalbeRio.Helpers
                 await CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(compliance);
                 await Task.Delay(1000);
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_PENDING_UPDATE, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportListItemPending.ToString(), compliance.NotificationID);
+                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportProgress.ToString(), compliance.NotificationID);
 
                 if (Device.RuntimePlatform == Device.Android)
                 {
@@ -140,15 +140,15 @@ namespace GalbeRio.Helpers
                 updatedReport.LocalReferenceComplianceID = compliance.ComplianceID;
                 await CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(updatedReport);
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_UPDATE_SUCCESS, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportListItemRefresh.ToString(), updatedReport);
+                MessagingCenter.Send<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString(), updatedReport);
             }
             else
             {
-                // On failure the cached report goes back to Editable so it can be changed and sent
+                // On failure the cached report goes back to Failed so it can be changed and sent
                 // again.
-                await CachedData.Instance.CachedIncidentReport.UpdateStatus(compliance.NotificationID, IncidentReporUploadStatus.Editable);
+                await CachedData.Instance.CachedIncidentReport.UpdateStatus(compliance.NotificationID, IncidentReporUploadStatus.Failed);
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_UPDATE_FAILED, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportListItemFailed.ToString(), compliance.NotificationID);
+                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportFailedUI.ToString(), compliance.NotificationID);
             }
         }
 
@@ -170,7 +170,7 @@ namespace GalbeRio.Helpers
                 savedReport.LocalReferenceComplianceID = compliance.ComplianceID;
                 await CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(savedReport);
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_SUCCESS, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportListItemRefresh.ToString(), savedReport);
+                MessagingCenter.Send<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString(), savedReport);
             }
             else
             {
@@ -178,14 +178,14 @@ namespace GalbeRio.Helpers
                 // which takes no NotificationID. Other reports are reset by their NotificationID.
                 if (compliance.ComplianceFormTemplateId == UserDefaultsManager.IncidentReport.DigitalOccurenceTemplateId)
                 {
-                    await CachedData.Instance.CachedIncidentReport.UpdateStatusDOL(IncidentReporUploadStatus.Editable);
+                    await CachedData.Instance.CachedIncidentReport.UpdateStatusDOL(IncidentReporUploadStatus.Failed);
                 }
                 else
                 {
-                    await CachedData.Instance.CachedIncidentReport.UpdateStatus(compliance.NotificationID, IncidentReporUploadStatus.Editable);
+                    await CachedData.Instance.CachedIncidentReport.UpdateStatus(compliance.NotificationID, IncidentReporUploadStatus.Failed);
                 }
                 _pushNotificationService.CreateNotification("Incident report", string.Format(Constants.PUSH_NOTIFICATION_IR_FAILED, compliance.Title), compliance.NotificationID);
-                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportListItemFailed.ToString(), compliance.NotificationID);
+                MessagingCenter.Send<object, int>(this, Constants.MessagingCenterKey.IncidentReportFailedUI.ToString(), compliance.NotificationID);
             }
         }
         #endregion

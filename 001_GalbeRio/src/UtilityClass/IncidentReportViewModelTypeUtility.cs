@@ -48,27 +48,27 @@ namespace GalbeRio.UtilityClass
             {
                 case AnswerControl.DatePicker:
                     return new DatePickerCellViewModel(question, isAnswerIncludedOnFetch);
-                case AnswerControl.GPS:
+                case AnswerControl.Location:
                     return new LocationCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
-                case AnswerControl.MutipleLine:
+                case AnswerControl.LongText:
                     return new MultiLineCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
-                case AnswerControl.MultipleSelect:
+                case AnswerControl.MultipleChoice:
                     // Only multi-select questions get the linked-question handler, so only they
                     // can notify other questions.
                     return new MultiSelectionCellViewModel(question, forceViewCellUpdateHandler, updateLinkedQuestionHandler, isAnswerIncludedOnFetch);
-                case AnswerControl.Numbers:
+                case AnswerControl.Number:
                 // Both number types share one cell view model.
-                case AnswerControl.NumberWhole:
+                case AnswerControl.Person_decription:
                     return new NumberCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
-                case AnswerControl.Photos:
+                case AnswerControl.Photo_Documents:
                     return new PhotoCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
                 case AnswerControl.Signature:
                     return new SignatureCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
-                case AnswerControl.SingleLine:
+                case AnswerControl.Text:
                     return new TextCellViewModel(question, isAnswerIncludedOnFetch);
                 case AnswerControl.TimePicker:
                     return new TimePickerCellViewModel(question, isAnswerIncludedOnFetch);
-                case AnswerControl.SingleSelect:
+                case AnswerControl.SingleChoice:
                     return new SingleSelectCellViewModel(question, forceViewCellUpdateHandler, isAnswerIncludedOnFetch);
                 // Any unmatched answer type falls back to the base view model rather than failing.
                 default:

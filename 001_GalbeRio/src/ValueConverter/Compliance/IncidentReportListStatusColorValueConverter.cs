@@ -21,7 +21,7 @@ namespace GalbeRio.ValueConverter.Compliance
             // Order matters: a pending upload wins over every other state. Then a non-zero
             // NotificationID or a missing Status gives dark red. Only after that does the submit
             // tag choose green over the draft colour.
-            if (submitted.UploadStatus == IncidentReporUploadStatus.PendingUploading)
+            if (submitted.UploadStatus == IncidentReporUploadStatus.Pending)
             {
                 return Color.Orange;
             }

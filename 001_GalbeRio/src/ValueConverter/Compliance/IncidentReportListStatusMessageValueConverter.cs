@@ -20,7 +20,7 @@ namespace GalbeRio.ValueConverter.Compliance
        
             // Checks run in the same order as the list colour converter, so text and colour stay
             // paired: pending, missing status, notification, then submit tag.
-            if (submitted.UploadStatus == IncidentReporUploadStatus.PendingUploading)
+            if (submitted.UploadStatus == IncidentReporUploadStatus.Pending)
             {
                 return INCIDENT_REPORT_UPLOAD_REPORT_STATUS;
             }

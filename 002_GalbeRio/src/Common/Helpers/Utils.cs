@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 namespace GalbeRio.Common.Helpers
 {
     public class Utils
@@ -23,6 +24,18 @@ namespace GalbeRio.Common.Helpers
             // DateTime.MinValue is treated as no value and yields an empty string; otherwise
             // 24-hour "HH:mm" or 12-hour "hh:mm tt", e.g. 14:05 or 02:05 PM.
             return dateTime != DateTime.MinValue ? is24HrFormat ? dateTime.ToString(WholeDayTimeFormat) : dateTime.ToString(TimeFormat) : string.Empty;
+        }
+
+        /// <summary>
+        /// Every calendar day from the start date to the end date, both included, each at
+        /// midnight; an end before the start gives no days.
+        /// </summary>
+        public static IEnumerable<DateTime> AllDatesBetween(DateTime startDate, DateTime endDate)
+        {
+            for (var date = startDate.Date; date <= endDate.Date; date = date.AddDays(1))
+            {
+                yield return date;
+            }
         }
     }
 }

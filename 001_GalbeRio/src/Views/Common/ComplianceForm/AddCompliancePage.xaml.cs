@@ -108,10 +108,10 @@ namespace GalbeRio.Views.Common.ComplianceForm
         {
             switch (_navigationPopType)
             {
-                case (NavigationPopType.PopAsync):
+                case (NavigationPopType.Pop):
                     await Navigation.PopAsync();
                     break;
-                case (NavigationPopType.PopModalAsync):
+                case (NavigationPopType.PopModal):
                 default:
                     await Navigation.PopModalAsync();
                     break;

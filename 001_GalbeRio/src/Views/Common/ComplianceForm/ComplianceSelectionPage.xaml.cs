@@ -56,7 +56,7 @@ namespace GalbeRio.Views.Common.ComplianceForm
 				Order = ToolbarItemOrder.Secondary,
 			};
 
-			if (complianceAnswerTypeID == AnswerControl.MultiSelect) {
+			if (complianceAnswerTypeID == AnswerControl.MultipleChoice) {
 				toolBarItem.Text = Constants.SAVE_BUTTON_TITLE;
 				toolBarItem.Clicked += Handle_Clicked_Save;
 			} else {
@@ -70,10 +70,10 @@ namespace GalbeRio.Views.Common.ComplianceForm
         {
             var item = e.Item as ComplianceOptionSelect;
 
-            // Picture questions follow single-select rules: a tap replaces all earlier answers
+            // Location questions follow single-select rules: a tap replaces all earlier answers
             // with one.
-            if (AnswerControl.SingleSelect == _complianceAnswerTypeID ||
-                _complianceSelectionViewModel._question.ComplianceAnswerTypeID == AnswerControl.Picture)
+            if (AnswerControl.SingleChoice == _complianceAnswerTypeID ||
+                _complianceSelectionViewModel._question.ComplianceAnswerTypeID == AnswerControl.Location)
 			{
                 _complianceSelectionViewModel._question.Answers.Clear();
 

@@ -1,13 +1,9 @@
 using System;
 using GalbeRio.Common;
-using GalbeRio.Common.Extensions;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models;
 using GalbeRio.CustomViews;
-using GalbeRio.Resources.Fonts;
 using GalbeRio.Views.Common.ComplianceForm.ViewModel;
-using GalbeRio.Views.Common.ComplianceForm.Views;
-using GalbeRio.Views.Visitors.Signin;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

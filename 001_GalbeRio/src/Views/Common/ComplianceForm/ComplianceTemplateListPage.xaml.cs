@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
-using GalbeRio.Common.Models.Assets;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.CustomControls;
 using GalbeRio.CustomViews;
@@ -16,15 +15,15 @@ namespace GalbeRio.Views.Common.ComplianceForm
     {
         BaseComplianceTemplateListViewModel _complianceTemplateListViewModel = null;
         /// <summary>
-        /// General unless the patrol-site constructor sets Patrol; the casts in ItemTemplateTapped
+        /// Site unless the patrol-site constructor sets PatrolSite; the casts in ItemTemplateTapped
         /// rely on this flag matching the view model type.
         /// </summary>
-        ComplianceTemplateType _complianceTemplateType = ComplianceTemplateType.General;
+        ComplianceTemplateType _complianceTemplateType = ComplianceTemplateType.Site;
       
         public ComplianceTemplateListPage(PositionModel position, bool isGhTemplateOnly = false, bool hasBackButton = false)
         {
             InitializeComponent();
-            BindingContext = _complianceTemplateListViewModel = new ComplianceTemplateListViewModel(isGhTemplateOnly, position, DependencyService.Get<Common.DependencyService.IDialogService>(),
+            BindingContext = _complianceTemplateListViewModel = new ComplianceTemplateListViewModel(isGhTemplateOnly, position, DependencyService.Get<GalbeRio.Common.DependencyService.IDialogService>(),
                 DependencyService.Get<Client.Interfaces.IIncidentReportFormService>());
             // The position list shows Cancel only on request, while the patrol-site list always
             // shows it.
@@ -37,8 +36,8 @@ namespace GalbeRio.Views.Common.ComplianceForm
         public ComplianceTemplateListPage(Client.Models.PatrolSites.PatrolSite patrolSite)
         {
             InitializeComponent();
-            _complianceTemplateType = ComplianceTemplateType.Patrol;
-            BindingContext = _complianceTemplateListViewModel = new PatrolSiteComplianceTemplateListViewModel(patrolSite, patrolSite.CustomerId, string.Empty, DependencyService.Get<Common.DependencyService.IDialogService>(),
+            _complianceTemplateType = ComplianceTemplateType.PatrolSite;
+            BindingContext = _complianceTemplateListViewModel = new PatrolSiteComplianceTemplateListViewModel(patrolSite, patrolSite.CustomerId, string.Empty, DependencyService.Get<GalbeRio.Common.DependencyService.IDialogService>(),
                 DependencyService.Get<Client.Interfaces.IIncidentReportFormService>());
             ToolbarItems.Add(new ToolbarItem(Constants.ACTIONSHEETVIEW_CANCEL, null, async () => {
                 await Navigation.PopModalAsync(); }));
@@ -65,9 +64,9 @@ namespace GalbeRio.Views.Common.ComplianceForm
                 // Location comes from the view model's customer for both list kinds.
                 template.LocationId = _complianceTemplateListViewModel.CustomerId;
                 template.LocationName = _complianceTemplateListViewModel.CustomerName;
-                if(_complianceTemplateType == ComplianceTemplateType.Patrol)
+                if(_complianceTemplateType == ComplianceTemplateType.PatrolSite)
                 {
-                    // Safe only because Patrol is set solely alongside a
+                    // Safe only because PatrolSite is set solely alongside a
                     // PatrolSiteComplianceTemplateListViewModel.
                     PatrolSiteComplianceTemplateListViewModel patrolViewModel = (PatrolSiteComplianceTemplateListViewModel)_complianceTemplateListViewModel;
                     template.PatrolSiteId = patrolViewModel.PatrolSite.Id;

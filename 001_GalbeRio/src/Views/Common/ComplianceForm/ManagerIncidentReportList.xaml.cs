@@ -82,7 +82,7 @@ namespace GalbeRio.Views.Common.ComplianceForm
 
                     if (Device.RuntimePlatform == Device.Android)
                     {
-                        ProvideAndroidView(baseContentView, managerFilter);
+                        ProvideAndroidView((AbsoluteLayout)baseContentView, managerFilter);
                     }
                     else
                     {

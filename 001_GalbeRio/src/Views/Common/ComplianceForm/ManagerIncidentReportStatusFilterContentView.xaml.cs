@@ -129,7 +129,7 @@ namespace GalbeRio.Views.Common.ComplianceForm
                 {
                     await _navigationService.PopModalAsync();
                     // A tapped item that is not a Location leaves Customer null.
-                    _viewModel.Customer = itemTapped.Item as Location;
+                    _viewModel.Customer = itemTapped.Item as GalbeRio.Common.Models.Location;
                 };
 
                 // Back navigation from the list page closes the modal without changing the current

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace GalbeRio.Common.Models.DigitalOccurence
 {
@@ -9,5 +10,8 @@ namespace GalbeRio.Common.Models.DigitalOccurence
     {
         public int Id { get; set; }
         public DateTime DateCreated { get; set; }
+        public DigitalOccurrenceLogTypesEnum LogType { get; set; }
+        public string Note { get; set; }
+        public List<DigitalOccurenceAttachmentDetail> Attachments { get; set; } = new List<DigitalOccurenceAttachmentDetail>();
     }
 }

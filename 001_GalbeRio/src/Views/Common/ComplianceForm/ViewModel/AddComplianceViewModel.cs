@@ -4,31 +4,15 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
-using GalbeRio.Common.Domain;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.Common.Models;
-using GalbeRio.Common.Models.ResourceFile;
-using GalbeRio.Common.Models.UserDefaults;
-using GalbeRio.Common.Requests.ComplianceForm;
-using GalbeRio.Common.Requests.Files;
-using GalbeRio.Common.Responses.Files;
-using GalbeRio.DependencyService;
 using GalbeRio.Helpers;
-using GalbeRio.Services.Implementation;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using GalbeRio.Common.Models.Location;
-using GalbeRio.Common.Models.PatrolTrack;
 using FFImageLoading.Forms;
-using GalbeRio.Common.Models.Common;
 using Plugin.Geolocator;
-using GalbeRio.Common.Models.Common.Inspection;
-using GalbeRio.Views.SitePatrol.ViewModel;
-using GalbeRio.Adapters;
 using Microsoft.AppCenter.Analytics;
-using GalbeRio.Common.Models.Attachment;
-using GalbeRio.Common.Utils;
 using Microsoft.AppCenter.Crashes;
 
 namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
@@ -195,8 +179,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                 _compliance.GeoStampAccuracy = (int)_currentPosition.Accuracy;
                 _compliance.IsDraft = isDraft;
                 _compliance.Questions = ConvertQuestionViewModelToQuestion();
-                // Every save starts at CreateParent, whether it is a draft or a submit.
-                _compliance.UploadStatus = IncidentReporUploadStatus.CreateParent;
+                // Every save starts as Pending, whether it is a draft or a submit.
+                _compliance.UploadStatus = IncidentReporUploadStatus.Pending;
                 _compliance.ApplicationBuildNumber = App.BuildNumber();
                 DateTime dateCreated = DateTime.Now;
                 // SubmittedDate is set only for a submit; a draft gets null. Both timestamps take
@@ -214,9 +198,9 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                 }
 
 
-                // The submitted type is Submit even when isDraft is true. The difference between a
+                // The submitted type is Add even when isDraft is true. The difference between a
                 // draft and a submit is carried by Status, IsDraft and SubmittedDate.
-                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.Submit;
+                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.Add;
                 IncidentReportManager.GetInstance().SaveReport(_compliance);
                 // Pop navigation only runs after SaveReport returns without throwing. On an
                 // exception the page stays open, a failure alert is shown, and the error is logged

@@ -479,8 +479,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             {
                 // Text and numeric answers count only if the first answer has non-blank text once
                 // whitespace is trimmed.
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Textbox:
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Numeric:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Text:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.LongText:
                     var answer = question.Answers.FirstOrDefault();
                     if (answer == null)
                     {
@@ -493,8 +493,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                     break;
                 // The first answer must exist, and then the result comes from the first group in
                 // NumberTypeSetAnswers alone. With no groups the question counts as answered.
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.NumberTypeList:
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.NumberTypeSet:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Number:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Person_decription:
                     if (question.Answers.FirstOrDefault() == null)
                     {
                         return false;
@@ -511,8 +511,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                 // Answers are checked in order. The first answer with no sub-questions makes the
                 // whole question count as answered, and the first answer with an unanswered
                 // required sub-question makes it fail.
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Checkbox:
-                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.Radio:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.MultipleChoice:
+                case GalbeRio.Common.Models.ComplianceForm.AnswerControl.SingleChoice:
                     foreach (var answerItem in question.Answers)
                     {
                         if (answerItem.SubQuestions == null || !answerItem.SubQuestions.Any())

@@ -12,12 +12,10 @@ using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.ComplianceForm;
-using GalbeRio.Common.Models.Customer;
 using GalbeRio.Helpers;
 using GalbeRio.ViewModels;
 using Xamarin.Forms.Extended;
 using GalbeRio.CustomViews;
-using GalbeRio.Common.Models.Employee;
 
 namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 {
@@ -245,7 +243,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
         /// </summary>
         public bool IsCheckReportEnabled(IncidentReporUploadStatus uploadStatus)
         {
-            if (uploadStatus == IncidentReporUploadStatus.PENDING_UPLOAD)
+            if (uploadStatus == IncidentReporUploadStatus.Pending)
                 return false;
 
             return true;

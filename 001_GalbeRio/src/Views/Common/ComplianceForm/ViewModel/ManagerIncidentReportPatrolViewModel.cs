@@ -5,10 +5,12 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Xamarin.Forms.Extended;
 using GalbeRio.Client;
 using GalbeRio.Client.BaseHttpClient.APIVersion2;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Common.Constants;
+using GalbeRio.Common;
+using static GalbeRio.Common.Constants;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.ComplianceForm;
@@ -83,9 +85,9 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 
         public void UnsubscribeCachingCallback()
         {
-            MessagingCenter.Unsubscribe<object, int>(this, nameof(MessagingCenterKey.UpdateFailedIncidentReport));
-            MessagingCenter.Unsubscribe<object, int>(this, nameof(MessagingCenterKey.UpdatePendingToFailedIncidentReport));
-            MessagingCenter.Unsubscribe<object, Compliance>(this, nameof(MessagingCenterKey.UpdatePendingToSuccessIncidentReport));
+            MessagingCenter.Unsubscribe<object, int>(this, nameof(MessagingCenterKey.IncidentReportProgress));
+            MessagingCenter.Unsubscribe<object, int>(this, nameof(MessagingCenterKey.IncidentReportFailedUI));
+            MessagingCenter.Unsubscribe<object, Compliance>(this, nameof(MessagingCenterKey.IncidentReportSuccessUI));
         }
 
         public void SubscribeCachingCallback()
@@ -93,17 +95,17 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             // These handlers change IncidentReports in place, so they act on whichever collection
             // is current when the message arrives; call UnsubscribeCachingCallback before dropping
             // the view model or the subscriptions keep it alive.
-            MessagingCenter.Subscribe<object, int>(this, nameof(MessagingCenterKey.UpdatePendingToFailedIncidentReport), async (sender, notificationId) =>
+            MessagingCenter.Subscribe<object, int>(this, nameof(MessagingCenterKey.IncidentReportFailedUI), async (sender, notificationId) =>
             {
                 await IncidentReportCachingUtility.UpdatePendingToFailedReport(IncidentReports, notificationId); ;
             });
 
-            MessagingCenter.Subscribe<object, Compliance>(this, nameof(MessagingCenterKey.UpdatePendingToSuccessIncidentReport), async (sender, compliance) =>
+            MessagingCenter.Subscribe<object, Compliance>(this, nameof(MessagingCenterKey.IncidentReportSuccessUI), async (sender, compliance) =>
             {
                 await IncidentReportCachingUtility.UpdatePendingToSuccessReport(IncidentReports, compliance, ReportType.PatrolSite);
             });
 
-            MessagingCenter.Subscribe<object, int>(this, nameof(MessagingCenterKey.UpdateFailedIncidentReport), async (sender, notificationId) =>
+            MessagingCenter.Subscribe<object, int>(this, nameof(MessagingCenterKey.IncidentReportProgress), async (sender, notificationId) =>
             {
                 // The current isCheckingExistingReports value is read when the message arrives,
                 // not when the subscription is made.
@@ -187,7 +189,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // Reports still uploading cannot be opened; they would race the upload.
-                if (incidentReportItemViewModel.IncidentReport.UploadStatus == IncidentReporUploadStatus.PENDING)
+                if (incidentReportItemViewModel.IncidentReport.UploadStatus == IncidentReporUploadStatus.Pending)
                 {
                     await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_PENDING_UPLOAD, false);
                     return;

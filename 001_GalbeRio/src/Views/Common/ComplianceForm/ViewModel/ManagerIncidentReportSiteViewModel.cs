@@ -16,8 +16,6 @@ using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
-using GalbeRio.Translations;
-using GalbeRio.Views.Common.ComplianceForm.View;
 using GalbeRio.ViewModels;
 
 namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
@@ -88,24 +86,24 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
         /// </summary>
         public void UnsubscribeCachingCallback()
         {
-            MessagingCenter.Unsubscribe<object, int>(this, MessagingCenterKey.CACHING_TIMEOUT.ToString());
-            MessagingCenter.Unsubscribe<object, int>(this, MessagingCenterKey.CACHING_ABORTED.ToString());
-            MessagingCenter.Unsubscribe<object, Compliance>(this, MessagingCenterKey.CACHING_FINISHED.ToString());
+            MessagingCenter.Unsubscribe<object, int>(this, MessagingCenterKey.IncidentReportProgress.ToString());
+            MessagingCenter.Unsubscribe<object, int>(this, MessagingCenterKey.IncidentReportFailedUI.ToString());
+            MessagingCenter.Unsubscribe<object, Compliance>(this, MessagingCenterKey.IncidentReportSuccessUI.ToString());
         }
         public void SubscribeCachingCallback()
         {
             // Upload results arrive from background caching by notification ID; each handler
             // updates the matching row of the current list in place.
-            MessagingCenter.Subscribe<object, int>(this, MessagingCenterKey.CACHING_ABORTED.ToString(), async (sender, notificationId) =>
+            MessagingCenter.Subscribe<object, int>(this, MessagingCenterKey.IncidentReportFailedUI.ToString(), async (sender, notificationId) =>
             {
                 await IncidentReportCachingUtility.UpdatePendingToFailedReport(IncidentReports, notificationId);
             });
-            MessagingCenter.Subscribe<object, Compliance>(this, MessagingCenterKey.CACHING_FINISHED.ToString(), async (sender, compliance) =>
+            MessagingCenter.Subscribe<object, Compliance>(this, MessagingCenterKey.IncidentReportSuccessUI.ToString(), async (sender, compliance) =>
             {
                 await IncidentReportCachingUtility.UpdatePendingToSuccessReport(IncidentReports, compliance, ReportType.Site);
             });
 
-            MessagingCenter.Subscribe<object, int>(this, MessagingCenterKey.CACHING_TIMEOUT.ToString(), async (sender, notificationId) =>
+            MessagingCenter.Subscribe<object, int>(this, MessagingCenterKey.IncidentReportProgress.ToString(), async (sender, notificationId) =>
             {
                 // A timeout turns the report into a pending row in the list instead of dropping
                 // it.
@@ -217,7 +215,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             Device.BeginInvokeOnMainThread(async () =>
             {
                 // A report still uploading cannot be opened until the upload finishes or fails.
-                if (incidentReportItemViewModel.IncidentReport.UploadStatus == IncidentReporUploadStatus.InProgress)
+                if (incidentReportItemViewModel.IncidentReport.UploadStatus == IncidentReporUploadStatus.Pending)
                 {
                     await this._dialogService.ShowFailedDisplayAlertView(ALERTVIEW_PENDING_UPLOAD, false);
                     return;
@@ -273,7 +271,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                     NavigateToReportTemplate?.Invoke(null, complianceTemplateListPage);
                     break;
                 case EmployeeStatus.SiteList:
-                    ComplianceSitePage complianceSitePage = new ComplianceSitePage(isAdminManager: true, false);
+                    ComplianceSitePage complianceSitePage = new ComplianceSitePage(hasBackButton: true, false);
                     NavigateToSiteList?.Invoke(null, complianceSitePage);
                     break;
                 case EmployeeStatus.ClockInRequired:

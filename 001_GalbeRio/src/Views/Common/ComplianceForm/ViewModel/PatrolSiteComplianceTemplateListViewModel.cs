@@ -4,7 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Extended;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Client.Models.ApplicationSettings;
 using GalbeRio.Client.Models.PatrolSites;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;

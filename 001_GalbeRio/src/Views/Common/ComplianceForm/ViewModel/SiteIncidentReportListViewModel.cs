@@ -16,6 +16,7 @@ using Xamarin.Forms.Extended;
 using Microsoft.AppCenter.Crashes;
 using GalbeRio.Common.Models;
 using GalbeRio.CustomViews;
+using GalbeRio.Common.Helpers;
 
 namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 {

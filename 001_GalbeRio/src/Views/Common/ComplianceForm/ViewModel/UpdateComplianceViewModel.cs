@@ -132,11 +132,11 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 
                 _compliance.Status = (isDraft == true) ? DRAFT_TAG : SUBMIT_TAG;
                 _compliance.Questions = ConvertQuestionViewModelToQuestion();
-                // Every save is marked unuploaded so it goes to the later upload pass, even if the
+                // Every save is marked pending so it goes to the later upload pass, even if the
                 // report was uploaded before.
-                _compliance.UploadStatus = IncidentReporUploadStatus.Unuploaded;
+                _compliance.UploadStatus = IncidentReporUploadStatus.Pending;
                 _compliance.ApplicationBuildNumber = App.BuildNumber();
-                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.OFFLINE_REPORT;
+                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.Update;
                 _compliance.ModifiedBy = UserDefaultsManager.CurrentUserEmployeeId;
 
 

@@ -99,7 +99,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
         {
             // The pop type given at construction has to match how the page was pushed; anything
             // other than PopToLastPage closes the page as a modal.
-            if (_navigationPopType == NavigationPopType.PopToLastPage)
+            if (_navigationPopType == NavigationPopType.Pop)
             {
                 await Navigation.PopAsync();
                 return;

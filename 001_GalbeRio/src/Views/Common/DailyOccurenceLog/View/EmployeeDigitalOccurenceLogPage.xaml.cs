@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using GalbeRio.Common;
+using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.CustomViews;
@@ -39,7 +40,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                 // After a successful upload the failed-report banner is checked again as a retry.
                 addDigitalOccurrencePage.DOLUploadHandler += (o, e) => 
                 {
-                    _viewModel.CheckFailedReportBanner(isRetry:true);
+                    _viewModel.CheckFailedReportBanner(uncheckFailedReport:true);
                 };
                 await Navigation.PushModalAsync(addDigitalOccurrencePage);
             });
@@ -59,21 +60,21 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
             // handlers.
             Appearing += (o, e) =>
             {
-                MessagingCenter.Subscribe<object, Compliance>(this, Constants.MessagingCenterKey.COMPLIANCE_FORM_SUBMIT_SUCCESS.ToString(), async (sender, compliance) =>
+                MessagingCenter.Subscribe<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString(), async (sender, compliance) =>
                 {
                     // A successful submit rechecks the banner as a retry, while a failure rechecks
                     // it without the retry flag.
-                    _viewModel.CheckFailedReportBanner(isRetry: true);
+                    _viewModel.CheckFailedReportBanner(uncheckFailedReport: true);
                 });
-                MessagingCenter.Subscribe<object, int>(this, Constants.MessagingCenterKey.COMPLIANCE_FORM_SUBMIT_FAILED.ToString(), async (sender, compliance) =>
+                MessagingCenter.Subscribe<object, int>(this, Constants.MessagingCenterKey.IncidentReportFailedUI.ToString(), async (sender, compliance) =>
                 {
                     _viewModel.CheckFailedReportBanner();
                 });
             };
             Disappearing += (o, e) =>
             {
-                MessagingCenter.Unsubscribe<object, Compliance>(this, Constants.MessagingCenterKey.COMPLIANCE_FORM_SUBMIT_SUCCESS.ToString());
-                MessagingCenter.Unsubscribe<object, int>(this, Constants.MessagingCenterKey.COMPLIANCE_FORM_SUBMIT_FAILED.ToString());
+                MessagingCenter.Unsubscribe<object, Compliance>(this, Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString());
+                MessagingCenter.Unsubscribe<object, int>(this, Constants.MessagingCenterKey.IncidentReportFailedUI.ToString());
             };
         }
 
@@ -102,7 +103,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                         var digitalOccurrencePage = new AddDigitalOccurrencePage(await _viewModel.GetDigitalOccurrenceTemplate(), NavigationPopType.PopModal);
                         digitalOccurrencePage.DOLUploadHandler += (o, args) => 
                         {
-                            _viewModel.CheckFailedReportBanner(isRetry: true);
+                            _viewModel.CheckFailedReportBanner(uncheckFailedReport: true);
                         };
                         await Navigation.PushModalAsync(new CustomNavigationPage(digitalOccurrencePage));
 

@@ -5,11 +5,9 @@ using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.DigitalOccurence;
-using GalbeRio.Common.Models.IncidentReportForm;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
 using GalbeRio.Interfaces;
-using GalbeRio.Tools.Utils;
 using GalbeRio.Views.Common.DailyOccurenceLog.ViewModel;
 using GalbeRio.Views.Common.MyProfile.View;
 

@@ -52,7 +52,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                 // A finished upload hides the failed-upload banner.
                 MessagingCenter.Subscribe<object, Compliance>(
                     this,
-                    Constants.MessagingCenterKey.OccurenceLogReportUploadingFinished.ToString(),
+                    Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString(),
                     async (sender, compliance) =>
                     {
                         _occurenceViewModel.CheckFailedReportBanner(true);
@@ -62,7 +62,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                 // position and time.
                 MessagingCenter.Subscribe<object, int>(
                     this,
-                    Constants.MessagingCenterKey.OccurenceLogReportFailedToUpload.ToString(),
+                    Constants.MessagingCenterKey.IncidentReportFailedUI.ToString(),
                     async (sender, compliance) =>
                     {
                         _occurenceViewModel.CheckFailedReportBanner();
@@ -73,11 +73,11 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
             {
                 MessagingCenter.Unsubscribe<object, Compliance>(
                    this,
-                   Constants.MessagingCenterKey.OccurenceLogReportUploadingFinished.ToString());
+                   Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString());
 
                 MessagingCenter.Unsubscribe<object, int>(
                    this,
-                   Constants.MessagingCenterKey.OccurenceLogReportFailedToUpload.ToString());
+                   Constants.MessagingCenterKey.IncidentReportFailedUI.ToString());
             };
         }
 

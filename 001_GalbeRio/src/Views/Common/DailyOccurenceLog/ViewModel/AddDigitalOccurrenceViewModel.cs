@@ -9,8 +9,6 @@ using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models.CommonRequest;
-using GalbeRio.Common.Models.CustomFieldAnswer;
-using GalbeRio.Common.Models.CustomFieldQuestion;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.Helpers;
@@ -190,7 +188,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
                     _compliance.NotificationID = App.ProvideNotificationId();
                 }
 
-                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.DOLTemplate;
+                _compliance.ComplianceSubmittedType = ComplianceSubmittedType.Add;
 
                 // After this call, the page is closed only if saving did not throw.
                 IncidentReportManager.GetInstance().SaveReport(_compliance);

@@ -131,7 +131,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
                 IsBusy = true;
                 // FirstOrDefault gives null when the position has no matching template, and the
                 // next line then throws into the general failure alert.
-                var digitalOccurrenceTemplate = (await _incidentReportFormService.GetTemplates(positionid: _employeeClockIn.PositionID)).Where(tl => tl.ComplianceFormTemplateID == UserDefaultsManager.IncidentReport.DigitalOccurenceTemplateId).FirstOrDefault();
+                var digitalOccurrenceTemplate = (await _incidentReportFormService.GetTemplates(_employeeClockIn.PositionID, false, string.Empty, false, null, null)).Where(tl => tl.ComplianceFormTemplateID == UserDefaultsManager.IncidentReport.DigitalOccurenceTemplateId).FirstOrDefault();
                 // PositionID and LocationID must have values; a null one throws here.
                 digitalOccurrenceTemplate.PositionId = _employeeClockIn.PositionID.Value;
                 digitalOccurrenceTemplate.PositionName = _employeeClockIn.PositionName;

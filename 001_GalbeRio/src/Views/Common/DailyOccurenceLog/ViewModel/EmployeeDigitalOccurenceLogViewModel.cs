@@ -246,9 +246,9 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
             // Clocked-in employees go straight to the form. Otherwise the company setting decides
             // between a clock-in prompt and the site list.
             if (CachedData.Instance.CompanyConfig.IncidentReportRequiredClockInEnabled)
-                return (employeeStatus.IsClockedIn) ? EmployeeStatus.IncidentReportForm : EmployeeStatus.ClockIn;
+                return (employeeStatus.IsClockedIn) ? EmployeeStatus.DOLTemplate : EmployeeStatus.ClockInRequired;
             else
-                return (employeeStatus.IsClockedIn) ? EmployeeStatus.IncidentReportForm : EmployeeStatus.SiteList;
+                return (employeeStatus.IsClockedIn) ? EmployeeStatus.DOLTemplate : EmployeeStatus.SiteList;
         }
 
         public ICommand RefreshCommand => new Command(() =>

@@ -146,7 +146,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel {
             // the copied answers. For example, two stored answers give three items: icon, answer,
             // answer.
             if (Question.ComplianceAnswerTypeID == AnswerControl.Location && answers.Count >= 1) {
-                Answers.Add(new Answer(GalbeRio.Common.Constants.ADD_ICON));
+                Answers.Add(new Answer(GalbeRio.Common.Constants.ADD_ICON, null));
             }
             foreach(var answer in answers) {
                 Answers.Add(answer);
@@ -260,7 +260,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel {
                 Question.Answers = new List<Answer>();
                 // Option-type answers replace Answers here. Single-line, location, multi-line and
                 // date answers are left for the subclass to apply to Answers.
-                if (questionDetail.Answers != null && questionDetail.ComplianceAnswerTypeID != AnswerControl.SingleLine && questionDetail.ComplianceAnswerTypeID != AnswerControl.Location && questionDetail.ComplianceAnswerTypeID != AnswerControl.MultiLine && questionDetail.ComplianceAnswerTypeID != AnswerControl.DatePicker) {
+                if (questionDetail.Answers != null && questionDetail.ComplianceAnswerTypeID != AnswerControl.Text && questionDetail.ComplianceAnswerTypeID != AnswerControl.Location && questionDetail.ComplianceAnswerTypeID != AnswerControl.LongText && questionDetail.ComplianceAnswerTypeID != AnswerControl.DatePicker) {
                     
                     Answers = new ObservableCollection<Answer>(questionDetail.Answers);
                 }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
 using GalbeRio.Common;
-using GalbeRio.Common.Models.Common;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.CustomControls.Control;
 

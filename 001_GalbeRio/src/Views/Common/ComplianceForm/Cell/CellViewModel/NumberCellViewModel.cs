@@ -10,7 +10,6 @@ using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceForm;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.CustomControls.Control;
-using GalbeRio.Views.Common.ComplianceForm.Cell.CellView;
 using GalbeRio.Client.BaseHttpClient.APIVersion1;
 
 namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
@@ -42,7 +41,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 
 		public NumberCellViewModel(Question question, EventHandler forceViewCellUpdateHandler, bool isAnswerIncludedOnFetch = true) : base(question, isAnswerIncludedOnFetch)
 		{
-			_isPersonDecriptionType = question.ComplianceAnswerTypeID == AnswerControl.PersonDecription;
+			_isPersonDecriptionType = question.ComplianceAnswerTypeID == AnswerControl.Person_decription;
 			ForceViewCellUpdateHandler += (o, e) =>
 			{
 				forceViewCellUpdateHandler?.Invoke(null, null);
@@ -141,7 +140,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 
 				Device.BeginInvokeOnMainThread(async () =>
 				{
-					var isPersonDecriptionType = (Question.ComplianceAnswerTypeID == AnswerControl.PersonDecription);
+					var isPersonDecriptionType = (Question.ComplianceAnswerTypeID == AnswerControl.Person_decription);
 
 					var questionSetPage = new QuestionSetPage(setAnswer, Question.ComplianceId, Question.IsViewingOnly,
 						Question.PositionId,
@@ -158,8 +157,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 						// matching question in this set, so later blank sets get filled options.
 						foreach (var question in _numberTypeSetQuestions)
 						{
-							if (question.ComplianceAnswerTypeID == AnswerControl.Selection ||
-								question.ComplianceAnswerTypeID == AnswerControl.MultiSelection)
+							if (question.ComplianceAnswerTypeID == AnswerControl.SingleChoice ||
+								question.ComplianceAnswerTypeID == AnswerControl.MultipleChoice)
 							{
 								if (!question.Options.Any())
 								{
