@@ -10,6 +10,8 @@ namespace GalbeRio.Client
         /// </summary>
         None,
         Au,
-        Uk
+        Uk,
+        Development,
+        Prod
     }
 }

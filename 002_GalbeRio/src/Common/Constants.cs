@@ -414,8 +414,8 @@ namespace GalbeRio.Common
         public static readonly string ACTIONSHEETVIEW_STAFFDETAIL_MOBILE_NUMBER_ACTION_TITLE = "Contact Staff";
         public static readonly string ACTIONSHEETVIEW_STAFFDETAIL_OPTION_SMS = "SMS";
         public static readonly string ACTIONSHEETVIEW_STAFFDETAIL_OPTION_CALL = "Call";
-        public static readonly string ACTIONSHEETVIEW_PHOTO_OPTION_GALLERY = "Gallery";
-        public static readonly string ACTIONSHEETVIEW_PHOTO_OPTION_CAMERA = "Camera";
+        public const string ACTIONSHEETVIEW_PHOTO_OPTION_GALLERY = "Gallery";
+        public const string ACTIONSHEETVIEW_PHOTO_OPTION_CAMERA = "Camera";
         public static readonly string ACTIONSHEETVIEW_PHOTO_OPTION_FILE = "File";
         public static readonly string ACTIONSHEETVIEW_PHOTO_OPTION_IMAGE = "Image";
 

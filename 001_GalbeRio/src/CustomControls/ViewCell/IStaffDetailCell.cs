@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using GalbeRio.CustomControls.ViewCell;
 using GalbeRio.CustomViews;
-using GalbeRio.ViewModel;
 
 namespace GalbeRio.CustomControls.ViewCell
 {

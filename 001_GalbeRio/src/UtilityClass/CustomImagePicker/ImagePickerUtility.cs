@@ -31,8 +31,8 @@ namespace GalbeRio.UtilityClass.CustomImagePicker
         public static async Task<MediaDetail> PickPhotoAsync(IDialogService dialogService, PickMediaOptions rawPickMediaOptions = default)
         {
             var service = DependencyService.Get<IImageProviderService>();
-            // Picked photos always rotate; with no options the size is SmallImage.
-            var pickMediaOptions = new PickMediaOptions { PhotoSize = rawPickMediaOptions == null ? PhotoSize.SmallImage : rawPickMediaOptions.PhotoSize, RotateImage = true };
+            // Picked photos always rotate; with no options the size is Small.
+            var pickMediaOptions = new PickMediaOptions { PhotoSize = rawPickMediaOptions == null ? PhotoSize.Small : rawPickMediaOptions.PhotoSize, RotateImage = true };
             var file = await service.PickPhotoAsync(pickMediaOptions);
 
             return await CheckFile(file,dialogService);
@@ -41,13 +41,13 @@ namespace GalbeRio.UtilityClass.CustomImagePicker
         public static async Task<MediaDetail> TakePhotoAsync(IDialogService dialogService, StoreCameraMediaOptions rawCameraOptions = default)
         {
             var service = DependencyService.Get<IImageProviderService>();
-            // With no options: SmallImage, rotation on, default camera.
+            // With no options: Small, rotation on, rear camera.
             var cameraMediaOptions = new StoreCameraMediaOptions
             {
                 Directory = "Guardhouse",
-                PhotoSize = rawCameraOptions == null ? PhotoSize.SmallImage : (PhotoSize)rawCameraOptions.PhotoSize,
+                PhotoSize = rawCameraOptions == null ? PhotoSize.Small : (PhotoSize)rawCameraOptions.PhotoSize,
                 RotateImage = rawCameraOptions == null || rawCameraOptions.RotateImage,
-                DefaultCamera = rawCameraOptions == null ? CameraDevice.Default : rawCameraOptions.DefaultCamera
+                DefaultCamera = rawCameraOptions == null ? CameraDevice.Rear : rawCameraOptions.DefaultCamera
             };
 
             var file = await service.TakePhotoAsync(cameraMediaOptions);
@@ -67,7 +67,7 @@ namespace GalbeRio.UtilityClass.CustomImagePicker
             {
                 switch (file.ErrorCode)
                 {
-                    case ImageProviderErrorCode.UnknownError:
+                    case ImageProviderErrorCode.ExceptionError:
                         await dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_FAILED_MESSAGE, Constants.ALERTVIEW_OK, false);
                         return null;
                     case ImageProviderErrorCode.PickPhotoNotSupported:

@@ -19,7 +19,7 @@ namespace GalbeRio.ValueConverter.MyProfile {
 			}
 
 			//remote attachment
-			if (_baseAttachment.AttachmentFileType == CommonAttachmentFileType.REMOTE) {
+			if (_baseAttachment.AttachmentFileType == CommonAttachmentFileType.Remote) {
 				// The type flag must match the runtime class; a mismatch makes the cast null and
 				// the next line throws.
 				Attachment _attachment = _baseAttachment as Attachment;
@@ -33,7 +33,7 @@ namespace GalbeRio.ValueConverter.MyProfile {
 			}
 
 			//local attachment
-			if (_baseAttachment.AttachmentFileType == CommonAttachmentFileType.LOCAL) {
+			if (_baseAttachment.AttachmentFileType == CommonAttachmentFileType.Local) {
 				MultipartRequestFile _multipartRequestFile = _baseAttachment as MultipartRequestFile;
 				if (IsImage (_multipartRequestFile.FileName)) {
 					return _multipartRequestFile.CompleteFilePath;

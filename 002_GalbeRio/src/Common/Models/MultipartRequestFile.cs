@@ -9,7 +9,7 @@ namespace GalbeRio.Common.Models
     /// </summary>
     public enum MultipartFileType
     {
-        jpeg, png, pdf
+        jpeg, png, pdf, SignatureFile
     }
     /// <summary>
     /// A file picked or captured on the device and sent as one part of a multipart upload. It
@@ -57,6 +57,7 @@ namespace GalbeRio.Common.Models
                 switch (MultiPartFileType)
                 {
                     case MultipartFileType.jpeg:
+                    case MultipartFileType.SignatureFile:
                         return "image/jpeg";
                     case MultipartFileType.png:
                         return "image/png";

@@ -4,10 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using GalbeRio.ViewModels;
-using GalbeRio.Services;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceRenewal;
-using GalbeRio.Common.Enums;
 using GalbeRio.Views.Common.MyProfile.View;
 using GalbeRio.Client;
 

@@ -8,16 +8,13 @@ using Xamarin.Forms.Xaml;
 using GalbeRio.Behaviors;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.Client;
-using GalbeRio.Client.Util;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
-using GalbeRio.Common.Enum;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceRenewal;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
 using GalbeRio.Interfaces;
-using GalbeRio.Services;
 using GalbeRio.ViewModels;
 using GalbeRio.Views.Common.MyProfile.View;
 using GalbeRio.Client.Interfaces;
@@ -34,7 +31,7 @@ namespace GalbeRio.Views.Employee.SecurityLicenseRenewal
             InitializeComponent();
 
             //Check no. & character limits for UK Server.
-            if (UserDefaultsManager.Server == ServerEnum.UK)
+            if (UserDefaultsManager.Server == ServerEnum.Uk)
             {
                 // Other servers keep the entry limits and warning label as declared in XAML.
                 LicenceEntry.MaxLength = 16;

@@ -36,7 +36,7 @@ namespace GalbeRio.Views.Manager.SecurityLicense
         private static void IsSelectedPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var _this = (SecurityLicenseStatusFilterContentView)bindable;
-            if (UserDefaultsManager.Server == Client.ServerEnum.AU)
+            if (UserDefaultsManager.Server == Client.ServerEnum.Au)
             {
                 _this.ProvideStatus(_this.ActiveStatuses, _this.viewModel.FilterStatusesAU);
             }
@@ -52,7 +52,7 @@ namespace GalbeRio.Views.Manager.SecurityLicense
             // viewModel must be set before ProvideStatus, which reads and fills
             // viewModel.SelectionViews.
             BindingContext = viewModel = new SecurityLicenseFilterViewModel();
-            if (UserDefaultsManager.Server == Client.ServerEnum.AU)
+            if (UserDefaultsManager.Server == Client.ServerEnum.Au)
             {
                 ProvideStatus(ActiveStatuses, viewModel.FilterStatusesAU);
             }

@@ -6,6 +6,7 @@ namespace GalbeRio.Common.Models.ComplianceRenewal
         /// Numbering starts at 1, so a default of 0 has no name.
         /// </summary>
         Renewals = 1,
-        SecurityLicence = 2
+        SecurityLicence = 2,
+        License
     }
 }

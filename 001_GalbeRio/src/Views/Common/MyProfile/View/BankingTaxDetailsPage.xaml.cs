@@ -45,7 +45,7 @@ namespace GalbeRio.Views.Common.MyProfile.View
 			string path;
 			// Multipart files carry a complete path, while stored attachments hold a path relative
 			// to the bank tax blob folder, so the folder constant is prefixed.
-			if (attachment.AttachmentFileType == CommonAttachmentFileType.MultiPartRequestFile)
+			if (attachment.AttachmentFileType == CommonAttachmentFileType.Local)
 			{
 				path = (attachment as MultipartRequestFile).CompleteFilePath;
 

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 
 using GalbeRio.CustomViews;
-using GalbeRio.Client.Interfaces.API;
 using Xamarin.Forms;
 using GalbeRio.Views.Common.MyProfile.ViewModel;
 using GalbeRio.Client.Models.FilePreviewer;

@@ -6,14 +6,12 @@ using Xamarin.Forms.Xaml;
 using GalbeRio.CustomViews;
 
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Services;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 
 using GalbeRio.Views.Common.MyProfile.ViewModel;
 
-using GalbeRio.CustomControlls;
 
 namespace GalbeRio.Views.Common.MyProfile.View
 {

@@ -5,15 +5,12 @@ using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.InitialRequest;
 using GalbeRio.CustomControls.Control;
-using GalbeRio.Common.Models.User;
 using GalbeRio.CustomControls;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
-using GalbeRio.ResourcesProvider;
 using GalbeRio.UtilityClass;
 using GalbeRio.Views.Common.MyProfile.ViewModel;
 using GalbeRio.Views.Employee.MyDocuments;
-using GalbeRio.Views.Employee.MyDocuments.ViewModel;
 using GalbeRio.Views.Manager;
 using Xamarin.Forms;
 using System.Collections.Generic;
@@ -162,7 +159,7 @@ namespace GalbeRio.Views.Common.MyProfile.View
             });
         }
 
-        private void RemoveViewCell(CustomCell customCell)
+        private void RemoveViewCell(CustomViewCell customCell)
         {
             // The containing section is looked up immediately, but the removal runs later on the
             // main thread. Cells removed during construction therefore disappear only after the

@@ -3,8 +3,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GalbeRio.Common.DependencyService;
-using GalbeRio.Common.Services;
 using GalbeRio.CustomControls.Control;
+using GalbeRio.CustomViews;
 using GalbeRio.UtilityClass;
 
 namespace GalbeRio.Views.Common.PolicyDocument.View

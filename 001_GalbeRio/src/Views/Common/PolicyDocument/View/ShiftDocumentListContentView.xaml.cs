@@ -7,7 +7,6 @@ using GalbeRio.Common.Models.BaseUI;
 using GalbeRio.Common.Models.PolicyDocument;
 using GalbeRio.Views.Common.PolicyDocument.ViewModel;
 using GalbeRio.Views.GenericView.TabbedViewBase;
-using GalbeRio.Views.Shift.Overview.Model;
 
 namespace GalbeRio.Views.Common.PolicyDocument.View {
     public partial class ShiftDocumentListContentView : TabbedBaseContentView {
