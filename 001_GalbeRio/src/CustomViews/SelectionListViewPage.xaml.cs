@@ -5,7 +5,6 @@ using GalbeRio.CustomViews.SelectionListView;
 
 namespace GalbeRio.CustomViews
 {
-    [XamlFilePath("CustomViews/SelectionListView/SelectionListViewPage.xaml")]
     public partial class SelectionListViewPage : BaseContentPage
 	{
 		/// <summary>

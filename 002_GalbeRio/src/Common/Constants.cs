@@ -972,7 +972,9 @@ namespace GalbeRio.Common
             IncidentReportProgress,
             IncidentReportFailedUI,
             WelfareCheckEntry,
-            IncidentReportOpenFailedReport
+            IncidentReportOpenFailedReport,
+            UpdateScheduleConflicts,
+            UpdateShiftSharingCopyState
         }
         #endregion
 

@@ -12,7 +12,10 @@ namespace GalbeRio.Helpers
         /// <summary>
         /// SuperAdmin is 4, after Employee, so numeric order does not rank roles.
         /// </summary>
-        SuperAdmin = 4
-
+        SuperAdmin = 4,
+        Director,
+        MasterManager,
+        SiteManager,
+        EmployeeManager
     }
 }

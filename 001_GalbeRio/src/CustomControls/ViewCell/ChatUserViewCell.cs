@@ -2,6 +2,7 @@ using System;
 using GalbeRio.Client;
 using GalbeRio.Client.Chat.Models;
 using GalbeRio.CustomViews;
+using GalbeRio.Helpers;
 using Xamarin.Forms;
 
 namespace GalbeRio.CustomControls.ViewCell

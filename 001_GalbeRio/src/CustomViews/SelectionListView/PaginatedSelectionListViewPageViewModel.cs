@@ -11,7 +11,6 @@ using GalbeRio.Client.Models.PatrolSites;
 using GalbeRio.Client.Services;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.ComplianceForm;
-using GalbeRio.Common.Models.Enums;
 using GalbeRio.Helpers;
 using GalbeRio.UtilityClass;
 using GalbeRio.ViewModels;
@@ -280,7 +279,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                 case PaginatedSelectionType.ManagedCustomerList:
 
                     var locationService = DependencyService.Get<ILocationsService>();
-                    var location = _referenceObject as Location;
+                    var location = _referenceObject as Common.Models.Location;
                     var managedLocation = await locationService.GetManagedLocation(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId,
                                                                                    location?.LocationId ?? 0, location?.LocationName, SearchText);
                     if (managedLocation != null)

@@ -3,10 +3,6 @@ using Xamarin.Forms.Extended;
 using GalbeRio.Common.Models;
 using GalbeRio.CustomViews;
 using GalbeRio.CustomNavigationService;
-using GalbeRio.Resources;
-using GalbeRio.RestService;
-using GalbeRio.ViewModel;
-using GalbeRio.CustomControls.TableView;
 using GalbeRio.Helpers;
 
 namespace GalbeRio.CustomViews.SelectionListView

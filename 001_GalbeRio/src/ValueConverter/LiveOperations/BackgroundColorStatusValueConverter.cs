@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Xamarin.Forms;
 using GalbeRio.Common.Models.LiveOperations;
-using GalbeRio.Extensions;
 
 namespace GalbeRio.ValueConverter.LiveOperations {
 	/// <summary>
@@ -27,20 +26,20 @@ namespace GalbeRio.ValueConverter.LiveOperations {
 			}
 
 			switch (_mobileGPSTrackingInfo.MobileGPSTrackingStatus) {
-				case MobileGPSTrackingStatus.NONE:
+				case MobileGPSTrackingStatus.Unknown:
 					return Color.White;
-				case MobileGPSTrackingStatus.AWAITING_CLOCKIN:
+				case MobileGPSTrackingStatus.AwaitingClockIn:
 					return AWAITING_CLOCKIN_BACKGROUND_COLOR;
-				case MobileGPSTrackingStatus.MISSED_CLOCKIN:
+				case MobileGPSTrackingStatus.MissedClockIn:
 					return MISSED_CLOCKIN_BACKGROUND_COLOR;
-				// Late clock-ins and clock-outs share the colour of their on-time status.
-				case MobileGPSTrackingStatus.CLOCKED_IN:
-				case MobileGPSTrackingStatus.LATE_CLOCKIN:
+				// On-site and off-site clock-ins and clock-outs share one colour each.
+				case MobileGPSTrackingStatus.ClockedIn:
+				case MobileGPSTrackingStatus.ClockedInOnSite:
 					return CLOCKEDIN_BACKGROUND_COLOR;
-				case MobileGPSTrackingStatus.CLOCKED_OUT:
-				case MobileGPSTrackingStatus.LATE_CLOCKOUT:
+				case MobileGPSTrackingStatus.ClockedOut:
+				case MobileGPSTrackingStatus.ClockedOutOffSite:
 					return CLOCKEDOUT_BACKGROUND_COLOR;
-				case MobileGPSTrackingStatus.CHECKING_WELFARE:
+				case MobileGPSTrackingStatus.CheckingWelfare:
 					// Green when the last welfare response had no follow-ups, orange otherwise;
 					// the list itself must not be null, or the null Count compares unequal and
 					// falls to orange.
@@ -49,7 +48,7 @@ namespace GalbeRio.ValueConverter.LiveOperations {
 					}
 
 					return CHECKING_WELFARE_WITH_FOLLOWUPS_BACKROUND_COLOR;
-				case MobileGPSTrackingStatus.MISSED_WELFARE:
+				case MobileGPSTrackingStatus.MissedWelfareCheck:
 					return MISSED_WELFARE_CHECK_BACKGROUND_COLOR;
 			}
 			return Color.White;

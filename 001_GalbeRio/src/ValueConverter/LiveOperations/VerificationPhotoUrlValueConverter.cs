@@ -23,15 +23,15 @@ namespace GalbeRio.ValueConverter.LiveOperations {
 			string _result = "";
 
 			switch (_verificationPhotoDetail.Type) {
-				// PHOTO and NEARBYADDRESS both store a blob path in PhotoUrl, so they share the
+				// Signatures and photos both store a blob path in PhotoUrl, so they share the
 				// same prefixing.
-				case VerificationPhotoDetailType.PHOTO:
-				case VerificationPhotoDetailType.NEARBYADDRESS:
+				case VerificationPhotoDetailType.SignaturePhoto:
+				case VerificationPhotoDetailType.CapturePhoto:
 					_result = string.Format("{0}{1}", AppSettingsManager.Instance.AppSettings.BaseBlobEndpoint, _verificationPhotoDetail.PhotoUrl);
 					break;
-				// For GPS captures PhotoUrl holds the location, used both as map centre and as the
-				// red marker position.
-				case VerificationPhotoDetailType.GPSCAPTURE:
+				// For location captures PhotoUrl holds the location, used both as map centre and as
+				// the red marker position.
+				case VerificationPhotoDetailType.CaptureLocationPhoto:
 					string gpsParameter = string.Format("color:red|{0}", _verificationPhotoDetail.PhotoUrl);
 					string resultContent;
 					// FormUrlEncodedContent is used only to URL-encode the query pairs, so the

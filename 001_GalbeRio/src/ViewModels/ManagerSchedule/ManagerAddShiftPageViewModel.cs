@@ -39,19 +39,6 @@ namespace GalbeRio.ViewModels.ManagerSchedule
             EndTime = new DateTime(selectedDateTime.Year, selectedDateTime.Month, selectedDateTime.Day, Customer.CloseTime.Hour, Customer.CloseTime.Minute, 0);
         }
 
-        public bool CheckStaffEligibility(ShiftEmployeeOrSubcontractor shiftEmployeeOrSubcontractor)
-        {
-            // Returns true only when auto-publish is on and the subcontractor has an ID above
-            // zero. A null subcontractor gives false, because the lifted comparison with null is
-            // false.
-            if (shiftEmployeeOrSubcontractor.IsAutoPublishEnabled && shiftEmployeeOrSubcontractor.Subcontractor?.SubcontractorID > 0)
-            {
-                return true;
-            }
-
-            return false;
-        }
-
         public ICommand LoadDefaultDataCommand => new Command(async item =>
         {
             // The position must be loaded before the service defaults, because the defaults may
@@ -176,7 +163,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                 var isManagerOrSupervisor = UserDefaultsManager.CurrentUserRole.ToEnum<RoleType>();
                 // Only roles other than Manager and MasterManager that also lack the
                 // view-all-sites claim get the restricted flag set to true.
-                var response = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, (isManagerOrSupervisor != RoleType.MasterManager && isManagerOrSupervisor != RoleType.Manager) && !CachedData.Instance.EmployeeClaim.CanViewAllSite, Customer.LocationId);
+                var response = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, (isManagerOrSupervisor != RoleType.MasterManager && isManagerOrSupervisor != RoleType.Manager) && !CachedData.Instance.EmployeeClaim.CanViewAllSite, Customer.LocationId, 0, null, string.Empty);
                 if(!response.Any())
                 {
                     return;

@@ -626,7 +626,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                 {
                     var shift = new ShiftEmployeesRequest
                     {
-                        LocationId = Customer.Id,
+                        LocationId = Customer.LocationId,
                         SelectedStartTime = new DateTime(SelectedDateTime.Year, SelectedDateTime.Month, SelectedDateTime.Day, StartTime.Hour, StartTime.Minute, StartTime.Second),
                         SelectedEndTime = new DateTime(SelectedDateTime.Year, SelectedDateTime.Month, SelectedDateTime.Day, EndTime.Hour, EndTime.Minute, EndTime.Second),
                         PositionId = SelectedSite.Id,

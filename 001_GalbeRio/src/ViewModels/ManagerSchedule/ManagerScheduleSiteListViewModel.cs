@@ -11,7 +11,6 @@ using GalbeRio.Client.Services;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.CommonRequest;
-using GalbeRio.Connectivity;
 using GalbeRio.Helpers;
 using GalbeRio.UtilityClass;
 
@@ -98,13 +97,13 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                             case RoleType.Manager:
                                 // Directors and managers always request every site; the false flag
                                 // skips the per-site restriction applied to other roles.
-                                listModel = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, false, _customerId,  lastReferencedPositionId: _lastReferencePosition?.PositionId ?? 0, lastReferencePositionName: _lastReferencePosition?.PositionName, searchText: SearchText);
+                                listModel = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, false, _customerId,  referenceId: _lastReferencePosition?.PositionId ?? 0, referenceName: _lastReferencePosition?.PositionName, searchText: SearchText);
                                 break;
                             default:
                                 // Other roles are restricted unless their cached claim allows
                                 // viewing all sites, so the flag is the negation of
                                 // CanViewAllSite.
-                                listModel = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, !CachedData.Instance.EmployeeClaim.CanViewAllSite, _customerId, lastReferencedPositionId: _lastReferencePosition?.PositionId ?? 0, lastReferencePositionName: _lastReferencePosition?.PositionName, searchText: SearchText);
+                                listModel = await _positionService.GetManagedPositionsWithDetail(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId, !CachedData.Instance.EmployeeClaim.CanViewAllSite, _customerId, referenceId: _lastReferencePosition?.PositionId ?? 0, referenceName: _lastReferencePosition?.PositionName, searchText: SearchText);
                                 break;
                         }
 

@@ -23,6 +23,7 @@ using Xamarin.Forms;
 [assembly: Dependency(typeof(GalbeRio.Client.Services.PayslipService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.PolicyDocumentService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.PositionService))]
+[assembly: Dependency(typeof(GalbeRio.Client.Services.PublishShiftsService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.PushNotificationService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.RecurringInvoiceService))]
 [assembly: Dependency(typeof(GalbeRio.Client.Services.ReportService))]

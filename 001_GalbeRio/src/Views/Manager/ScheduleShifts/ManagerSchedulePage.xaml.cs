@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using GalbeRio.Client;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
-using GalbeRio.Common.Delegates;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models;

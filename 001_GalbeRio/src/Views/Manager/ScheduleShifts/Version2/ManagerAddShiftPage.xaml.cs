@@ -10,7 +10,6 @@ using GalbeRio.CustomViews;
 using GalbeRio.CustomViews.SelectionListView;
 using GalbeRio.Helpers;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Client.Models.ShiftFacilityStaff;
 using System.Linq;
 using GalbeRio.Views.Manager.Notes;
 using GalbeRio.ViewModels.Notes;

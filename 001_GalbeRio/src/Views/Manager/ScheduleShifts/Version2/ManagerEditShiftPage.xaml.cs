@@ -186,7 +186,7 @@ namespace GalbeRio.Views.Manager.ScheduleShifts.Version2
                 selectionPage.MyListView.ItemTapped += async (sender1, itemTapped) =>
                 {
                     await Navigation.PopAsync();
-                    _viewModel.SelectedComplianceRoleTemplate = itemTapped.Item as ComplianceRoleTemplate.ComplianceRoleTemplate;
+                    _viewModel.SelectedComplianceRoleTemplate = itemTapped.Item as Client.Models.ComplianceRoleTemplate.ComplianceRoleTemplate;
                     // Under the auto-publish field restriction, a new role clears the selected
                     // staff so a staff member chosen for the old role is not kept.
                     if (!_viewModel.HasAutoPublishShiftFieldRestriction)
@@ -327,9 +327,9 @@ namespace GalbeRio.Views.Manager.ScheduleShifts.Version2
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                // Any result type other than Update is handled as a delete, carrying the same
+                // Any result type other than UpdateShift is handled as a delete, carrying the same
                 // notification choices.
-                if (result.Type == ManagerUpdatePublishedShiftType.Update)
+                if (result.Type == ManagerUpdatePublishedShiftType.UpdateShift)
                 {
                     await _viewModel.CheckShiftChanges(result.HasEmailNotification, result.HasMobileNotification, result.HasSMSNotification);
                 }
