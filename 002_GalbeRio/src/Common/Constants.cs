@@ -974,7 +974,9 @@ namespace GalbeRio.Common
             WelfareCheckEntry,
             IncidentReportOpenFailedReport,
             MobiletimeClockDetached,
-            ForceClockOutPopped
+            ForceClockOutPopped,
+            UpdateScheduleConflicts,
+            UpdateShiftSharingCopyState
         }
         #endregion
 

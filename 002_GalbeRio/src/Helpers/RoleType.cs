@@ -14,7 +14,10 @@ namespace GalbeRio.Helpers
         /// </summary>
         SuperAdmin = 4,
         CompanyStaff,
-        Individual
-
+        Individual,
+        Director,
+        MasterManager,
+        SiteManager,
+        EmployeeManager
     }
 }
