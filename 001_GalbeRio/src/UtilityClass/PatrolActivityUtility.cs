@@ -4,7 +4,6 @@ using Microsoft.AppCenter.Crashes;
 using Plugin.Geolocator.Abstractions;
 using GalbeRio.Client.Models.PatrolSites;
 using GalbeRio.Common;
-using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.Exceptions;
 
 namespace GalbeRio.UtilityClass

@@ -2,8 +2,6 @@ using System.Reactive.Linq;
 using Xamarin.Forms;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
-using GalbeRio.RestService;
-using GalbeRio.ViewModel;
 
 namespace GalbeRio.CustomViews.QRScan
 {

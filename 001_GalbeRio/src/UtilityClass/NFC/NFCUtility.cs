@@ -138,7 +138,7 @@ namespace GalbeRio.UtilityClass.NFC
 
             var convertedRecord = records.Select(r => new NFCNdefRecord
             {
-                TypeFormat = r.TypeFormat,
+                TypeFormat = (NFCNdefTypeFormat)r.TypeFormat,
                 MimeType = r.MimeType ?? string.Empty,
                 ExternalDomain = r.ExternalDomain ?? string.Empty,
                 ExternalType = r.ExternalType ?? string.Empty,
@@ -180,7 +180,7 @@ namespace GalbeRio.UtilityClass.NFC
         global::Plugin.NFC.NFCNdefRecord[] ConvertLocalRecordToLibraryRecords(NFCNdefRecord record)
         {
             var localRecord = new global::Plugin.NFC.NFCNdefRecord();
-            localRecord.TypeFormat = record.TypeFormat;
+            localRecord.TypeFormat = (global::Plugin.NFC.NFCNdefTypeFormat)record.TypeFormat;
             localRecord.MimeType = record.MimeType;
             localRecord.ExternalDomain = record.ExternalDomain;
             localRecord.ExternalType = record.ExternalType;

@@ -1,7 +1,4 @@
 using Xamarin.Forms.Extended;
-using GalbeRio.Client.Models.BaseListRequest;
-using GalbeRio.Common.ObservableCollections;
-using GalbeRio.Client.Repository;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.DependencyService;

@@ -15,9 +15,6 @@ using GalbeRio.UtilityClass.NFC;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
-using GalbeRio.DataModel.Argument;
-using GalbeRio.Data.Request;
-using GalbeRio.DataModel.DataModel.WorkShift;
 using Plugin.Geolocator.Abstractions;
 
 namespace GalbeRio.ViewModels.Nfc
@@ -68,7 +65,7 @@ namespace GalbeRio.ViewModels.Nfc
                     // Longitude is passed before latitude, matching the parameter order this call
                     // takes.
                     var checkpointPosition = GeolocatorManager.ConstructPosition(_validatedPatrolSiteLocationCheckpoint.Longitude.Value, _validatedPatrolSiteLocationCheckpoint.Latitude.Value);
-                    var distance = GeolocatorManager.GetDistance(checkpointPosition, position);
+                    var distance = new GeolocatorManager().GetDistance(checkpointPosition, position);
                     // The threshold is known to be non-null here, so this is a plain comparison.
                     // For example, a distance of 40 against a threshold of 50 is within range, and
                     // 60 is not.

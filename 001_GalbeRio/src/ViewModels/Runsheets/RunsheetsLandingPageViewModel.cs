@@ -6,7 +6,7 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using GalbeRio.Client.BaseHttpClient.APIVersion2;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Common.Constants;
+using static GalbeRio.Common.Constants;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.Runsheet;

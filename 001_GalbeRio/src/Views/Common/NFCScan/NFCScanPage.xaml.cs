@@ -25,8 +25,8 @@ namespace GalbeRio.Views.Common.NFCScan
 
             var dialogService = DependencyService.Get<IDialogService>();
 
-            // Every scan type other than ClockInOut falls through to the patrol flow.
-            if (nfcScanType == NfcScanType.ClockInOut)
+            // Every scan type other than Site falls through to the patrol flow.
+            if (nfcScanType == NfcScanType.Site)
             {
                 var viewModel = new NFCScanViewModel(DependencyService.Get<INFCService>(), dialogService);
                 BindingContext = _viewModel = viewModel;

@@ -67,7 +67,7 @@ namespace GalbeRio.Views.Common.NFCScan
                     // ConstructPosition takes longitude first, the reverse of the
                     // Latitude/Longitude order used elsewhere.
                     var sitePosition = GeolocatorManager.ConstructPosition(_validatedSiteLocation.Longitude, _validatedSiteLocation.Latitude);
-                    var distance = GeolocatorManager.GetDistance(sitePosition, currentGPSLocation);
+                    var distance = new GeolocatorManager().GetDistance(sitePosition, currentGPSLocation);
                     
                     // Inclusive bound: a distance exactly equal to the threshold counts as in
                     // range.

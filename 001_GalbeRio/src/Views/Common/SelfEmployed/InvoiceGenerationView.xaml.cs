@@ -7,7 +7,6 @@ using GalbeRio.Views.Common.SelfEmployed.ViewModel;
 
 namespace GalbeRio.Views.Common.SelfEmployed
 {
-    [XamlFilePath("Views/Common/SelfEmployed/InvoiceGenerationView.xaml")]
     public partial class InvoiceGenerationView : ContentView
     {
         private readonly GalbeRio.Common.DependencyService.IDialogService _dialogService;

@@ -3,12 +3,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GalbeRio.Common;
 using GalbeRio.Common.Models.SelfEmployed;
-using GalbeRio.ViewModels.Common.SelfEmployed;
 using GalbeRio.Views.Common.SelfEmployed.ViewModel;
 
 namespace GalbeRio.Views.Common.SelfEmployed
 {
-    [XamlFilePath("Views/Common/SelfEmployed/SelfEmployedGeneratedInvoiceDetailPage.xaml")]
     public partial class SelfEmployedGeneratedInvoiceDetailPage : ContentPage
     {
         private SelfEmployedGeneratedInvoiceDetailViewModel _viewModel;

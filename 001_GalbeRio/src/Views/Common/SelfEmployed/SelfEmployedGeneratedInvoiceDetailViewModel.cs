@@ -127,7 +127,7 @@ namespace GalbeRio.Views.Common.SelfEmployed
                     await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                                                               "No report data available.",
                                                               Constants.ALERTVIEW_OK,
-                                                              acceptanceresult: false);
+                                                              isCancellable: false);
                     return;
                 }
 

@@ -12,7 +12,6 @@ using Device = Xamarin.Forms.Device;
 
 namespace GalbeRio.Views.Common.SelfEmployed
 {
-    [XamlFilePath("Views/Common/SelfEmployed/SelfEmployedInvoiceDetailPage.xaml")]
     public partial class SelfEmployedInvoiceDetailPage : ContentPage
     {
         private SelfEmployedInvoiceDetailViewModel _viewModel;

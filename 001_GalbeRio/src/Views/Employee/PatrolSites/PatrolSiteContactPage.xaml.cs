@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 // % protected region % [Modify the import list for this file here] off begin
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common.DependencyService;
-using GalbeRio.Common.Localization.Patrol;
 using GalbeRio.CustomViews;
 using GalbeRio.ViewModels.PatrolSites;
 
@@ -13,7 +12,6 @@ using GalbeRio.ViewModels.PatrolSites;
 namespace GalbeRio.Views.Employee.PatrolSites
 {
     // % protected region % [Modify the attributes for this file here] off begin 
-    [XamlFilePath("Views/Employee/PatrolSites/PatrolSiteContactPage.xaml")]
     public partial class PatrolSiteContactPage : BaseContentPage
     {
         // % protected region % [Modify the constructor for this file here] off begin

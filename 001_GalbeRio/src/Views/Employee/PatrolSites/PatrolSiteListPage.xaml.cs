@@ -1,7 +1,6 @@
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.CustomControls.Control;
-using GalbeRio.CustomViews.GenericPage;
 using GalbeRio.ViewModels.PatrolSites;
 using GalbeRio.Views.GenericView.TabbedViewBase;
 using Xamarin.Forms;
@@ -14,7 +13,6 @@ using GalbeRio.Common.DependencyService;
 
 namespace GalbeRio.Views.Employee.PatrolSites
 {
-    [XamlFilePath("Views/Employee/PatrolSites/PatrolSiteListPage.xaml")]
     public partial class PatrolSiteListPage : TabbedBaseContentView
     {
         /// <summary>

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using GalbeRio.ViewModels.PatrolSites;
 using GalbeRio.Views.GenericView.TabbedViewBase;
 using GalbeRio.Client.Interfaces;
-using GalbeRio.Client.Models.System;
 using GalbeRio.Views.Employee.PatrolSites;
 using GalbeRio.Views.Employee.Runsheets;
 using GalbeRio.Common.Models.Runsheet;

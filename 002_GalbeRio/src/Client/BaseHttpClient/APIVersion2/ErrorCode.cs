@@ -35,6 +35,13 @@ namespace GalbeRio.Client.BaseHttpClient.APIVersion2
         InvalidNFCRecordUnableToDeserialize,
         InvalidNFCCheckPointId,
         InvalidNFCTagNoRecordFound,
-        InactiveNFCTag
+        InactiveNFCTag,
+
+        /// <summary>
+        /// The duplicate NFC detail code, 1817 as in the common error codes; a site checkpoint
+        /// update reports it as NFCNewDuplicate and a patrol checkpoint save as DuplicateNfcDetail.
+        /// </summary>
+        NFCNewDuplicate = 1817,
+        DuplicateNfcDetail = 1817
     }
 }

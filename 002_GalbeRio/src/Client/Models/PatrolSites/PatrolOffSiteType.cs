@@ -10,6 +10,11 @@ namespace GalbeRio.Client.Models.PatrolSites
         GpsTimeStampOutdated,
         ErrorAccuracyTooHigh,
         NoLatLongReading,
-        MobileClockOut
+        MobileClockOut,
+        ImOffSite,
+        GpsWeakReceptionOffSite,
+        GpsNoReceptionOffSite,
+        LocationServiceOffline,
+        FinishOnSite
     }
 }

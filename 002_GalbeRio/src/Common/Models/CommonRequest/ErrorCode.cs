@@ -106,6 +106,7 @@ namespace GalbeRio.Common.Models.CommonRequest
         //**********************************************************************************************************
         //                  Digital Report NFC Code - 1817
         //**********************************************************************************************************
-        DuplicateNFCDetail = 1817
+        DuplicateNFCDetail = 1817,
+        MissingPayCalendar
     }
 }

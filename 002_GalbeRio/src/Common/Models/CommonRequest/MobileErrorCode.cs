@@ -25,7 +25,11 @@ namespace GalbeRio.Common.Models.CommonRequest
         //                  Online QR Error Code - 11001 .. 11010
         //**********************************************************************************************************
         QRSiteLocationNull = 11001,
-        QRRecordEmpty = 11003
+        QRRecordEmpty = 11003,
+        NFCTagIsNotValidPatrolTag,
+        ClockInShiftDoesNotExist,
+        ClockInFailed,
+        Incomplete
     }
 
 }

@@ -29,5 +29,7 @@ namespace GalbeRio.Common.Models.Payslip
                 return PeriodStart.ToString(Common.Constants.DEFAULT_DAY_MONTH_YEAR_FORMAT);
             }
         }
+
+        public int PayCalendarId { get; set; }
     }
 }

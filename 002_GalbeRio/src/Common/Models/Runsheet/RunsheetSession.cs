@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace GalbeRio.Common.Models.Runsheet
 {
@@ -10,5 +11,7 @@ namespace GalbeRio.Common.Models.Runsheet
         public int Id { get; set; }
         public int RunsheetTemplateId { get; set; }
         public string Status { get; set; }
+        public string RunsheetTemplateName { get; set; }
+        public List<RunsheetSessionVisit> RunsheetSessionVisits { get; set; } = new List<RunsheetSessionVisit>();
     }
 }

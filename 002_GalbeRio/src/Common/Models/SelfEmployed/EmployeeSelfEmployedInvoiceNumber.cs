@@ -8,5 +8,6 @@ namespace GalbeRio.Common.Models.SelfEmployed
     public class EmployeeSelfEmployedInvoiceNumber
     {
         public string InvoiceNumber { get; set; }
+        public int LastInvoiceNumber { get; set; }
     }
 }

@@ -10,5 +10,9 @@ namespace GalbeRio.Common.Models.SelfEmployed
         public int EmployeeId { get; set; }
         public int CompanyId { get; set; }
         public string InvoiceNumber { get; set; }
+        public int GeneratedById { get; set; }
+        public int PayCalendarId { get; set; }
+        public DateTime PeriodStart { get; set; }
+        public DateTime PeriodEnd { get; set; }
     }
 }

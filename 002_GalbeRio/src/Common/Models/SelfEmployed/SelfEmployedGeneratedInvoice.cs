@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace GalbeRio.Common.Models.SelfEmployed
 {
@@ -9,5 +10,8 @@ namespace GalbeRio.Common.Models.SelfEmployed
     {
         public int Id { get; set; }
         public string InvoiceNumber { get; set; }
+        public string CompanyCurrencySign { get; set; }
+        public decimal TotalPayable { get; set; }
+        public List<EmployeeSelfEmployedInvoiceShift> EmployeeSelfEmployedInvoiceShifts { get; set; } = new List<EmployeeSelfEmployedInvoiceShift>();
     }
 }

@@ -8,5 +8,7 @@ namespace GalbeRio.Common.Models.WadgeAdvancement
     public class EmployeeAvailableFund
     {
         public decimal AvailableFund { get; set; }
+        public string BankAccount { get; set; }
+        public decimal TransferFee { get; set; }
     }
 }

@@ -8,7 +8,6 @@ using Akavache;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms.Extended;
 using GalbeRio.Common;
-using GalbeRio.Common.Models.AvailableShifts;
 using GalbeRio.Common.Models.SelfEmployed;
 using GalbeRio.Helpers;
 using GalbeRio.ViewModels;
@@ -18,12 +17,6 @@ using Plugin.Permissions.Abstractions;
 using GalbeRio.Client;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.Common.Models.CommonRequest;
-using GalbeRio.Common.Models.PayCalculations;
-using GalbeRio.Common.Models.ShiftDetails;
-using GalbeRio.Common.Models.ShiftModels;
-using GalbeRio.Services;
-using GalbeRio.Views.Common.ShiftDetails;
-using GalbeRio.Views.Employee.Shifts;
 using GalbeRio.Views.Common.SelfEmployed;
 
 namespace GalbeRio.Views.Common.SelfEmployed.ViewModel

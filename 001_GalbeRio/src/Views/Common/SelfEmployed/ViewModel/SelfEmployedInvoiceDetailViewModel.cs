@@ -171,7 +171,7 @@ namespace GalbeRio.Views.Common.SelfEmployed.ViewModel
                                                       Constants.SelfEmployed.SUCCESS_INVOICE_GENERATION_MESSAGE, 
                                                       Constants.ALERTVIEW_OK,
                                                       Constants.ALERTVIEW_CANCEL,
-                                                      acceptanceresult: false);
+                                                      isCancellable: false);
                 
 
                 if (generatePdfResult)
@@ -225,7 +225,7 @@ namespace GalbeRio.Views.Common.SelfEmployed.ViewModel
                     await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                                                               Constants.SelfEmployed.NO_GENERATED_REPORT_MESSAGE,
                                                               Constants.ALERTVIEW_OK,
-                                                              acceptanceresult: false);
+                                                              isCancellable: false);
                     return;
                 }
 

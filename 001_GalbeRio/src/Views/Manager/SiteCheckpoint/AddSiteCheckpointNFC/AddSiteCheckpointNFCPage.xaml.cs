@@ -4,8 +4,6 @@ using Xamarin.Forms.Xaml;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
 using GalbeRio.CustomControls.Control;
-using GalbeRio.CustomControls.InputControl.Controls;
-using GalbeRio.Services.ConcreteClient;
 using GalbeRio.ViewModels.Checkpoint;
 using GalbeRio.Views.Manager.SiteCheckpoint.NFCSetupScan;
 using GalbeRio.Client.Interfaces;

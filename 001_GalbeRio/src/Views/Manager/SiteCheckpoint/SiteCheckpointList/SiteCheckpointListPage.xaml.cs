@@ -12,7 +12,6 @@ using GalbeRio.CustomViews;
 
 using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.DependencyService;
-using GalbeRio.Client.Models.Site;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Client.Models.PatrolSites;
 
@@ -99,7 +98,7 @@ namespace GalbeRio.Views.Manager.SiteCheckpoint.SiteCheckpointList
         void SiteLocationItemTapped(object sender, ItemTappedEventArgs e)
         {
             (sender as ListView).SelectedItem = null;
-            var siteLocation = e.Item as Common.Models.SiteLocation;
+            var siteLocation = e.Item as SiteLocation;
             var patrolSiteLocationCheckpoint = e.Item as PatrolSiteLocationCheckpoint;
 
             // Only the cast matching the page type is read; for the other page type that cast
@@ -121,7 +120,7 @@ namespace GalbeRio.Views.Manager.SiteCheckpoint.SiteCheckpointList
             {
                 if (siteLocation?.SiteID == 0 && patrolSiteLocationCheckpoint?.Id == 0)
                 {
-                    await _dialogService.ShowFailedDisplayAlertView(MOBILE_ERROR_CODES.NFC_TAG_NOT_SETUP_COMPANY, false);
+                    await _dialogService.ShowFailedDisplayAlertView(NFC_NO_RECORD_AVAILABLE, false);
                     return;
                 }
 

@@ -80,7 +80,7 @@ namespace GalbeRio.Views.Manager.SiteCheckpoint.UpdateCheckpointNFC
             {
                 // A duplicate tag returns after the warning, without the failure dialog or
                 // FailedNFCTagEventHandler, so the user can approve and save again.
-                if (e.GetFirstErrorCode() == ErrorCode.NFCNewDuplicate)
+                if (e.GetFirstErrorCode() == GalbeRio.Client.BaseHttpClient.APIVersion2.ErrorCode.NFCNewDuplicate)
                 {
                     await ProvideDuplicateOverrideWarning();
                     return;
