@@ -16,8 +16,6 @@ using GalbeRio.Common.Models;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.Helpers;
 using GalbeRio.Views.Common.Login.View;
-using GalbeRio.Views.EmployeePages.MessagingModule.Controls;
-using GalbeRio.Views.ManagerPages.ShiftModule.Controls;
 
 namespace GalbeRio
 {

@@ -12,6 +12,8 @@ using GalbeRio.Helpers;
 using GalbeRio.Interfaces;
 using GalbeRio.Views.Common.Menu;
 
+[assembly: Xamarin.Forms.Dependency(typeof(GalbeRio.BackgroundTasks))]
+
 namespace GalbeRio
 {
     public class BackgroundTasks : IBackgroundTasks

@@ -5,7 +5,7 @@ namespace GalbeRio.CustomControls
     /// <summary>
     /// List row showing DisplayText with a detail arrow at the right.
     /// </summary>
-    public class ListViewItemDetailViewCell : ViewCell
+    public class ListViewItemDetailViewCell : Xamarin.Forms.ViewCell
     {
 
         /// <summary>

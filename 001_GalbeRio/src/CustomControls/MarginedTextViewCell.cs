@@ -6,7 +6,7 @@ namespace GalbeRio.CustomControls
     /// Text row with no arrow; the 35-unit left padding indents it past the 10 used in
     /// ListViewItemDetailViewCell.
     /// </summary>
-    public class MarginedTextViewCell : ViewCell
+    public class MarginedTextViewCell : Xamarin.Forms.ViewCell
     {
         public static readonly BindableProperty TextProperty =
             BindableProperty.Create(

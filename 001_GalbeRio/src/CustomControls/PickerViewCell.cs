@@ -6,7 +6,7 @@ namespace GalbeRio.CustomControls
     /// <summary>
     /// Row with a fixed-width label and one swappable input view to its right.
     /// </summary>
-    public class PickerViewCell: ViewCell
+    public class PickerViewCell: Xamarin.Forms.ViewCell
     {
         Label _label { get; set; }
         View _picker { get; set; }

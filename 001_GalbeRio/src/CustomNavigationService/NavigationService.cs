@@ -2,6 +2,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(GalbeRio.CustomNavigationService.NavigationService))]
+
 namespace GalbeRio.CustomNavigationService
 {
     /// <summary>

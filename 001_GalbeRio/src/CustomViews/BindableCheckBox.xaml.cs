@@ -2,7 +2,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using GalbeRio.Common;
-using GalbeRio.ViewModel;
 
 namespace GalbeRio.CustomViews
 {
@@ -13,7 +12,7 @@ namespace GalbeRio.CustomViews
 		public static BindableProperty TextColorProperty = BindableProperty.Create("TextColor", typeof(Color), typeof(BindableProperty), Color.Black, BindingMode.TwoWay);
 		public static BindableProperty CheckBoxColorProperty = BindableProperty.Create("CheckBoxColor", typeof(Color), typeof(BindableProperty), Color.Black, BindingMode.TwoWay);
 		public static BindableProperty CheckedEventProperty = BindableProperty.Create("CheckedEvent", typeof(EventHandler<bool>), typeof(BindableProperty), null, BindingMode.TwoWay);
-		public static BindableProperty IsWhiteCheckBoxProperty = BindableProperty.Create("IsWhiteCheckBox", typeof(bool), typeof(BindableCheckBoxView), false, BindingMode.TwoWay, null, IsWhiteCheckBoxValueChanged);
+		public static BindableProperty IsWhiteCheckBoxProperty = BindableProperty.Create("IsWhiteCheckBox", typeof(bool), typeof(BindableCheckBox), false, BindingMode.TwoWay, null, IsWhiteCheckBoxValueChanged);
 
 		/// <summary>
 		/// Bindings and XAML set IsWhiteCheckBox through SetValue, which skips the property setter.

@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using GalbeRio.CustomControls;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.CustomViews;
-using GalbeRio.Resources;
-using GalbeRio.ViewModel;
 
 namespace GalbeRio.CustomViews
 {

@@ -5,12 +5,6 @@ using GalbeRio.UtilityClass;
 
 namespace GalbeRio.CustomViews
 {
-	public enum LoadingContentTheme
-	{
-		Light,
-		Dark
-	}
-
 	public partial class LoadingContentView : ContentView
 	{
 		public string Text { get; set; }

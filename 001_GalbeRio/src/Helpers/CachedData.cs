@@ -89,7 +89,7 @@ namespace GalbeRio.Helpers
         /// These are held in memory only. They are never written to the blob cache and are not
         /// cleared by Reset.
         /// </summary>
-        public Position MobilePositionGPS { get; set; }
+        public Plugin.Geolocator.Abstractions.Position MobilePositionGPS { get; set; }
         public List<QBSelectedUser> ChatUsers { get; set; }
 
 

@@ -1,4 +1,3 @@
-using GalbeRio.CustomControls.Constants;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 namespace GalbeRio.Helpers
@@ -11,6 +10,8 @@ namespace GalbeRio.Helpers
         Managed = 0,
         Assigned = 1,
         All = 2,
+        AllAssigned = 3,
+        UnAssigned = 4,
     }
 
     /// <summary>

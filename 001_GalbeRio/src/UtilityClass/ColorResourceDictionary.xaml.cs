@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GalbeRio.UtilityClass
 {
-	[XamlFilePath("UtilityClass/ColorResourceDictionary.xaml")]
 	public partial class ColorResourceDictionary : ResourceDictionary
 	{
 		#region Key Constant Variables

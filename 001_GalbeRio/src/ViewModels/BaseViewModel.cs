@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using GalbeRio.Common;
 
 namespace GalbeRio.ViewModels
 {
@@ -21,6 +22,11 @@ namespace GalbeRio.ViewModels
                 OnPropertyChanged();
             }
         }
+
+        /// <summary>
+        /// Text shown while IsBusy is set; view models override it to name the request that runs.
+        /// </summary>
+        public virtual string LoadingMessage => Constants.LOADING_GENERIC_MESSAGE;
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {

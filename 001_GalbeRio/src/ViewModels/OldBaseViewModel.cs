@@ -22,6 +22,19 @@ namespace GalbeRio.ViewModels
             set { SetProperty(ref _isBusy, value, IsBusyPropertyName); }
         }
 
+        string _title = string.Empty;
+
+        public const string TitlePropertyName = "Title";
+
+        /// <summary>
+        /// The title the view model gives its page.
+        /// </summary>
+        public string Title
+        {
+            get { return _title; }
+            set { SetProperty(ref _title, value, TitlePropertyName); }
+        }
+
         protected void SetProperty<T>(ref T backingStore, T value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(backingStore, value))

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using GalbeRio.CustomControls.ViewCell;
+using GalbeRio.CustomControls.Control;
 using GalbeRio.CustomViews;
 using GalbeRio.Helpers;
 

@@ -205,6 +205,7 @@ namespace GalbeRio.Common
         public static readonly string ALERTVIEW_LOGIN_DOMAIN_REQUIRED_ERROR_MESSAGE = "Domain is required.";
         public static readonly string ALERTVIEW_LOGIN_INVALID_DOMAIN_ERROR_MESSAGE = "Invalid domain.";
         public static readonly string ALERTVIEW_LOGIN_SSO_LOGIN_ONLY_MESSAGE = "Your company only allows SSO Login.";
+        public static readonly string ALERTVIEW_LOGIN_REQUIRED_FIELDS_MESSAGE = "Username and Password are required.";
 
         // Default timeclock messages
         public static readonly string ALERTVIEW_SUCCESS_CLOCKIN_MESSAGE = "Successfully Clocked In!";
@@ -959,7 +960,7 @@ namespace GalbeRio.Common
 
         #region messagingCenterKey
         /// <summary>
-        /// Members take implicit values 0 to 8 in declaration order. Inserting or reordering
+        /// Members take implicit values 0 to 10 in declaration order. Inserting or reordering
         /// members changes the numeric value of every later one.
         /// </summary>
         public enum MessagingCenterKey
@@ -972,7 +973,9 @@ namespace GalbeRio.Common
             IncidentReportProgress,
             IncidentReportFailedUI,
             WelfareCheckEntry,
-            IncidentReportOpenFailedReport
+            IncidentReportOpenFailedReport,
+            DashboardLoad,
+            COMPLIANCE_FORM
         }
         #endregion
 

@@ -144,6 +144,10 @@ namespace Xamarin.Essentials
         {
         }
 
+        public class LocationWhenInUse : BasePermission
+        {
+        }
+
         /// <summary>What the phone answers for every permission.</summary>
         public static PermissionStatus Status { get; set; } = PermissionStatus.Granted;
 
@@ -201,6 +205,49 @@ namespace Xamarin.Essentials
         {
             Requests.Add(request);
             return Task.CompletedTask;
+        }
+    }
+
+    public class WebAuthenticatorOptions
+    {
+        public Uri Url { get; set; }
+        public Uri CallbackUrl { get; set; }
+        public bool PrefersEphemeralWebBrowserSession { get; set; }
+    }
+
+    public class WebAuthenticatorResult
+    {
+        public WebAuthenticatorResult(IDictionary<string, string> properties)
+        {
+            foreach (var property in properties)
+            {
+                Properties[property.Key] = property.Value;
+            }
+        }
+
+        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
+
+        public string AccessToken => Properties.TryGetValue("access_token", out var value) ? value : null;
+    }
+
+    /// <summary>
+    /// The browser sign-in: every request is kept, and the answer is the callback's properties the
+    /// phone stand-in sets; null means the user closed the browser, which cancels the sign-in.
+    /// </summary>
+    public static class WebAuthenticator
+    {
+        public static List<WebAuthenticatorOptions> Requests { get; } = new List<WebAuthenticatorOptions>();
+
+        public static IDictionary<string, string> CallbackProperties { get; set; }
+
+        public static Task<WebAuthenticatorResult> AuthenticateAsync(WebAuthenticatorOptions options)
+        {
+            Requests.Add(options);
+            if (CallbackProperties == null)
+            {
+                return Task.FromException<WebAuthenticatorResult>(new TaskCanceledException());
+            }
+            return Task.FromResult(new WebAuthenticatorResult(CallbackProperties));
         }
     }
 

@@ -5,7 +5,7 @@ namespace GalbeRio.CustomControls.Control
     /// <summary>
     /// The view cell the app's lists use, so the platform can draw them with its own renderer.
     /// </summary>
-    public class CustomViewCell : ViewCell
+    public class CustomViewCell : Xamarin.Forms.ViewCell
     {
     }
 }

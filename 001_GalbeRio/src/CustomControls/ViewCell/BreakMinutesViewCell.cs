@@ -151,12 +151,4 @@ namespace GalbeRio.CustomControls.ViewCell
             View = layout;
         }
     }
-
-    public class CustomLabel : Label
-    {
-        public CustomLabel()
-        {
-
-        }
-    }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GalbeRio.Common.Helpers;
+using Utils = GalbeRio.Common.Helpers.Utils;
 using GalbeRio.Helpers;
 
 namespace GalbeRio.Common.Models

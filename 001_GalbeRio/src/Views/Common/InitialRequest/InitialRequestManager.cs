@@ -65,7 +65,7 @@ namespace GalbeRio.Views.Common.InitialRequest
                     {
                         _initialEmployeeRequests.Add(new InitialEmployeeRequest()
                         {
-                            InitialPageRequestEnum = InitialPageRequestEnum.Compliance,
+                            InitialPageRequestEnum = InitialPageRequestEnum.ComplianceRenewal,
                             IsDone = false,
                             RequirementCount = employeeRequests.RequiredComplianceCount,
                             ContentPage = new ComplianceRenewalListPage(UserDefaultsManager.CurrentUserEmployeeId, true, true, true)
@@ -138,7 +138,7 @@ namespace GalbeRio.Views.Common.InitialRequest
             }
             switch (pageToOpen.InitialPageRequestEnum)
             {
-                case InitialPageRequestEnum.Compliance:
+                case InitialPageRequestEnum.ComplianceRenewal:
                     // The step is marked done before its dialog is shown. A later CheckPage call,
                     // from a close handler or a declined dialog, then moves on to the next entry
                     // instead of offering this one again.

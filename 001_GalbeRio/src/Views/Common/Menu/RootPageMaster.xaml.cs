@@ -21,7 +21,8 @@ using System.Linq;
 using GalbeRio.Common.Models.Question;
 using GalbeRio.Client.Services;
 using GalbeRio.Common.Models.WelfareCheck;
-using GalbeRio.Common.Constants;
+using GalbeRio.Common;
+using static GalbeRio.Common.Constants;
 using GalbeRio.CustomViews.QRScan;
 using GalbeRio.Views.Common.Login.View;
 using GalbeRio.Views.GenericView.TabbedViewBase;
@@ -78,13 +79,13 @@ namespace GalbeRio.Views.Common.Menu
         }
 
         /// <summary>
-        /// Only the force-logout subscription is removed here, so a FORCE_LOGOUT message sent while
-        /// this page is hidden is not handled by it. The welfare-check and compliance-form
-        /// subscriptions are left in place.
+        /// Only the force-logout subscription is removed here, so a DeviceSessionExpired message
+        /// sent while this page is hidden is not handled by it. The welfare-check and
+        /// compliance-form subscriptions are left in place.
         /// </summary>
         void RootPageMaster_Disappearing(object sender, EventArgs e)
         {
-            MessagingCenter.Unsubscribe<object>(this, MessagingCenterKey.FORCE_LOGOUT.ToString());
+            MessagingCenter.Unsubscribe<object>(this, MessagingCenterKey.DeviceSessionExpired.ToString());
         }
 
         /// <summary>
@@ -103,7 +104,7 @@ namespace GalbeRio.Views.Common.Menu
                 _isInitialLoad = false;
             }
 
-            MessagingCenter.Subscribe<object, bool>(this, MessagingCenterKey.WELFARE_CHECK.ToString(), (obj, isFromAppStart) =>
+            MessagingCenter.Subscribe<object, bool>(this, MessagingCenterKey.DashboardLoad.ToString(), (obj, isFromAppStart) =>
             {
                 _welfareCheck.GetDetails(isFromAppStart);
             });
@@ -123,7 +124,7 @@ namespace GalbeRio.Views.Common.Menu
                 });
             });
 
-            MessagingCenter.Subscribe<object>(this, MessagingCenterKey.FORCE_LOGOUT.ToString(), ProcessForceLogout);
+            MessagingCenter.Subscribe<object>(this, MessagingCenterKey.DeviceSessionExpired.ToString(), ProcessForceLogout);
         }
 
         public static RootPageMaster Instance
@@ -371,8 +372,8 @@ namespace GalbeRio.Views.Common.Menu
         }
 
         /// <summary>
-        /// Several FORCE_LOGOUT messages can arrive together. The flag lets only the first one show
-        /// the alert and replace the main page.
+        /// Several DeviceSessionExpired messages can arrive together. The flag lets only the first
+        /// one show the alert and replace the main page.
         /// </summary>
         private void ProcessForceLogout(object sender)
         {

@@ -100,32 +100,32 @@ namespace GalbeRio.Views.Common.ForgotPassword.ViewModel
                 // A status not listed below leaves the user with no alert at all.
                 switch (model.Status)
                 {
-                    case ForgotPasswordStatus.DoesNotExist:
+                    case ForgotPasswordStatus.EmailDoesNotExist:
                         await _dialogService.ShowDisplayAlertView(
                             Constants.ALERTVIEW_FAILED_TITLE,
                             Constants.ALERTVIEW_EMAIL_NOT_EXIST,
                             Constants.ALERTVIEW_OK, false);
                         break;
-                    case ForgotPasswordStatus.UpdateSuccessful:
+                    case ForgotPasswordStatus.EmailResetPassword:
                         await _dialogService.ShowDisplayAlertView(
                             Constants.ALERTVIEW_EMAIL_RESET_TITLE,
                             Constants.ALERTVIEW_EMAIL_RESET_MESSAGE,
                             Constants.ALERTVIEW_OK, false);
-                        // Listeners are notified only for UpdateSuccessful and UpdateFailed, with
-                        // a null sender; UpdateFailed shows no alert of its own, so the listener
-                        // must report it.
+                        // Listeners are notified only for EmailResetPassword and
+                        // EmailConfirmation, with a null sender; EmailConfirmation shows no alert
+                        // of its own, so the listener must report it.
                         EmailUpdateResponseEventHandler?.Invoke(null, model.Status);
                         break;
-                    case ForgotPasswordStatus.UpdateFailed:
+                    case ForgotPasswordStatus.EmailConfirmation:
                         EmailUpdateResponseEventHandler?.Invoke(null, model.Status);
                         break;
-                    case ForgotPasswordStatus.RequiredFieldIsMissing:
+                    case ForgotPasswordStatus.NoEmailProvided:
                         await _dialogService.ShowDisplayAlertView(
                             Constants.ALERTVIEW_FAILED_TITLE,
                             Constants.ALERTVIEW_NO_EMAIL,
                             Constants.ALERTVIEW_OK, false);
                         break;
-                    case ForgotPasswordStatus.StandardLoginNotAllowed:
+                    case ForgotPasswordStatus.StandardLoginAccessNotAllowed:
                         await _dialogService.ShowDisplayAlertView(
                             Constants.ALERTVIEW_FAILED_TITLE,
                             Constants.ALERTVIEW_EMAIL_RESET_STANDARD_LOGIN_NOT_ALLOWED_MESSAGE,
@@ -133,7 +133,7 @@ namespace GalbeRio.Views.Common.ForgotPassword.ViewModel
                         break;
                 }
             }
-            catch (BaseHttpClient.APIVersion1.ApiValidationException validationException)
+            catch (Client.BaseHttpClient.APIVersion1.ApiValidationException validationException)
             {
                 await _dialogService.ShowDisplayAlertView(
                     Constants.ALERTVIEW_FAILED_TITLE,
@@ -158,7 +158,7 @@ namespace GalbeRio.Views.Common.ForgotPassword.ViewModel
                 return new PasswordUpdate()
                 {
                     Email = EmailAddress,
-                    Status = ForgotPasswordStatus.RequiredFieldIsMissing    
+                    Status = ForgotPasswordStatus.NoEmailProvided    
                 };
             }
             PasswordUpdate response = null;

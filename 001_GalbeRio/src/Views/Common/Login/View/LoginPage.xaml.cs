@@ -8,7 +8,6 @@ using GalbeRio.CustomViews;
 using GalbeRio.Views.Common.ForgotPassword.View;
 using GalbeRio.Helpers;
 using GalbeRio.Views.Common.Login.ViewModel;
-using GalbeRio.Views.Common.LoginDomain;
 using System;
 namespace GalbeRio.Views.Common.Login.View
 {

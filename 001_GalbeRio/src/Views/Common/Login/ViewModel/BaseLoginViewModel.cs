@@ -15,14 +15,14 @@ using GalbeRio.Views.Common.FreshChat;
 using GalbeRio.Views.Common.Login.View;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Analytics;
-using GalbeRio.Views.Common.CompanySelector.Page;
-using GalbeRio.Views.Common.MyAccounts.Page;
-using GalbeRio.Views.Common.Home.Page;
-using GalbeRio.Helpers.Managers;
 using Microsoft.AppCenter;
-using GalbeRio.ExpensesAndMileage.Helpers;
 using GalbeRio.CustomControls.Control;
 using Microsoft.AppCenter.Crashes;
+using System.Linq;
+using GalbeRio.Client.Helpers;
+using GalbeRio.Views.Common.ForceUpdate;
+using GalbeRio.Views.Common.Menu;
+using GalbeRio.Views.Common.OnboardProcess;
 
 namespace GalbeRio.Views.Common.Login.ViewModel
 {
@@ -140,6 +140,144 @@ namespace GalbeRio.Views.Common.Login.ViewModel
             catch (Exception ex)
             {
                 return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Requests the login. isNewUser false keeps the cached incident reports, for a sign-in
+        /// that carries on the stored session.
+        /// </summary>
+        public async Task RequestLoginWithExistingAccessToken(bool isNewUser = true)
+        {
+            try
+            {
+                //Token will be set on the user defaults manager too
+                AdvanceAuthenticationUtility.SetUserDefaultsToken(_authentication);
+                // LoginRequestType is updated before each step, so after a failure it shows the
+                // step that was reached.
+                LoginRequestType = LoginRequestType.GetVersionUpdate;
+                // This runs after the token is stored. If an update is available, ForceUpdatePage
+                // replaces the app and login stops.
+                if (await HasVersionUpdate())
+                {
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Application.Current.MainPage = new ForceUpdatePage();
+                    });
+                    return;
+                }
+
+                // Call api get user info and save info to UserDefault
+                LoginRequestType = LoginRequestType.GetUserInformation;
+                // A null or non-numeric PersonId throws here and is reported through the general
+                // catch.
+                int personId = int.Parse(_authentication.PersonId);
+                EmployeeModel model = await _employeeService.GetEmployeeAccountInfo(personId);
+                // A PersonID of 0 is treated the same as a missing account.
+                if (model == null || model.PersonID == 0)
+                {
+                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
+                    return;
+                }
+
+                // This runs before the company-config request, which reads the current employee
+                // and company ids from UserDefaultsManager.
+                SetUserDefaults(_authentication, model, isNewUser);
+
+                //Save Account User list for Switch Company
+                LoginRequestType = LoginRequestType.GetUserAccounts;
+                var userAccountList = await _authenticationService.GetUserAccounts(personId);
+                if (userAccountList == null)
+                {
+                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
+                    return;
+                }
+                if (await CachedData.Instance.SetEmployeeUserAccounts(userAccountList) == false)
+                {
+                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
+                    return;
+                }
+                //Save PersonId list able to access (company list)
+                var userPersonIdList = CachedData.Instance.EmployeeUserAccounts.Select(e => e.PersonId).ToList();
+                // Stored as a comma-joined string, for example ids 12 and 40 become "12,40".
+                UserDefaultsManager.UserPersonIds = string.Join(",", userPersonIdList);
+
+                //Get Company Config for Employee (New)
+                LoginRequestType = LoginRequestType.GetCompanyConfig;
+                var companyConfigModel = await _backgroundTasks.GetCompanyConfig(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId);
+                if (companyConfigModel == null)
+                {
+                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_COMPANY_CONFIGURATIONS_ERROR_MESSAGE);
+                    return;
+                }
+
+                //Get Employee Config for Employee (New)
+                LoginRequestType = LoginRequestType.GetEmployeeConfig;
+                // The result is not checked, so only an exception stops login at this step.
+                await _backgroundTasks.GetEmployeeConfig();
+
+                // Create Device Session
+                LoginRequestType = LoginRequestType.GetDeviceSession;
+                var deviceSessionManager = new DeviceSessionManager(DependencyService.Get<Client.Interfaces.IDeviceSessionService>());
+                await deviceSessionManager.CreateOrUpdateAndSaveDeviceSession();
+
+                //Get Active Employees
+                LoginRequestType = LoginRequestType.GetActiveEmployees;
+                await _backgroundTasks.RetrieveActiveEmployees();
+
+                //Tasks that are not required for the login to succeed
+                Task.Run(() =>
+                {
+                    _backgroundTasks.GetTimesheetEntryTypes();
+                    _backgroundTasks.GetLeaveTypes();
+                    _backgroundTasks.SaveUserNotificationRegistration();
+                });
+
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    // The permission page appears only once. The flag is cleared after it has been
+                    // set as the main page.
+                    if (UserDefaultsManager.IsFirstInstall)
+                    {
+                        Application.Current.MainPage = new PermissionPrimingPage();
+                        UserDefaultsManager.IsFirstInstall = false;
+                    }
+                    else
+                    {
+                        Application.Current.MainPage = new RootPage();
+                    }
+                });
+            }
+            catch (Client.BaseHttpClient.APIVersion1.ApiValidationException ex)
+            {
+                string message;
+
+                // Only AccountNotFound is shown to the user as incorrect credentials; every other
+                // validation code gets the generic message.
+                if (ex.ErrorCode == GalbeRio.Common.Models.CommonRequest.ErrorCode.AccountNotFound)
+                {
+                    message = Constants.ALERTVIEW_LOGIN_INCORRECT_CREDENTIALS_MESSAGE;
+                }
+                else
+                {
+                    message = Constants.ALERTVIEW_FAILED_MESSAGE;
+                }
+
+                await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, message, Constants.ALERTVIEW_OK);
+            }
+            catch (GalbeRio.Common.Models.CommonRequest.NoInternetException)
+            {
+                await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_NO_INTERNET_CONNECTION_MESSAGE, Constants.ALERTVIEW_OK);
+            }
+            catch (Exception ex)
+            {
+                // Only unexpected exceptions are reported to App Center. Validation and
+                // no-internet errors are shown to the user only.
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, new System.Collections.Generic.Dictionary<string, string> {
+                    { Constants.ANALYTICS_METHOD_KEY, $"{GetType().Name}.RequestLogin" }
+                });
+
+                await _dialogService.ShowFailedDisplayAlertView();
             }
         }
 

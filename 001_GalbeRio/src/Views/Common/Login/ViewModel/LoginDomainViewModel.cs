@@ -183,12 +183,12 @@ namespace GalbeRio.Views.Common.Login.ViewModel
         /// </summary>
         public async Task<string> GetSingleSignOnUrl()
         {
-            // Zen is tried first and Story second. An exception during the Zen attempt skips Story
+            // Au is tried first and Uk second. An exception during the Au attempt skips Uk
             // entirely and returns an empty string.
             try
             {
-                //Set to Zen
-                UserDefaultsManager.Server = ServerEnum.Zen;
+                //Set to Au
+                UserDefaultsManager.Server = ServerEnum.Au;
                 AppSettingsManager.Instance.SetServer(UserDefaultsManager.Server);
                 string result = await _authenticationService.GetSingleSignOnUrl(Domain);
                 if (!string.IsNullOrEmpty(result))
@@ -199,11 +199,11 @@ namespace GalbeRio.Views.Common.Login.ViewModel
                     }
                 }
 
-                //Try Story
-                //Set to Story
-                UserDefaultsManager.Server = ServerEnum.Story;
-                // This is reached when Zen gave an empty or malformed URL, and the same domain is
-                // then tried against Story.
+                //Try Uk
+                //Set to Uk
+                UserDefaultsManager.Server = ServerEnum.Uk;
+                // This is reached when Au gave an empty or malformed URL, and the same domain is
+                // then tried against Uk.
                 AppSettingsManager.Instance.SetServer(UserDefaultsManager.Server);
                 result = await _authenticationService.GetSingleSignOnUrl(Domain);
                 if (!string.IsNullOrEmpty(result))
@@ -213,7 +213,7 @@ namespace GalbeRio.Views.Common.Login.ViewModel
                         return result;
                     }
                 }
-                // Neither server produced a usable URL and the stored server is left as Story. The
+                // Neither server produced a usable URL and the stored server is left as Uk. The
                 // caller treats an empty result as an invalid domain.
                 return string.Empty;
             }
@@ -221,143 +221,6 @@ namespace GalbeRio.Views.Common.Login.ViewModel
             {
                 Debug.WriteLine($"GetSingleSignOnUrl : {ex.Message}");
                 return string.Empty;
-            }
-        }
-
-        /// <summary>
-        /// Requests the login.
-        /// </summary>
-        public async Task RequestLoginWithExistingAccessToken()
-        {
-            try
-            {
-                //Token will be set on the user defaults manager too
-                AdvanceAuthenticationUtility.SetUserDefaultsToken(_authentication);
-                // LoginRequestType is updated before each step, so after a failure it shows the
-                // step that was reached.
-                LoginRequestType = LoginRequestType.GetVersionUpdate;
-                // This runs after the token is stored. If an update is available, ForceUpdatePage
-                // replaces the app and login stops.
-                if (await HasVersionUpdate())
-                {
-                    Device.BeginInvokeOnMainThread(() =>
-                    {
-                        Application.Current.MainPage = new ForceUpdatePage();
-                    });
-                    return;
-                }
-
-                // Call api get user info and save info to UserDefault
-                LoginRequestType = LoginRequestType.GetUserInformation;
-                // A null or non-numeric PersonId throws here and is reported through the general
-                // catch.
-                int personId = int.Parse(_authentication.PersonId);
-                EmployeeModel model = await _employeeService.GetEmployeeAccountInfo(personId);
-                // A PersonID of 0 is treated the same as a missing account.
-                if (model == null || model.PersonID == 0)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
-                    return;
-                }
-
-                // This runs before the company-config request, which reads the current employee
-                // and company ids from UserDefaultsManager.
-                SetUserDefaults(_authentication, model,true);
-
-                //Save Account User list for Switch Company
-                LoginRequestType = LoginRequestType.GetUserAccounts;
-                var userAccountList = await _authenticationService.GetUserAccounts(personId);
-                if (userAccountList == null)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
-                    return;
-                }
-                if (await CachedData.Instance.SetEmployeeUserAccounts(userAccountList) == false)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_ACCOUNT_DETAILS_ERROR_MESSAGE);
-                    return;
-                }
-                //Save PersonId list able to access (company list)
-                var userPersonIdList = CachedData.Instance.EmployeeUserAccounts.Select(e => e.PersonId).ToList();
-                // Stored as a comma-joined string, for example ids 12 and 40 become "12,40".
-                UserDefaultsManager.UserPersonIds = string.Join(",", userPersonIdList);
-
-                //Get Company Config for Employee (New)
-                LoginRequestType = LoginRequestType.GetCompanyConfig;
-                var companyConfigModel = await _backgroundTasks.GetCompanyConfig(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId);
-                if (companyConfigModel == null)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_LOGIN_COMPANY_CONFIGURATIONS_ERROR_MESSAGE);
-                    return;
-                }
-
-                //Get Employee Config for Employee (New)
-                LoginRequestType = LoginRequestType.GetEmployeeConfig;
-                // The result is not checked, so only an exception stops login at this step.
-                await _backgroundTasks.GetEmployeeConfig();
-
-                // Create Device Session
-                LoginRequestType = LoginRequestType.GetDeviceSession;
-                var deviceSessionManager = new DeviceSessionManager(DependencyService.Get<Client.Interfaces.IDeviceSessionService>());
-                await deviceSessionManager.CreateOrUpdateAndSaveDeviceSession();
-
-                //Get Active Employees
-                LoginRequestType = LoginRequestType.GetActiveEmployees;
-                await _backgroundTasks.RetrieveActiveEmployees();
-
-                //Tasks that are not required for the login to succeed
-                Task.Run(() =>
-                {
-                    _backgroundTasks.GetTimesheetEntryTypes();
-                    _backgroundTasks.GetLeaveTypes();
-                    _backgroundTasks.SaveUserNotificationRegistration();
-                });
-
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    // The permission page appears only once. The flag is cleared after it has been
-                    // set as the main page.
-                    if (UserDefaultsManager.IsFirstInstall)
-                    {
-                        Application.Current.MainPage = new PermissionPrimingPage();
-                        UserDefaultsManager.IsFirstInstall = false;
-                    }
-                    else
-                    {
-                        Application.Current.MainPage = new RootPage();
-                    }
-                });
-            }
-            catch (Client.BaseHttpClient.APIVersion1.ApiValidationException ex)
-            {
-                string message;
-
-                // Only NotFound is shown to the user as incorrect credentials; every other
-                // validation code gets the generic message.
-                if (ex.ErrorCode == Client.BaseHttpClient.APIVersion1.ApiValidationErrorCodes.NotFound)
-                {
-                    message = Constants.ALERTVIEW_LOGIN_INCORRECT_CREDENTIALS_MESSAGE;
-                }
-                else
-                {
-                    message = Constants.ALERTVIEW_FAILED_MESSAGE;
-                }
-
-                await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, message, Constants.ALERTVIEW_OK);
-            }
-            catch (GalbeRio.Common.Models.CommonRequest.NoInternetException)
-            {
-                await _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_NO_INTERNET_CONNECTION_MESSAGE, Constants.ALERTVIEW_OK);
-            }
-            catch (Exception ex)
-            {
-                // Only unexpected exceptions are reported to App Center. Validation and
-                // no-internet errors are shown to the user only.
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, new System.Collections.Generic.Dictionary<string, string> {
-                    { Constants.ANALYTICS_METHOD_KEY, "LoginDomainViewModel.RequestLogin" }
-                });
-
-                await _dialogService.ShowFailedDisplayAlertView();
             }
         }
 

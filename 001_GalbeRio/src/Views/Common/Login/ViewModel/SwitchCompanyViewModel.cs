@@ -5,6 +5,7 @@ using GalbeRio.Client;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.DependencyService;
+using GalbeRio.Common.Models;
 using GalbeRio.Common.Interfaces;
 using GalbeRio.CustomControls.Control;
 using GalbeRio.CustomNavigationService;

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace GalbeRio.CustomControls.Control
+{
+    /// <summary>
+    /// Label whose background the platform renderer draws with rounded corners.
+    /// </summary>
+    public class LabelWithRadius : Label
+    {
+    }
+}

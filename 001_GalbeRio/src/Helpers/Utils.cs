@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using Xamarin.Forms;
+
+namespace GalbeRio.Helpers
+{
+    /// <summary>
+    /// The app's display helpers, on top of the shared time formatting in
+    /// GalbeRio.Common.Helpers.Utils.
+    /// </summary>
+    public class Utils : Common.Helpers.Utils
+    {
+        /// <summary>
+        /// The platform's small label size; callers add or take points from it for titles and
+        /// notes.
+        /// </summary>
+        public static double GetFontSize()
+        {
+            return Device.GetNamedSize(NamedSize.Small, typeof(Label));
+        }
+
+        /// <summary>
+        /// Seconds since 1 January 1970 UTC, as local time.
+        /// </summary>
+        public static DateTime FromUnixTime(long unixTime)
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(unixTime).LocalDateTime;
+        }
+
+        /// <summary>
+        /// Every date from start to end, both included, at midnight.
+        /// </summary>
+        public static IEnumerable<DateTime> AllDatesBetween(DateTime start, DateTime end)
+        {
+            for (var date = start.Date; date <= end.Date; date = date.AddDays(1))
+            {
+                yield return date;
+            }
+        }
+    }
+}
