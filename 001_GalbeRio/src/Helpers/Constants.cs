@@ -12,6 +12,8 @@ namespace GalbeRio.Helpers
         All = 2,
         AllAssigned = 3,
         UnAssigned = 4,
+        FavoriteCustomers = 5,
+        None = 6,
     }
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Xamarin.Forms;
 
 namespace GalbeRio.Helpers
@@ -25,17 +24,6 @@ namespace GalbeRio.Helpers
         public static DateTime FromUnixTime(long unixTime)
         {
             return DateTimeOffset.FromUnixTimeSeconds(unixTime).LocalDateTime;
-        }
-
-        /// <summary>
-        /// Every date from start to end, both included, at midnight.
-        /// </summary>
-        public static IEnumerable<DateTime> AllDatesBetween(DateTime start, DateTime end)
-        {
-            for (var date = start.Date; date <= end.Date; date = date.AddDays(1))
-            {
-                yield return date;
-            }
         }
     }
 }

@@ -94,7 +94,7 @@ namespace GalbeRio.CustomControls.ViewCell
 
             var timeLabel = new Label
             {
-                Text = message == null ? DateTime.Now.ToString("hh:mm tt") : message.DateSent.FromUnixTime().ToString("hh:mm tt"),
+                Text = message == null ? DateTime.Now.ToString("hh:mm tt") : Utils.FromUnixTime(message.DateSent).ToString("hh:mm tt"),
                 TextColor = Xamarin.Forms.Color.Gray,
                 FontSize = 8,
                 HorizontalTextAlignment = TextAlignment.End,

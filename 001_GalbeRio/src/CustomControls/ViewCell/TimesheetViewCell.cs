@@ -43,7 +43,7 @@ namespace GalbeRio.CustomControls.ViewCell
             };
 
             // Employee is null-checked, so a missing employee leaves the name after the bar empty.
-            var displayText = string.Format("{0} - {1} | {2}", model.StartTime.GetTimeDisplayText(), model.EndTime.GetTimeDisplayText(), model.Employee?.FullNameKnownAsWithSubcon);
+            var displayText = string.Format("{0} - {1} | {2}", Utils.GetTimeDisplayText(model.StartTime), Utils.GetTimeDisplayText(model.EndTime), model.Employee?.FullNameKnownAsWithSubcon);
 
             var label = new Label
             {

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using GalbeRio.Helpers;
+using GalbeRio.Common.Helpers;
 
 namespace GalbeRio.ValueConverter.Timesheet
 {

@@ -10,6 +10,7 @@ using GalbeRio.Common.Models.CommonRequest;
 using GalbeRio.Common.Models.QRCode;
 using GalbeRio.Common.Models.TimeClock;
 using GalbeRio.Helpers;
+using GalbeRio.Common.Helpers;
 using GalbeRio.UtilityClass;
 
 

@@ -32,7 +32,7 @@ using GalbeRio.Views.Common.SignOnSheet;
 using GalbeRio.Views.Common.SubmitEmployeeTimeSheet;
 using GalbeRio.Views.Common.WelfareCheck;
 using GalbeRio.Views.Employee.Availability;
-using GalbeRio.Views.Employee.MySchedule;
+using GalbeRio.Views.Employee.MyRoster;
 using GalbeRio.Views.Employee.PatrolSites;
 using GalbeRio.Views.Employee.SecurityLicenseRenewal;
 using GalbeRio.Views.Employee.TeamSchedule;
@@ -546,7 +546,7 @@ namespace GalbeRio.Views.Common.Menu
                         break;
                 }
 
-                menuItems.Add(new RootPageMenuItem("My Roster", typeof(MySchedulePage), MenuItemEnum.MyRoster));
+                menuItems.Add(new RootPageMenuItem("My Roster", typeof(MyRosterPage), MenuItemEnum.MyRoster));
                 if (companyConfig?.OfferingOfShiftsEnabled ?? false)
                 {
                     menuItems.Add(new RootPageMenuItem("Offered Shifts", typeof(OfferedShiftsPage), MenuItemEnum.OfferedShifts));

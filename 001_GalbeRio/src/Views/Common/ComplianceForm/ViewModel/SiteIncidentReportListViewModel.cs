@@ -16,7 +16,6 @@ using Xamarin.Forms.Extended;
 using Microsoft.AppCenter.Crashes;
 using GalbeRio.Common.Models;
 using GalbeRio.CustomViews;
-using GalbeRio.Common.Helpers;
 
 namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 {
