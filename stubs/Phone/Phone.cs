@@ -1,4 +1,7 @@
 // Stand-in for the phone: sets up the Forms platform as the Android head does.
+using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -26,7 +29,76 @@ namespace GalbeRio.Stubs.Phone
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
             phone.Alerts = new Alerts();
             DependencyService.Register<GalbeRio.Common.Interfaces.IDeviceController, PhoneDeviceController>();
+            DependencyService.Register<GalbeRio.Client.Interfaces.ISqlite, GalbeRio.Droid.SqliteAndroid>();
+            DependencyService.Register<GalbeRio.Interfaces.IMessage, PhoneToast>();
+            DependencyService.Register<GalbeRio.Interfaces.IImageProviderService, PhoneImagePicker>();
+            DependencyService.Register<GalbeRio.Interfaces.IPDFSaveAndOpen, PhonePdfSaveAndOpen>();
+            DependencyService.Register<GalbeRio.Interfaces.IPushNotifcationTokenService, PhonePushToken>();
+            DependencyService.Register<GalbeRio.Interfaces.IPermission, PhonePermissions>();
+            DependencyService.Register<GalbeRio.Common.Interfaces.ICustomPopUpService, PhonePopUp>();
+            DependencyService.Register<GalbeRio.Interfaces.IWidgetPickerService, PhoneWidgetPicker>();
+            DependencyService.Register<GalbeRio.Interfaces.IKeyboardNotificationProvider, PhoneKeyboard>();
+            DependencyService.Register<GalbeRio.Interfaces.ILocalPushNotificationService, PhoneNotifications>();
             return _booted = phone;
+        }
+
+        public App App { get; private set; }
+
+        /// <summary>The page the user sees: the top modal page, else the main page's current page.</summary>
+        public Page CurrentPage
+        {
+            get
+            {
+                var page = App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
+                while (true)
+                {
+                    switch (page)
+                    {
+                        case NavigationPage navigationPage:
+                            page = navigationPage.CurrentPage;
+                            break;
+                        case MasterDetailPage masterDetailPage:
+                            page = masterDetailPage.Detail;
+                            break;
+                        default:
+                            return page;
+                    }
+                }
+            }
+        }
+
+        static readonly System.Reflection.PropertyInfo IsPlatformEnabled =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled");
+
+        /// <summary>
+        /// Marks a page, and the pages inside it, as drawn by the platform, as a renderer does:
+        /// only then does Forms hand its alerts to the phone.
+        /// </summary>
+        static void ShowOnScreen(Element element)
+        {
+            if (element is Page page)
+            {
+                IsPlatformEnabled.SetValue(page, true);
+            }
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                ShowOnScreen(child);
+            }
+        }
+
+        /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
+        public Task StartApp()
+        {
+            return MainThread.Run(() =>
+            {
+                App = new App(new PhoneDisplaySettings(), Version.Parse(Xamarin.Essentials.AppInfo.VersionString));
+                Application.Current = App;
+                ShowOnScreen(App.MainPage);
+                App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
+                App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
+                App.SendStart();
+                return Task.CompletedTask;
+            });
         }
     }
 

@@ -9,7 +9,9 @@ namespace GalbeRio.Stubs.Phone
         static int Main(string[] args)
         {
             var phone = Phone.Boot();
-            Console.WriteLine($"[phone] platform {Xamarin.Forms.Device.RuntimePlatform} ready");
+            phone.StartApp().GetAwaiter().GetResult();
+            var page = phone.MainThread.Run(() => System.Threading.Tasks.Task.FromResult(phone.CurrentPage)).GetAwaiter().GetResult();
+            Console.WriteLine($"[phone] showing {page.GetType().FullName}");
             return 0;
         }
     }

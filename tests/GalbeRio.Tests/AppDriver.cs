@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using GalbeRio.Helpers;
+using GalbeRio.Stubs.Phone;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GalbeRio.Tests
+{
+    /// <summary>
+    /// Drives the app on the phone stand-in: a fresh start, work on the main thread, waiting for a
+    /// page, and the sign-in form.
+    /// </summary>
+    public class AppDriver
+    {
+        public Phone Phone { get; }
+
+        public AppDriver(AppFixture fixture)
+        {
+            Phone = fixture.Phone;
+        }
+
+        /// <summary>Starts the app as on a newly installed phone.</summary>
+        public async Task StartFresh()
+        {
+            await OnMain(() => UserDefaultsManager.ResetDefaults());
+            while (Phone.Alerts.Answers.TryDequeue(out _))
+            {
+            }
+            await Phone.StartApp();
+        }
+
+        public Task<T> OnMain<T>(Func<T> work) => Phone.MainThread.Run(() => Task.FromResult(work()));
+
+        public Task OnMain(Action work) => Phone.MainThread.Run(() => { work(); return Task.CompletedTask; });
+
+        public Task<Page> CurrentPage() => OnMain(() => Phone.CurrentPage);
+
+        /// <summary>Waits until the page on top is a T, and returns it.</summary>
+        public async Task<T> WaitForPage<T>(int seconds = 20) where T : Page
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                if (await CurrentPage() is T page)
+                {
+                    return page;
+                }
+                await Task.Delay(50);
+            }
+            throw new TimeoutException($"{typeof(T).Name} not shown; showing {(await CurrentPage())?.GetType().Name}; alerts: {string.Join(" | ", Phone.Alerts.Shown.Select(a => a.ToString()))}");
+        }
+
+        /// <summary>Waits until an alert with this text in its message has been shown.</summary>
+        public async Task<ShownAlert> WaitForAlert(string messagePart, int seconds = 20)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (DateTime.Now < until)
+            {
+                var alert = Phone.Alerts.Shown.LastOrDefault(a => a.Message != null && a.Message.Contains(messagePart));
+                if (alert != null)
+                {
+                    return alert;
+                }
+                await Task.Delay(50);
+            }
+            throw new TimeoutException($"no alert with '{messagePart}'; alerts: {string.Join(" | ", Phone.Alerts.Shown.Select(a => a.ToString()))}");
+        }
+
+        public T Find<T>(Page page, string name) where T : Element
+        {
+            var element = page.FindByName<T>(name);
+            Assert.NotNull(element);
+            return element;
+        }
+
+        /// <summary>
+        /// Signs in and waits for the main menu, passing the permission page a new install shows
+        /// first.
+        /// </summary>
+        public async Task<Views.Common.Menu.RootPageMaster> SignInToMenu(string user, string password)
+        {
+            await SignIn(user, password);
+            var priming = await WaitForPage<Views.Common.OnboardProcess.PermissionPrimingPage>();
+            await OnMain(() => Find<Button>(priming, "ContinueButton").SendClicked());
+            await WaitForPage<Views.Common.Menu.RootPageDetail>();
+            return await OnMain(() => (Views.Common.Menu.RootPageMaster)((MasterDetailPage)Phone.App.MainPage).Master);
+        }
+
+        /// <summary>
+        /// Opens a main menu entry as a tap does: a list entry is selected, a grid entry runs the
+        /// grid's bound command.
+        /// </summary>
+        public Task OpenMenu(Views.Common.Menu.RootPageMaster menu, Views.Common.Menu.MenuItemEnum item)
+        {
+            return OnMain(() =>
+            {
+                var viewModel = (Views.Common.Menu.RootPageViewModel)menu.BindingContext;
+                var entries = viewModel.RootPageMenuItems;
+                var listEntry = entries.OfType<Views.Common.Menu.RootPageMenuItem>().FirstOrDefault(m => m.MenuItemEnum == item);
+                if (listEntry != null)
+                {
+                    menu.MenuItemsListView.SelectedItem = listEntry;
+                    return;
+                }
+                var gridEntry = entries.OfType<Views.Common.Menu.RootPageGridMenuItem>().SelectMany(g => g.Items).FirstOrDefault(m => m.MenuItemEnum == item);
+                Assert.True(gridEntry != null, $"no menu entry {item}");
+                viewModel.OnAdminViewSelectedCommand.Execute(gridEntry);
+            });
+        }
+
+        /// <summary>Fills in the sign-in form and taps Login.</summary>
+        public async Task SignIn(string user, string password)
+        {
+            var login = await WaitForPage<Views.Common.Login.View.LoginPage>();
+            await OnMain(() =>
+            {
+                Find<Entry>(login, "EmailEntry").Text = user;
+                Find<Entry>(login, "PasswordEntry").Text = password;
+                Find<Button>(login, "LoginButton").SendClicked();
+            });
+        }
+    }
+}
