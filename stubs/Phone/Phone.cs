@@ -70,6 +70,9 @@ namespace GalbeRio.Stubs.Phone
         static readonly System.Reflection.PropertyInfo IsPlatformEnabled =
             typeof(VisualElement).GetProperty("IsPlatformEnabled");
 
+        static readonly System.Reflection.PropertyInfo AppNavigation =
+            typeof(Application).GetProperty("NavigationProxy");
+
         /// <summary>
         /// Marks a page, and the pages inside it, as drawn by the platform, as a renderer does:
         /// only then does Forms hand its alerts to the phone.
@@ -93,7 +96,18 @@ namespace GalbeRio.Stubs.Phone
             {
                 App = new App(new PhoneDisplaySettings(), Version.Parse(Xamarin.Essentials.AppInfo.VersionString));
                 Application.Current = App;
+                var navigation = new PhoneNavigation();
+                ((NavigationProxy)AppNavigation.GetValue(App)).Inner = navigation;
                 ShowOnScreen(App.MainPage);
+                // A new main page is a new root on the phone: the modal pages go and it is drawn.
+                App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        navigation.Reset();
+                        ShowOnScreen(App.MainPage);
+                    }
+                };
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
                 App.SendStart();
