@@ -1,6 +1,4 @@
 using System;
-using Android.Service;
-using Java.Lang;
 
 namespace GalbeRio.Droid
 {

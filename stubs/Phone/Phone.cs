@@ -31,7 +31,7 @@ namespace GalbeRio.Stubs.Phone
             DependencyService.Register<GalbeRio.Common.Interfaces.IDeviceController, PhoneDeviceController>();
             DependencyService.Register<GalbeRio.Client.Interfaces.ISqlite, GalbeRio.Droid.SqliteAndroid>();
             DependencyService.Register<GalbeRio.Interfaces.IMessage, PhoneToast>();
-            DependencyService.Register<GalbeRio.Interfaces.IImageProviderService, PhoneImagePicker>();
+            DependencyService.Register<GalbeRio.Interfaces.IImageProviderService, GalbeRio.Droid.DependencyService.ImageProviderService>();
             DependencyService.Register<GalbeRio.Interfaces.IPDFSaveAndOpen, PhonePdfSaveAndOpen>();
             DependencyService.Register<GalbeRio.Interfaces.IPushNotifcationTokenService, PhonePushToken>();
             DependencyService.Register<GalbeRio.Interfaces.IPermission, PhonePermissions>();

@@ -66,23 +66,15 @@ namespace GalbeRio.Stubs.Phone
         }
     }
 
-    /// <summary>The gallery and the camera: both hand over the picture file the phone's setting
-    /// names, or nothing when none is set (the user cancelled).</summary>
-    public class PhoneImagePicker : IImageProviderService
+    /// <summary>The gallery and the camera, which the Android head's ImageProviderService reaches
+    /// through the media picker: both hand over the picture file this setting names, or nothing
+    /// when none is set (the user cancelled).</summary>
+    public static class PhoneImagePicker
     {
-        public static string PictureFile { get; set; }
-
-        public bool IsPickPhotoSupported() => true;
-
-        public bool IsTakePhotoSupported() => true;
-
-        public Task<MediaDetail> PickPhotoAsync(PickMediaOptions mediaOptions = null, CancellationToken token = default) => Task.FromResult(Picture());
-
-        public Task<MediaDetail> TakePhotoAsync(StoreCameraMediaOptions cameraMediaOptions = null, CancellationToken token = default) => Task.FromResult(Picture());
-
-        static MediaDetail Picture()
+        public static string PictureFile
         {
-            return PictureFile == null ? null : new MediaDetail(PictureFile, File.OpenRead(PictureFile), PictureFile, Path.GetFileName(PictureFile), null);
+            get => global::MediaPicker.MediaPicker.PictureFile;
+            set => global::MediaPicker.MediaPicker.PictureFile = value;
         }
     }
 
