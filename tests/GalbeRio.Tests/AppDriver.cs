@@ -24,7 +24,11 @@ namespace GalbeRio.Tests
         /// <summary>Starts the app as on a newly installed phone.</summary>
         public async Task StartFresh()
         {
-            await OnMain(() => UserDefaultsManager.ResetDefaults());
+            await OnMain(() =>
+            {
+                UserDefaultsManager.IsFirstInstall = true;
+                UserDefaultsManager.ResetDefaults();
+            });
             while (Phone.Alerts.Answers.TryDequeue(out _))
             {
             }

@@ -34,7 +34,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task StartShowsLoginPage()
         {
-            await StartFresh();
+            await _driver.StartFresh();
 
             Assert.IsType<LoginPage>(await _driver.CurrentPage());
         }
@@ -42,7 +42,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task SignInWithGoodUserReachesTheMainMenu()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
 
             Assert.NotNull(menu);
@@ -51,7 +51,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task WrongPasswordShowsTheServersErrorAndStaysOnLoginPage()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var before = _app.Requests().Length;
             await _driver.SignIn("employee@example.test", "not-the-password");
 
@@ -66,7 +66,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task EmptyUserNameIsRefusedWithoutARequest()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var before = _app.Requests().Length;
             await _driver.SignIn("  ", "employee123");
 
@@ -79,7 +79,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task DomainSignInReachesTheMainMenu()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var login = await _driver.WaitForPage<LoginPage>();
             await _driver.OnMain(() => Tap(_driver.Find<Label>(login, "DomainLoginLabel")));
             var domainPage = await _driver.WaitForPage<LoginDomainPage>();
@@ -117,7 +117,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task ForgotPasswordSendsTheResetRequest()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var login = await _driver.WaitForPage<LoginPage>();
             await _driver.OnMain(() => Tap(_driver.Find<Label>(login, "ForgotPasswordLabel")));
             var page = await _driver.WaitForPage<ForgotPasswordPage>();
@@ -138,7 +138,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task InvalidForgotPasswordEmailIsRefusedWithoutARequest()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var login = await _driver.WaitForPage<LoginPage>();
             await _driver.OnMain(() => Tap(_driver.Find<Label>(login, "ForgotPasswordLabel")));
             var page = await _driver.WaitForPage<ForgotPasswordPage>();
@@ -157,7 +157,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task NewerServerVersionOpensForceUpdatePage()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             using (DataFile("GET/api/mobile/getmobileappversion@platform=Android.json", "\"9.1.0\""))
             {
                 await _driver.SignIn("employee@example.test", "employee123");
@@ -173,7 +173,7 @@ namespace GalbeRio.Tests
             var accounts = File.ReadAllText(Path.Combine(StubServer.DefaultDataDir, "mvc/v2/account/useraccount@personId=103.json"));
             using (DataFile("GET/mvc/v2/account/useraccount@personId=101.json", accounts))
             {
-                await StartFresh();
+                await _driver.StartFresh();
                 var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
                 _driver.Phone.Alerts.Answers.Enqueue("Example Patrols (Employee)");
                 await _driver.OpenMenu(menu, MenuItemEnum.SwitchCompany);
@@ -190,7 +190,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task SignOutReturnsToLoginPage()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
             await _driver.OpenMenu(menu, MenuItemEnum.MyProfile);
             var profile = await _driver.WaitForPage<MyProfilePage>();
@@ -205,10 +205,10 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task MenuListsTheItemsOfTheUsersRole()
         {
-            await StartFresh();
+            await _driver.StartFresh();
             var employeeMenu = await _driver.SignInToMenu("employee@example.test", "employee123");
             var employeeItems = await MenuItems(employeeMenu);
-            await StartFresh();
+            await _driver.StartFresh();
             var managerMenu = await _driver.SignInToMenu("manager@example.test", "manager123");
             var managerItems = await MenuItems(managerMenu);
 
@@ -231,7 +231,7 @@ namespace GalbeRio.Tests
             using (DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":2,\"PolicyDocumentCount\":{\"CompanyDocumentCount\":1,\"SiteDocumentCount\":2,\"CustomerDocumentCount\":1,\"ConfirmedShiftRequiredCount\":0}}"))
             using (DataFile("GET/api/v1/policydocument/policydocumentunacknowledgecount.json", "{\"CompanyDocumentCount\":1,\"SiteDocumentCount\":2,\"CustomerDocumentCount\":1,\"ConfirmedShiftRequiredCount\":0}"))
             {
-                await StartFresh();
+                await _driver.StartFresh();
                 var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
 
                 await WaitFor(() => Badge(menu, MenuItemEnum.OfferedShifts) == 3 && Badge(menu, MenuItemEnum.MyProfile) == 2 && Badge(menu, MenuItemEnum.DocumentLibrary) == 4,
@@ -244,7 +244,7 @@ namespace GalbeRio.Tests
         {
             using (DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":2,\"PolicyDocumentCount\":{\"CompanyDocumentCount\":1,\"SiteDocumentCount\":2,\"CustomerDocumentCount\":0,\"ConfirmedShiftRequiredCount\":0}}"))
             {
-                await StartFresh();
+                await _driver.StartFresh();
                 await _driver.SignInToMenu("employee@example.test", "employee123");
 
                 var compliance = await _driver.WaitForAlert(string.Format(Constants.COMPLIANCE_RENEWAL_REQUEST_MESSAGE, 2));
@@ -257,7 +257,7 @@ namespace GalbeRio.Tests
             // Accepting the compliance prompt opens the renewal list.
             using (DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":1,\"PolicyDocumentCount\":{}}"))
             {
-                await StartFresh();
+                await _driver.StartFresh();
                 _driver.Phone.Alerts.Answers.Enqueue("accept");
                 await _driver.SignInToMenu("employee@example.test", "employee123");
 
@@ -266,16 +266,6 @@ namespace GalbeRio.Tests
         }
 
         #region Helpers
-        /// <summary>
-        /// A newly installed phone: AppDriver.StartFresh resets the session but not the first
-        /// install flag, which SignInToMenu's permission page depends on.
-        /// </summary>
-        async Task StartFresh()
-        {
-            await _driver.OnMain(() => UserDefaultsManager.IsFirstInstall = true);
-            await _driver.StartFresh();
-        }
-
         static void Tap(View view)
         {
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
