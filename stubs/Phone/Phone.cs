@@ -86,6 +86,12 @@ namespace GalbeRio.Stubs.Phone
             }
         }
 
+        /// <summary>Gives the main page the screen's size, as the renderer does when it shows it.</summary>
+        static void LayOutOnScreen(Page page)
+        {
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+        }
+
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
         public Task StartApp()
         {
@@ -96,6 +102,16 @@ namespace GalbeRio.Stubs.Phone
                 ShowOnScreen(App.MainPage);
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
+                // A new main page (the menu after sign-in) is not announced as a descendant.
+                App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        ShowOnScreen(App.MainPage);
+                        LayOutOnScreen(App.MainPage);
+                    }
+                };
+                LayOutOnScreen(App.MainPage);
                 App.SendStart();
                 return Task.CompletedTask;
             });

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
+using GalbeRio.Helpers;
 
 namespace GalbeRio.ViewModels
 {
@@ -79,7 +80,7 @@ namespace GalbeRio.ViewModels
         });
 
         /// <summary>
-        /// Reads every page of the day's team schedule.
+        /// Reads every page of the day's team schedule (a customer account's guard roster).
         /// </summary>
         public ICommand LoadTeamScheduleCommand => new Command(async () =>
         {
@@ -90,7 +91,10 @@ namespace GalbeRio.ViewModels
                 var currentPage = 1;
                 while (true)
                 {
-                    var page = await _employeeService.GetEmployeeTeamSchedule(SelectedDate, currentPage);
+                    // A customer account reads its guard roster, staff read the team schedule.
+                    var page = UserDefaultsManager.IsCustomerAccount
+                        ? await _employeeService.GetCustomerPortalAccountGuardRoster(SelectedDate, currentPage)
+                        : await _employeeService.GetEmployeeTeamSchedule(SelectedDate, currentPage);
                     if (page?.Items == null || page.Items.Count == 0)
                     {
                         break;

@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Linq;
+using System.Threading.Tasks;
+using GalbeRio.Common;
+using GalbeRio.Common.Models;
+using GalbeRio.Helpers;
+using GalbeRio.Stubs.Server;
+using GalbeRio.ViewModels;
+using GalbeRio.ViewModels.Roster;
+using GalbeRio.Views.Common.Menu;
+using GalbeRio.Views.Common.OfferedShifts;
+using Xamarin.Forms;
+using GalbeRio.Views.Employee.MyRoster;
+using GalbeRio.Views.Employee.TeamSchedule;
+using Xunit;
+
+namespace GalbeRio.Tests
+{
+    [Collection("app")]
+    public class RosterTests
+    {
+        readonly AppFixture _app;
+        readonly AppDriver _driver;
+
+        public RosterTests(AppFixture app)
+        {
+            _app = app;
+            _driver = new AppDriver(app);
+        }
+
+        [Fact]
+        public async Task MyRosterListsTheWeekAndConfirmsShifts()
+        {
+            var start = _app.Requests().Length;
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyRoster);
+            var page = await _driver.WaitForPage<MyRosterPage>();
+            var viewModel = (MyRosterViewModel)page.BindingContext;
+            await Until(() => viewModel.Shifts.Count == 3);
+
+            Assert.Equal(new[] { "Front Desk Guard", "Night Patrol", "Loading Dock" }, viewModel.Shifts.Select(s => s.Position.Name));
+            foreach (var shift in viewModel.Shifts.Where(s => s.ConfirmationStatus == ShiftConfirmationStatus.Pending).ToList())
+            {
+                await _driver.OnMain(() => viewModel.ConfirmShiftCommand.Execute(shift));
+                await Until(() => viewModel.Shifts.Single(s => s.Id == shift.Id).ConfirmationStatus == ShiftConfirmationStatus.Confirmed);
+            }
+
+            var sent = Sent("/api/v1/schedule/employee/confirmAllSchedulev3", start);
+            Assert.Equal(new[] { 9001, 9002 }, sent.Select(b => b.GetProperty("PublishedShiftIds")[0].GetInt32()));
+            Assert.All(sent, b => Assert.True(b.GetProperty("Value").GetBoolean()));
+        }
+
+        [Fact]
+        public async Task ConfirmAllWithARejectedShiftAsksFirstAndSendsNothingOnCancel()
+        {
+            var start = _app.Requests().Length;
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyRoster);
+            var page = await _driver.WaitForPage<MyRosterPage>();
+            var viewModel = (MyRosterViewModel)page.BindingContext;
+            await Until(() => viewModel.Shifts.Count == 3 && !viewModel.IsBusy);
+            var confirmAll = page.ToolbarItems.Single(t => t.Text == "Confirm All");
+
+            await _driver.OnMain(() => ((IMenuItemController)confirmAll).Activate());
+            await _driver.WaitForAlert(Constants.ALERTVIEW_SHIFT_ACCEPT_CONFIRMATION_ALL_MESSAGE);
+            await Task.Delay(300);
+            Assert.Empty(Sent("/api/v1/schedule/employee/confirmAllSchedulev3", start));
+
+            _driver.Phone.Alerts.Answers.Enqueue("accept");
+            await _driver.OnMain(() => ((IMenuItemController)confirmAll).Activate());
+            await Until(() => Sent("/api/v1/schedule/employee/confirmAllSchedulev3", start).Count == 1);
+            var ids = Sent("/api/v1/schedule/employee/confirmAllSchedulev3", start)[0].GetProperty("PublishedShiftIds").EnumerateArray().Select(i => i.GetInt32());
+            Assert.Equal(new[] { 9001, 9002, 9005 }, ids);
+        }
+
+        [Fact]
+        public async Task OfferedShiftsShowTheBadgeAndAnswerEachOffer()
+        {
+            var start = _app.Requests().Length;
+            var menu = await SignIn("employee@example.test", "employee123");
+            var viewModel = (RootPageViewModel)menu.BindingContext;
+            var offeredEntry = await _driver.OnMain(() => viewModel.RootPageMenuItems.OfType<RootPageMenuItem>().Single(m => m.MenuItemEnum == MenuItemEnum.OfferedShifts));
+            await Until(() => offeredEntry.BadgeCount == 2);
+
+            await _driver.OpenMenu(menu, MenuItemEnum.OfferedShifts);
+            var page = await _driver.WaitForPage<OfferedShiftsPage>();
+            var pageViewModel = (OfferedShiftsPageViewModel)page.BindingContext;
+            await Until(() => pageViewModel.OfferedShiftsGroupings.Count == 2 && !pageViewModel.IsBusy);
+            var cells = await Cells(page);
+            Assert.Equal(new[] { "Harbour Tower", "Eastside Mall" }, cells.Select(c => ((OfferedShiftsGrouping)c.BindingContext).LocationName));
+            // The second offer hires the first respondent, so its button claims the shift.
+            Assert.Equal(new[] { "Request Shift", "Claim Shift" }, cells.Select(c => c.FindByName<Button>("AcceptButton").Text));
+
+            // Each answer reloads the week, so the rows are looked up again after it.
+            await _driver.OnMain(() => cells[0].FindByName<Button>("AcceptButton").SendClicked());
+            await Until(() => !pageViewModel.IsBusy && Sent("/api/v2/schedule/employee/offeredshifts", start).Count == 2);
+            cells = await Cells(page);
+            await _driver.OnMain(() => cells[1].FindByName<Button>("RejectButton").SendClicked());
+            await Until(() => !pageViewModel.IsBusy && Sent("/api/v2/schedule/employee/offeredshifts", start).Count == 3);
+
+            var answers = Sent("/scheduleshiftoffer/accept", start);
+            Assert.Equal(new[] { 8001, 8002 }, answers.Select(b => b.GetProperty("ScheduleShiftStaffOfferIds")[0].GetInt32()));
+            Assert.Equal(new[] { true, false }, answers.Select(b => b.GetProperty("Value").GetBoolean()));
+        }
+
+        [Fact]
+        public async Task TeamScheduleShowsEachChosenDayBySiteAndPosition()
+        {
+            var start = _app.Requests().Length;
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.TeamSchedule);
+            var page = await _driver.WaitForPage<TeamSchedulePage>();
+            var viewModel = (TeamScheduleViewModel)page.BindingContext;
+            await Until(() => viewModel.GroupedShifts.Count == 2 && !viewModel.IsBusy);
+
+            Assert.Equal(new[] { "Harbour Tower - Front Desk Guard", "Eastside Mall - Night Patrol" }, viewModel.GroupedShifts.Select(g => g.HeaderName));
+            Assert.Equal(2, viewModel.GroupedShifts[0].Count);
+            foreach (var day in new[] { 1, 4 })
+            {
+                var weekDay = viewModel.WeekDays[day];
+                await _driver.OnMain(() => viewModel.SelectDayCommand.Execute(weekDay));
+                await Until(() => !viewModel.IsBusy);
+                Assert.True(viewModel.WeekDays[day].IsActive);
+                Assert.Contains($"SelectedDate={weekDay.CompleteDate:yyyy-MM-dd}", Queries("/api/v1/schedule/mobile/v2/teamschedule", start).Last());
+            }
+        }
+
+        [Fact]
+        public async Task CustomerAccountSeesItsGuardRoster()
+        {
+            var start = _app.Requests().Length;
+            // The employee's account info is answered as a customer account for this test only.
+            using (var http = new HttpClient())
+            {
+                var customer = File.ReadAllText(Path.Combine(StubServer.DefaultDataDir, "api/v1/employee/accountInfoByPersonIdv2.json")).TrimEnd().TrimEnd('}') + ", \"CustomerAccountID\": 71 }";
+                await http.PutAsync(AccountInfoUrl, new StringContent(customer, Encoding.UTF8, "application/json"));
+                try
+                {
+                    var menu = await SignIn("employee@example.test", "employee123");
+                    var entries = await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Select(m => m.MenuItemEnum).ToList());
+                    Assert.Contains(MenuItemEnum.GuardRoster, entries);
+                    Assert.DoesNotContain(MenuItemEnum.MyRoster, entries);
+
+                    await _driver.OpenMenu(menu, MenuItemEnum.GuardRoster);
+                    var page = await _driver.WaitForPage<TeamSchedulePage>();
+                    var viewModel = (TeamScheduleViewModel)page.BindingContext;
+                    await Until(() => viewModel.GroupedShifts.Count == 1 && !viewModel.IsBusy);
+                    Assert.Equal(new[] { "Emma Employee", "Sam Porter" }, viewModel.GroupedShifts[0].Select(s => s.EmployeeName.Trim()));
+                    Assert.NotEmpty(Queries("/api/v1/schedule/mobile/customeraccount/guardroster", start));
+                    Assert.Empty(Queries("/api/v1/schedule/mobile/v2/teamschedule", start));
+                }
+                finally
+                {
+                    await http.DeleteAsync(AccountInfoUrl);
+                }
+            }
+        }
+
+        Task<List<OfferedShiftViewCell>> Cells(Page page)
+        {
+            return _driver.OnMain(() => _driver.Find<ListView>(page, "OfferedShiftsListView").TemplatedItems.Cast<OfferedShiftViewCell>().ToList());
+        }
+
+        /// <summary>
+        /// Starts the app and signs in. The permission page shows on a first install only, and
+        /// the driver's fresh start keeps that flag, so it is set back here.
+        /// </summary>
+        async Task<RootPageMaster> SignIn(string user, string password)
+        {
+            await _driver.OnMain(() => UserDefaultsManager.IsFirstInstall = true);
+            await _driver.StartFresh();
+            return await _driver.SignInToMenu(user, password);
+        }
+
+        const string AccountInfoUrl = "http://127.0.0.1:5080/api/v1/employee/accountInfoByPersonIdv2";
+
+        /// <summary>The query strings of the requests to this path since the log had this many lines.</summary>
+        List<string> Queries(string path, int since)
+        {
+            using (var stream = new FileStream(_app.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(since)
+                    .Select(line => JsonDocument.Parse(line).RootElement)
+                    .Where(e => e.GetProperty("path").GetString() == path)
+                    .Select(e => Uri.UnescapeDataString(e.GetProperty("query").GetString()))
+                    .ToList();
+            }
+        }
+
+        /// <summary>The bodies sent to this path since the request log had this many lines.</summary>
+        List<JsonElement> Sent(string path, int since)
+        {
+            return _app.Requests().Skip(since).Where(r => r.Path == path).Select(r => r.Body).ToList();
+        }
+
+        async Task Until(Func<bool> condition, int seconds = 10)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!await _driver.OnMain(condition))
+            {
+                if (DateTime.Now > until)
+                {
+                    throw new TimeoutException("condition not met; alerts: " + string.Join(" | ", _driver.Phone.Alerts.Shown.Select(a => a.ToString())));
+                }
+                await Task.Delay(50);
+            }
+        }
+    }
+}
