@@ -106,25 +106,19 @@ namespace GalbeRio.Stubs.Phone
                 ((NavigationProxy)AppNavigation.GetValue(App)).Inner = navigation;
                 ShowOnScreen(App.MainPage);
                 // A new main page is a new root on the phone: the modal pages go and it is drawn.
+                // It is laid out to the screen, as the renderer does; a new main page (the menu
+                // after sign-in) is not announced as a descendant.
                 App.PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == nameof(Application.MainPage))
                     {
                         navigation.Reset();
                         ShowOnScreen(App.MainPage);
+                        LayOutOnScreen(App.MainPage);
                     }
                 };
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
-                // A new main page (the menu after sign-in) is not announced as a descendant.
-                App.PropertyChanged += (sender, e) =>
-                {
-                    if (e.PropertyName == nameof(Application.MainPage))
-                    {
-                        ShowOnScreen(App.MainPage);
-                        LayOutOnScreen(App.MainPage);
-                    }
-                };
                 LayOutOnScreen(App.MainPage);
                 App.SendStart();
                 return Task.CompletedTask;
