@@ -80,10 +80,35 @@ namespace GalbeRio.Stubs.Phone
             {
                 IsPlatformEnabled.SetValue(page, true);
             }
+            if (element is NavigationPage navigationPage)
+            {
+                // A pushed page is shown, and the one it covers hidden, by the platform, which
+                // tells them so, as the Android head's navigation renderer does.
+                navigationPage.Pushed -= PagePushed;
+                navigationPage.Pushed += PagePushed;
+                navigationPage.Popped -= PagePopped;
+                navigationPage.Popped += PagePopped;
+            }
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
                 ShowOnScreen(child);
             }
+        }
+
+        static void PagePushed(object sender, NavigationEventArgs e)
+        {
+            var stack = ((NavigationPage)sender).Navigation.NavigationStack;
+            if (stack.Count > 1)
+            {
+                stack[stack.Count - 2].SendDisappearing();
+            }
+            e.Page.SendAppearing();
+        }
+
+        static void PagePopped(object sender, NavigationEventArgs e)
+        {
+            e.Page.SendDisappearing();
+            ((NavigationPage)sender).CurrentPage?.SendAppearing();
         }
 
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
@@ -96,6 +121,10 @@ namespace GalbeRio.Stubs.Phone
                 ShowOnScreen(App.MainPage);
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
+                // A modal page is shown and hidden by the platform, which tells it so, as the
+                // Android head's renderers do.
+                App.ModalPushed += (sender, e) => e.Modal.SendAppearing();
+                App.ModalPopped += (sender, e) => e.Modal.SendDisappearing();
                 App.SendStart();
                 return Task.CompletedTask;
             });

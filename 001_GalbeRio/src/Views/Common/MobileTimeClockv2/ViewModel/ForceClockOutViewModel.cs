@@ -94,6 +94,13 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             EmployeeScheduleShift = employeeScheduleShift;
             _dialogService = dialogService;
             _isManagerClockOut = isManagerClockOut;
+
+            // As on the other clock pages, background location listening is started so that a
+            // cached GPS fix exists for the clock-out; without it the fix never comes.
+            if (!Plugin.Geolocator.CrossGeolocator.Current.IsListening)
+            {
+                DependencyService.Get<IBackgroundTasks>().StartLocationListening();
+            }
         }
 
 
