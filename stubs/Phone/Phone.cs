@@ -83,6 +83,15 @@ namespace GalbeRio.Stubs.Phone
             {
                 IsPlatformEnabled.SetValue(page, true);
             }
+            if (element is NavigationPage navigationPage)
+            {
+                // A pushed page is shown, and the one it covers hidden, by the platform, which
+                // tells them so, as the Android head's navigation renderer does.
+                navigationPage.Pushed -= PagePushed;
+                navigationPage.Pushed += PagePushed;
+                navigationPage.Popped -= PagePopped;
+                navigationPage.Popped += PagePopped;
+            }
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
                 ShowOnScreen(child);
@@ -93,6 +102,22 @@ namespace GalbeRio.Stubs.Phone
         static void LayOutOnScreen(Page page)
         {
             page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+        }
+
+        static void PagePushed(object sender, NavigationEventArgs e)
+        {
+            var stack = ((NavigationPage)sender).Navigation.NavigationStack;
+            if (stack.Count > 1)
+            {
+                stack[stack.Count - 2].SendDisappearing();
+            }
+            e.Page.SendAppearing();
+        }
+
+        static void PagePopped(object sender, NavigationEventArgs e)
+        {
+            e.Page.SendDisappearing();
+            ((NavigationPage)sender).CurrentPage?.SendAppearing();
         }
 
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
@@ -120,6 +145,10 @@ namespace GalbeRio.Stubs.Phone
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
                 LayOutOnScreen(App.MainPage);
+                // A modal page is shown and hidden by the platform, which tells it so, as the
+                // Android head's renderers do.
+                App.ModalPushed += (sender, e) => e.Modal.SendAppearing();
+                App.ModalPopped += (sender, e) => e.Modal.SendDisappearing();
                 App.SendStart();
                 return Task.CompletedTask;
             });
