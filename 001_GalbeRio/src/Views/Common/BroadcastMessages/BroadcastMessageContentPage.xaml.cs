@@ -102,7 +102,7 @@ namespace GalbeRio.Views.Common.BroadcastMessages
             var outboxMessage = baseBroadcastMessage as BroadcastMessageOutBox;
             var detailButton = new BindableToolbarItem
             {
-                Text = "Delete",
+                Text = "Details",
                 Icon = (FileImageSource)ImageSource.FromFile("icon_information.png"),
                 Order = ToolbarItemOrder.Primary,
                 IsVisible = outboxMessage != null,
