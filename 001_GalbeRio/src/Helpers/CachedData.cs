@@ -648,6 +648,8 @@ namespace GalbeRio.Helpers
         public async Task SetPolicyDocumentRequestCount(string policyDocumentType, int count)
         {
             var objEmployeeRequest = await GetInitialRequestCount();
+            // The stored record has no document counts when the initial request came back empty.
+            objEmployeeRequest.PolicyDocumentCount = objEmployeeRequest.PolicyDocumentCount ?? new PolicyDocumentCount();
 
             switch (policyDocumentType)
             {

@@ -729,7 +729,9 @@ namespace GalbeRio.Views.Common.Menu
         }
 
         /// <summary>
-        /// Policy document tabs, the first one active, each showing its share of the cached count.
+        /// Policy document tabs, the first one active, each showing its share of the cached count;
+        /// the shift documents and the confirmed shifts' required documents are tabs too, under
+        /// the names their views refresh and count by.
         /// </summary>
         private async Task<List<TabbedView>> ProvidePolicyDocumentTabs()
         {
@@ -739,7 +741,9 @@ namespace GalbeRio.Views.Common.Menu
             {
                 new TabbedView { ContentView = new PolicyDocumentListPage(Constants.POLICY_DOCUMENT_TYPE_COMPANY), Name = Constants.POLICY_DOCUMENT_TYPE_COMPANY, IsActive = true, RequiredCount = policyDocumentCount.CompanyDocumentCount },
                 new TabbedView { ContentView = new PolicyDocumentListPage(Constants.POLICY_DOCUMENT_TYPE_CUSTOMER), Name = Constants.POLICY_DOCUMENT_TYPE_CUSTOMER, IsActive = false, RequiredCount = policyDocumentCount.CustomerDocumentCount },
-                new TabbedView { ContentView = new PolicyDocumentListPage(Constants.POLICY_DOCUMENT_TYPE_SITE), Name = Constants.POLICY_DOCUMENT_TYPE_SITE, IsActive = false, RequiredCount = policyDocumentCount.SiteDocumentCount }
+                new TabbedView { ContentView = new PolicyDocumentListPage(Constants.POLICY_DOCUMENT_TYPE_SITE), Name = Constants.POLICY_DOCUMENT_TYPE_SITE, IsActive = false, RequiredCount = policyDocumentCount.SiteDocumentCount },
+                new TabbedView { ContentView = new GalbeRio.Views.Common.PolicyDocument.View.ShiftDocumentListContentView(), Name = Constants.POLICY_DOCUMENT_TYPE_SHIFT_DOCS, IsActive = false },
+                new TabbedView { ContentView = new GalbeRio.Views.Common.PolicyDocument.View.ConfirmedPublishedShiftDocumentsPage(), Name = Constants.POLICY_DOCUMENT_TYPE_CONFIRMED_SHIFT_DOCS, IsActive = false, RequiredCount = policyDocumentCount.ConfirmedShiftRequiredCount }
             };
         }
 
