@@ -102,6 +102,32 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task MyDocumentsListFromTheProfileAndPreviewEach()
+        {
+            var menu = await SignInFresh("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyProfile);
+            var profile = await _driver.WaitForPage<MyProfilePage>();
+            await _driver.OnMain(() => Tap(_driver.Find<Label>(profile, "MyDocumentsLabel")));
+            var page = await _driver.WaitForPage<MyDocumentListPage>();
+            var list = _driver.Find<ListView>(page, "DocumentsListView");
+            var documents = await Until(() => ((IEnumerable)list.ItemsSource).Cast<GalbeRio.Client.Models.MyDocument.EmployeeDocument>().ToArray(), d => d.Length == 2);
+            Assert.Equal(new[] { "Employment contract", "First aid certificate" }, documents.Select(d => d.DocumentName));
+            Assert.Contains(_app.Requests(), r => r.Method == "GET" && r.Path == "/employeedocument/getpaged");
+
+            foreach (var (row, file) in new[] { (0, "contract-901.pdf"), (1, "first-aid-902.jpg") })
+            {
+                await _driver.OnMain(() => list.NotifyRowTapped(row, null));
+                var preview = await _driver.WaitForPage<FilePreviewerPage>();
+                var source = ((FilePreviewerViewModel)preview.BindingContext).PDFResource;
+                Assert.Contains("azureFileName=" + file, source);
+                Assert.Contains("employeeID=201", source);
+                Assert.Contains("attachmentSrcFolder=fileattachments", source);
+                await _driver.OnMain(() => preview.Navigation.PopAsync());
+                await _driver.WaitForPage<MyDocumentListPage>();
+            }
+        }
+
+        [Fact]
         public async Task UntickedOrUnsignedDocumentShowsTheMessageAndSendsNothing()
         {
             var library = await OpenDocumentLibrary();
@@ -149,6 +175,11 @@ namespace GalbeRio.Tests
             var list = tab.FindByName<ListView>("DocumentsListView");
             Assert.NotNull(list);
             return list;
+        }
+
+        static void Tap(View view)
+        {
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
         }
 
         /// <summary>Taps the check box as a finger does.</summary>
