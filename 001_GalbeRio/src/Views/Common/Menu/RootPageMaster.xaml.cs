@@ -164,7 +164,8 @@ namespace GalbeRio.Views.Common.Menu
                     int deficiencyCount = response.RequiredComplianceCount;
                     _rootPageViewModel.UpdateBadgeCount(MenuItemEnum.MyProfile, deficiencyCount);
 
-                    int policyCount = response.PolicyDocumentCount.TotalCount;
+                    // The counts are missing while the initial request has come back empty.
+                    int policyCount = response.PolicyDocumentCount?.TotalCount ?? 0;
                     _rootPageViewModel.UpdateBadgeCount(MenuItemEnum.DocumentLibrary, policyCount);
                 }
             });
