@@ -39,6 +39,7 @@ namespace GalbeRio.Stubs.Phone
             DependencyService.Register<GalbeRio.Interfaces.IWidgetPickerService, PhoneWidgetPicker>();
             DependencyService.Register<GalbeRio.Interfaces.IKeyboardNotificationProvider, PhoneKeyboard>();
             DependencyService.Register<GalbeRio.Interfaces.ILocalPushNotificationService, PhoneNotifications>();
+            DependencyService.Register<GalbeRio.Interfaces.IIncidentReportService, PhoneIncidentReportUpload>();
             return _booted = phone;
         }
 
@@ -95,6 +96,8 @@ namespace GalbeRio.Stubs.Phone
                 Application.Current = App;
                 ShowOnScreen(App.MainPage);
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
+                // A new main page (the menu after sign-in) is no descendant event: mark it too.
+                App.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowOnScreen(App.MainPage); };
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
                 App.SendStart();
                 return Task.CompletedTask;

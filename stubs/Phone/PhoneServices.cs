@@ -215,3 +215,75 @@ namespace GalbeRio.Stubs.Phone
         }
     }
 }
+
+namespace GalbeRio.Stubs.Phone
+{
+    using System.Threading.Tasks;
+    using GalbeRio.Client.Services;
+    using GalbeRio.Common;
+    using GalbeRio.Common.Models.ComplianceForm;
+    using GalbeRio.Helpers;
+    using Xamarin.Forms;
+
+    /// <summary>
+    /// The Android head's report upload service (its background service): reads the cached report
+    /// with the notification id, uploads it as new or updated, stores the outcome in the cache,
+    /// shows a notification and tells the app's lists through the messages they listen to.
+    /// </summary>
+    public class PhoneIncidentReportUpload : GalbeRio.Interfaces.IIncidentReportService
+    {
+        const string Title = "Incident report";
+
+        public void SaveIncidentReport(int notificationID) => Task.Run(() => Upload(notificationID, false, false));
+
+        public void UpdateIncidentReport(int notificationID, bool hasValue) => Task.Run(() => Upload(notificationID, true, hasValue));
+
+        public void UpdateNotificationToFailed(int notificationID, string complianceTitle)
+        {
+            new PhoneNotifications().CreateNotification(Title, string.Format(Constants.PUSH_NOTIFICATION_IR_UPDATE_FAILED, complianceTitle), notificationID);
+        }
+
+        static async Task Upload(int notificationID, bool isUpdate, bool isCustomer)
+        {
+            var cache = CachedData.Instance.CachedIncidentReport;
+            var compliance = await cache.Report(notificationID) ?? (await cache.HasOccurrenceReport(notificationID) ? await cache.OccurrenceReport() : null);
+            if (compliance == null)
+            {
+                return;
+            }
+            var isOccurrence = compliance.ComplianceFormTemplateId == UserDefaultsManager.IncidentReport.DigitalOccurenceTemplateId;
+            Compliance report = null;
+            try
+            {
+                var service = new IncidentReportFormService();
+                report = isUpdate ? await service.UpdateReport(compliance, isCustomer) : await service.SaveReport(compliance);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"[phone] report upload failed: {ex.Message}");
+            }
+
+            if (report != null && report.ComplianceID != 0)
+            {
+                report.NotificationID = compliance.NotificationID;
+                report.LocalReferenceComplianceID = compliance.ComplianceID;
+                report.UploadStatus = IncidentReporUploadStatus.Success;
+                await CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(report);
+                new PhoneNotifications().CreateNotification(Title, string.Format(isUpdate ? Constants.PUSH_NOTIFICATION_IR_UPDATE_SUCCESS : Constants.PUSH_NOTIFICATION_IR_SUCCESS, compliance.Title), compliance.NotificationID);
+                MessagingCenter.Send<object, Compliance>(new object(), Constants.MessagingCenterKey.IncidentReportSuccessUI.ToString(), report);
+                return;
+            }
+
+            if (isOccurrence)
+            {
+                await CachedData.Instance.CachedIncidentReport.UpdateStatusDOL(IncidentReporUploadStatus.Failed);
+            }
+            else
+            {
+                await CachedData.Instance.CachedIncidentReport.UpdateStatus(notificationID, IncidentReporUploadStatus.Failed);
+            }
+            new PhoneNotifications().CreateNotification(Title, string.Format(isUpdate ? Constants.PUSH_NOTIFICATION_IR_UPDATE_FAILED : Constants.PUSH_NOTIFICATION_IR_FAILED, compliance.Title), compliance.NotificationID);
+            MessagingCenter.Send<object, int>(new object(), Constants.MessagingCenterKey.IncidentReportFailedUI.ToString(), notificationID);
+        }
+    }
+}

@@ -79,7 +79,8 @@ namespace GalbeRio.Views.Common.ComplianceForm
                     template.PositionName = generalViewModel.Position.Name;
                 }
 
-                var page = new AddCompliancePage(template, CustomControls.Control.NavigationPopType.PopModal);
+                // A form opened inside a modal stack closes that stack; one pushed from the menu pops back.
+                var page = new AddCompliancePage(template, Navigation.ModalStack.Count > 0 ? CustomControls.Control.NavigationPopType.PopModal : CustomControls.Control.NavigationPopType.Pop);
                 await Navigation.PushAsync(page);
                 ((ListView)sender).SelectedItem = null;
             });

@@ -101,6 +101,17 @@ namespace GalbeRio.Views.Common.ComplianceForm
             };
 
             ProvideCachingCallback(_reportType);
+
+            // The tab host asks its content to load when the tab is shown.
+            LoadList += (o, e) =>
+            {
+                if (_reportType == ReportType.Site)
+                {
+                    _siteViewModel.Reload(_siteViewModel.ReportFilter, ReportType.All);
+                    return;
+                }
+                _patrolViewModel.Reload(_patrolViewModel.ReportFilter, ReportType.All);
+            };
         }
 
         void ProvideSiteCallback(ManagerIncidentReportSiteViewModel _siteViewModel)

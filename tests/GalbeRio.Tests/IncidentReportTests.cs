@@ -1,0 +1,314 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json;
+using System.Threading.Tasks;
+using GalbeRio.Views.Common.ComplianceForm;
+using GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel;
+using GalbeRio.Views.Common.ComplianceForm.ViewModel;
+using GalbeRio.Views.Common.Menu;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GalbeRio.Tests
+{
+    [Collection("app")]
+    public class IncidentReportTests
+    {
+        readonly AppFixture _app;
+        readonly AppDriver _driver;
+
+        public IncidentReportTests(AppFixture app)
+        {
+            _app = app;
+            _driver = new AppDriver(app);
+        }
+
+        [Fact]
+        public async Task EmployeeFillsInAndSubmitsAReportFromATemplate()
+        {
+            var page = await OpenNewReport("employee@example.test", "employee123", site: 0, position: 0, template: 0);
+            var cells = await QuestionCells(page);
+
+            var picture = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "galberio-incident-photo.jpg");
+            System.IO.File.WriteAllBytes(picture, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4 });
+            Stubs.Phone.PhoneImagePicker.PictureFile = picture;
+            _driver.Phone.Alerts.Answers.Enqueue("Image");
+            _driver.Phone.Alerts.Answers.Enqueue("Camera");
+            await _driver.OnMain(() =>
+            {
+                Descendant<Entry>(cells["What happened?"]).Text = "Broken window at the front gate";
+                Descendant<Editor>(cells["Action taken"]).Text = "Area taped off";
+                Descendant<DatePicker>(cells["Date of incident"]).Date = new DateTime(2024, 3, 14);
+                Descendant<TimePicker>(cells["Time of incident"]).Time = new TimeSpan(22, 15, 0);
+                Tap(Descendants<Label>(cells["Severity"]).First(l => l.Text == "High"));
+                Tap(Descendants<Label>(cells["Services called"]).First(l => l.Text == "Police"));
+                Tap(Descendants<Label>(cells["Services called"]).First(l => l.Text == "Fire brigade"));
+                Descendant<SignaturePad.Forms.SignaturePadCanvasView>(cells["Signature"]).AddStroke(new[] { new Point(1, 1), new Point(40, 20) });
+                Tap(Descendants<Label>(cells["People involved"]).First(l => l.Text == "+"));
+                Tap(Descendants<Label>(cells["Where on site"]).First(l => l.Text == "Tap to add item"));
+            });
+            var checkpoints = await _driver.WaitForPage<ComplianceSelectionPage>();
+            await TapRow(checkpoints, "OptionsListView", 1);
+            await _driver.WaitForPage<AddCompliancePage>();
+            await _driver.OnMain(() => Tap(Descendants<Label>(cells["Photos"]).First(l => l.Text == "Tap to add item")));
+            var photos = (PhotoCellViewModel)cells["Photos"].BindingContext;
+            await Until(() => photos.Question.Answers.Any(a => a.IsUploadSuccess == true));
+
+            var start = _app.Requests().Length;
+            await _driver.OnMain(() => _driver.Find<Button>(page, "SubmitButton").SendClicked());
+
+            var compliance = await SentReport("POST", start);
+            Assert.Equal("submit", compliance.GetProperty("Status").GetString());
+            Assert.Equal(41, compliance.GetProperty("PositionID").GetInt32());
+            Assert.Equal(new[] { "Broken window at the front gate" }, AnswerValues(compliance, 601));
+            Assert.Equal(new[] { "2024-03-14T00:00:00" }, AnswerValues(compliance, 602));
+            Assert.Equal(new[] { "22:15" }, AnswerValues(compliance, 603));
+            Assert.Equal(new[] { "High" }, AnswerValues(compliance, 604));
+            Assert.Equal(new[] { "Police", "Fire brigade" }, AnswerValues(compliance, 605));
+            Assert.StartsWith("files/", AnswerValues(compliance, 606).Single());
+            Assert.Equal(new[] { "Signature" }, AnswerValues(compliance, 607));
+            Assert.Equal(new[] { "Car park level 2" }, AnswerValues(compliance, 608));
+            Assert.Equal(new[] { "1" }, AnswerValues(compliance, 609));
+            Assert.Equal(new[] { "Area taped off" }, AnswerValues(compliance, 610));
+            Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/api/v4/compliance/incidentreport"
+                && r.Body.GetProperty("files").EnumerateArray().Any(f => f.GetProperty("fileName").GetString().StartsWith("607_")));
+            await _driver.WaitForPage<ComplianceTemplateListPage>();
+        }
+
+        [Fact]
+        public async Task SubmitNeedsTheRequiredAnswersButADraftDoesNot()
+        {
+            var page = await OpenNewReport("employee@example.test", "employee123", site: 1, position: 0, template: 0);
+            await QuestionCells(page);
+            var start = _app.Requests().Length;
+
+            await _driver.OnMain(() => _driver.Find<Button>(page, "SubmitButton").SendClicked());
+            await _driver.WaitForAlert(Common.Constants.LOADING_INCIDENT_REQUIRED_FIELDS);
+            await Task.Delay(500);
+            Assert.DoesNotContain(_app.Requests().Skip(start), r => r.Path == "/api/v4/compliance/incidentreport");
+
+            await _driver.OnMain(() => _driver.Find<Button>(page, "SaveDraftButton").SendClicked());
+            var draft = await SentReport("POST", start);
+            Assert.Equal("draft", draft.GetProperty("Status").GetString());
+            Assert.Equal(43, draft.GetProperty("PositionID").GetInt32());
+        }
+
+        [Fact]
+        public async Task ManagerUpdatesAReportOfflineThenRetriesItFromTheList()
+        {
+            var list = await OpenManagerList();
+            var reports = await ListedReports(list, 2);
+            Assert.Equal(new[] { "Incident Report", "Property Damage" }, reports.Select(r => r.IncidentReport.Title));
+
+            var start = _app.Requests().Length;
+            try
+            {
+                await EditAndSubmit(list, 0, "Broken window, glazier called", offline: true);
+                await Until(() => Stubs.Phone.PhoneNotifications.Shown.Any(n => n.Contains("Failed Update:Incident Report")));
+            }
+            finally
+            {
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            }
+            Assert.DoesNotContain(_app.Requests().Skip(start), r => r.Path == "/api/v4/compliance/incidentreport");
+
+            // Back on the list, the cached report heads it as failed and opens again for a retry.
+            var cached = await Helpers.CachedData.Instance.CachedIncidentReport.Reports(GalbeRio.Helpers.ReportType.All);
+            Assert.Equal(Common.Models.ComplianceForm.IncidentReporUploadStatus.Failed, cached.Single(c => c.ComplianceID == 9101).UploadStatus);
+            list = await OpenManagerList();
+            reports = await ListedReports(list, 2);
+            Assert.Equal(9101, reports[0].IncidentReport.ComplianceID);
+            Assert.Equal(Common.Constants.INCIDENT_REPORT_UPLOAD_UPDATE_REPORT_STATUS, reports[0].IncidentReport.UploadAndStatusMessage);
+
+            start = _app.Requests().Length;
+            await EditAndSubmit(list, 0, null, offline: false);
+            var compliance = await SentReport("PUT", start);
+            Assert.Equal(9101, compliance.GetProperty("ComplianceID").GetInt32());
+            Assert.Equal(202, compliance.GetProperty("ModifiedBy").GetInt32());
+            Assert.Equal(new[] { "Broken window, glazier called" }, AnswerValues(compliance, 601));
+            Assert.Equal(new[] { "High" }, AnswerValues(compliance, 604));
+        }
+
+        [Fact]
+        public async Task ManagerFiltersTheReportListToApprovedReports()
+        {
+            var list = await OpenManagerList();
+            await ListedReports(list, 2);
+            var start = _app.Requests().Length;
+
+            var tabs = await _driver.WaitForPage<GalbeRio.Views.GenericView.TabbedViewBase.TabbedViewBasePage>();
+            await _driver.OnMain(() => ((IMenuItemController)tabs.ToolbarItems.Single(t => t.Text == "Filter")).Activate());
+            ManagerIncidentReportStatusFilterContentView filter = null;
+            await Until(() => (filter = Descendants<ManagerIncidentReportStatusFilterContentView>(tabs).FirstOrDefault()) != null);
+            await _driver.OnMain(() =>
+            {
+                Descendant<Switch>(filter).IsToggled = true;
+                Descendants<Button>(filter).Single(b => b.Text == "Apply").SendClicked();
+            });
+
+            var reports = await ListedReports(list, 1);
+            Assert.Equal("Trespasser Report", reports.Single().IncidentReport.Title);
+            Assert.True(reports.Single().IsApproved);
+            Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/company/12/incidentreport/getpaged");
+            Assert.False(await _driver.OnMain(() => ((VisualElement)filter.Parent).IsVisible));
+        }
+
+        #region Helpers
+        async Task<AddCompliancePage> OpenNewReport(string user, string password, int site, int position, int template)
+        {
+            Xamarin.Essentials.Geolocation.Current = new Xamarin.Essentials.Location(-33.8568, 151.2153);
+            await StartFresh();
+            var menu = await _driver.SignInToMenu(user, password);
+            await _driver.OpenMenu(menu, MenuItemEnum.IncidentReport);
+
+            var sites = await _driver.WaitForPage<ComplianceSitePage>();
+            await TapRow(sites, "SitesListView", site);
+            var positions = await _driver.WaitForPage<ComplianceLocationPage>();
+            await TapRow(positions, "PositionsListView", position);
+            var templates = await _driver.WaitForPage<ComplianceTemplateListPage>();
+            await TapRow(templates, "TemplatesListView", template);
+            var page = await _driver.WaitForPage<AddCompliancePage>();
+            // The phone's GPS reports its fix as the listening timer would.
+            ((Plugin.Geolocator.DeviceGeolocator)Plugin.Geolocator.CrossGeolocator.Current).ReadNow();
+            return page;
+        }
+
+        async Task<ManagerIncidentReportList> OpenManagerList()
+        {
+            if (_menu == null)
+            {
+                await StartFresh();
+                _menu = await _driver.SignInToMenu("manager@example.test", "manager123");
+            }
+            await _driver.OpenMenu(_menu, MenuItemEnum.IncidentRegister);
+            var tabs = await _driver.WaitForPage<GalbeRio.Views.GenericView.TabbedViewBase.TabbedViewBasePage>();
+            ManagerIncidentReportList list = null;
+            await Until(() => (list = Descendants<ManagerIncidentReportList>(tabs).FirstOrDefault()) != null);
+            return list;
+        }
+
+        RootPageMaster _menu;
+
+        /// <summary>A fresh start as on a new install: the driver's reset keeps the first-install
+        /// flag, so the permission page the sign-in passes would not show again.</summary>
+        async Task StartFresh()
+        {
+            await _driver.OnMain(() => Helpers.UserDefaultsManager.IsFirstInstall = true);
+            await _driver.StartFresh();
+        }
+
+        async Task<List<ManagerIncidentReportItemViewModel>> ListedReports(ManagerIncidentReportList list, int count)
+        {
+            var viewModel = (ManagerIncidentReportPatrolViewModel)list.BindingContext;
+            await Until(() => !viewModel.IsBusy && viewModel.IncidentReports.Count == count);
+            return await _driver.OnMain(() => list.FindByName<ListView>("ListView").ItemsSource.Cast<ManagerIncidentReportItemViewModel>().ToList());
+        }
+
+        /// <summary>Opens a listed report, types a new first answer (when given) and submits, with the
+        /// phone offline when asked.</summary>
+        async Task EditAndSubmit(ManagerIncidentReportList list, int row, string text, bool offline)
+        {
+            await _driver.OnMain(() => list.FindByName<ListView>("ListView").NotifyRowTapped(row, null));
+            var page = await _driver.WaitForPage<UpdateCompliancePage>();
+            var viewModel = (UpdateComplianceViewModel)page.BindingContext;
+            await Until(() => !viewModel.IsBusy && viewModel.QuestionViewModels.Any() && viewModel.QuestionViewModels.All(q => !q.IsBusy));
+            var cells = await _driver.OnMain(() =>
+            {
+                var items = ((ITemplatedItemsView<Xamarin.Forms.Cell>)_driver.Find<QuestionListView>(page, "questionListView")).TemplatedItems;
+                return Enumerable.Range(0, viewModel.QuestionViewModels.Count).Select(i => (ViewCell)items[i]).ToList();
+            });
+            await _driver.OnMain(() =>
+            {
+                if (text != null)
+                {
+                    Descendant<Entry>(cells[0]).Text = text;
+                }
+                if (offline)
+                {
+                    Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+                }
+                _driver.Find<Button>(page, "SubmitButton").SendClicked();
+            });
+            await _driver.WaitForPage<GalbeRio.Views.GenericView.TabbedViewBase.TabbedViewBasePage>();
+        }
+
+        async Task TapRow(Page page, string listName, int index)
+        {
+            var list = await _driver.OnMain(() => _driver.Find<ListView>(page, listName));
+            await Until(() => list.ItemsSource != null && list.ItemsSource.Cast<object>().Count() > index);
+            await _driver.OnMain(() => list.NotifyRowTapped(index, null));
+        }
+
+        /// <summary>The question cells of the form, by title, once every cell has its details.</summary>
+        async Task<Dictionary<string, ViewCell>> QuestionCells(Page page)
+        {
+            var viewModel = (AddComplianceViewModel)page.BindingContext;
+            await Until(() => !viewModel.IsBusy && viewModel.QuestionViewModels.Any() && viewModel.QuestionViewModels.All(q => !q.IsBusy));
+            await Task.Delay(300);
+            return await _driver.OnMain(() =>
+            {
+                var list = _driver.Find<QuestionListView>(page, "questionListView");
+                var items = ((ITemplatedItemsView<Xamarin.Forms.Cell>)list).TemplatedItems;
+                return Enumerable.Range(0, viewModel.QuestionViewModels.Count)
+                    .Select(i => (ViewCell)items[i])
+                    .ToDictionary(c => ((BaseIncidentReportQuestionViewModel)c.BindingContext).Title);
+            });
+        }
+
+        async Task<JsonElement> SentReport(string method, int after)
+        {
+            (string Method, string Path, JsonElement Body) request = default;
+            await Until(() => (request = _app.Requests().Skip(after).FirstOrDefault(r => r.Method == method && r.Path == "/api/v4/compliance/incidentreport")).Path != null);
+            return JsonDocument.Parse(request.Body.GetProperty("fields").GetProperty("compliance").GetString()).RootElement;
+        }
+
+        static string[] AnswerValues(JsonElement compliance, int questionId)
+        {
+            var question = compliance.GetProperty("Questions").EnumerateArray().Single(q => q.GetProperty("ComplianceQuestionID").GetInt32() == questionId);
+            return question.GetProperty("Answers").EnumerateArray().Select(a => a.GetProperty("ComplianceQuestionValue").GetString()).ToArray();
+        }
+
+        static void Tap(View view)
+        {
+            var target = view;
+            while (!target.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            {
+                target = (View)target.Parent;
+            }
+            target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
+        }
+
+        static T Descendant<T>(Element element) where T : Element => Descendants<T>(element).First();
+
+        static IEnumerable<T> Descendants<T>(Element element) where T : Element
+        {
+            var root = element is ViewCell cell ? cell.View : element;
+            foreach (var child in ((IElementController)root).LogicalChildren)
+            {
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (var inner in Descendants<T>(child))
+                {
+                    yield return inner;
+                }
+            }
+        }
+
+        static async Task Until(Func<bool> condition, int seconds = 20)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > until)
+                {
+                    throw new TimeoutException("condition not met");
+                }
+                await Task.Delay(50);
+            }
+        }
+        #endregion
+    }
+}
