@@ -96,6 +96,14 @@ namespace GalbeRio.Stubs.Phone
                 ShowOnScreen(App.MainPage);
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
+                // A main page set later (the menu after sign-in) is drawn too.
+                App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        ShowOnScreen(App.MainPage);
+                    }
+                };
                 App.SendStart();
                 return Task.CompletedTask;
             });
