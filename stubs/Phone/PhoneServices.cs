@@ -102,7 +102,8 @@ namespace GalbeRio.Stubs.Phone
 
         public void SavingCallback(string filePath, FileManagementStatus fileManagementStatus, string data)
         {
-            SavingDocumentEventHandler?.Invoke(filePath, EventArgs.Empty);
+            // As the Android head: a null sender and the file's path, status and data in the args.
+            SavingDocumentEventHandler?.Invoke(null, new GalbeRio.Common.Models.FileManagementEventArgs { FilePath = filePath, FileStatus = fileManagementStatus, Data = data });
         }
 
         public async Task SaveAndView(string fileName, MemoryStream stream, PDFOpenContext context, string filePath = "", bool isViewOnly = false)

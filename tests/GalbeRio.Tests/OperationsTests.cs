@@ -1,0 +1,200 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Threading.Tasks;
+using GalbeRio.Common.Models;
+using GalbeRio.Common.Models.LiveOperations;
+using GalbeRio.Common;
+using GalbeRio.CustomViews;
+using GalbeRio.Stubs.Phone;
+using GalbeRio.ViewModels;
+using GalbeRio.Views.Common.SignOnSheet;
+using GalbeRio.ViewModels.LiveOperations;
+using GalbeRio.Views;
+using GalbeRio.Views.Common.Menu;
+using GalbeRio.Views.Common.WelfareCheck;
+using Xamarin.Forms;
+using Xunit;
+
+namespace GalbeRio.Tests
+{
+    [Collection("app")]
+    public class OperationsTests
+    {
+        readonly AppFixture _app;
+        readonly AppDriver _driver;
+
+        public OperationsTests(AppFixture app)
+        {
+            _app = app;
+            _driver = new AppDriver(app);
+        }
+
+        [Fact]
+        public async Task LiveOperationsListsStaffOfAllSitesThenOfThePickedSite()
+        {
+            var menu = await SignIn("manager@example.test", "manager123");
+            await _driver.OpenMenu(menu, MenuItemEnum.LiveOps);
+            var page = await _driver.WaitForPage<LiveOperationsPage>();
+            var vm = (LiveOperationsViewModel)page.BindingContext;
+            await Until(() => vm.LiveOperations.Count == 3 && !vm.IsBusy);
+            var rows = await _driver.OnMain(() => ((List<MobileGPSTrackingInfo>)_driver.Find<ListView>(page, "listLiveOps").ItemsSource).ToList());
+            Assert.Equal(new[] { "Morgan Lee ", "Erin Walsh ", "Sam Patel (SHS)" }, rows.Select(r => r.FullName));
+            Assert.Equal(new[] { "CLOCKED \n OUT", "CLOCKED IN \n ON SITE", "CHECKING \n WELFARE" }, rows.Select(r => r.StatusText));
+            Assert.Equal("All Sites", vm.SelectedPositionName);
+
+            await _driver.OnMain(() => Tap(page, "SiteTap"));
+            var sites = await _driver.WaitForPage<SelectionListViewPage>();
+            await _driver.OnMain(() => sites.MyListView.NotifyRowTapped(0, 1, null));
+            await _driver.WaitForPage<LiveOperationsPage>();
+            await Until(() => vm.SelectedPositionName == "Front Desk" && !vm.IsBusy);
+
+            var asked = _app.Requests().Where(r => r.Path == "/api/guardhouse/getMobileGPSTrackingsv5").Select(r => r.Body.GetProperty("PositionIds").EnumerateArray().Select(i => i.GetInt32()).ToArray()).ToList();
+            Assert.Equal(new[] { 301, 311 }, asked[asked.Count - 2]);
+            Assert.Equal(new[] { 301 }, asked.Last());
+        }
+
+        [Fact]
+        public async Task WelfareCheckPushShowsTheCheckAndImOkSendsTheAnswer()
+        {
+            var menu = await SignIn("employee@example.test", "employee123");
+            // What the Android head does: the menu appears, then the welfare-check push arrives.
+            await _driver.OnMain(() =>
+            {
+                menu.SendAppearing();
+                MessagingCenter.Send<object, bool>(this, Constants.MessagingCenterKey.DashboardLoad.ToString(), false);
+            });
+            var page = await _driver.WaitForPage<WelfareCheckPage>();
+            var content = (StackLayout)page.Content;
+            Assert.Equal("Welfare Check", page.Title);
+            Assert.Equal("Harbour Tower, Front Desk: please confirm you are OK.", content.Children.OfType<Label>().Single().Text);
+
+            await _driver.OnMain(() => content.Children.OfType<Button>().Single(b => b.AutomationId == "ImOkButton").SendClicked());
+            await _driver.WaitForPage<RootPageDetail>();
+            var answer = _app.Requests().Last(r => r.Path == "/api/v1/mobile/welfarecheck/submit").Body;
+            Assert.Equal(902, answer.GetProperty("WelfareCheckNotificationId").GetInt32());
+            Assert.Equal(7302, answer.GetProperty("TimesheetEntryId").GetInt32());
+            Assert.Equal(201, answer.GetProperty("EmployeeId").GetInt32());
+            Assert.Equal(Constants.WELFARE_CHECK_IM_OK, answer.GetProperty("ReplyContent").GetString());
+        }
+
+        [Fact]
+        public async Task SignOnSheetListsTheSitesWeekAndSavesItsPdf()
+        {
+            using var clockIn = await ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 201, \"PositionID\": 301, \"LocationID\": 71, \"PositionName\": \"Front Desk\", \"IsClockedIn\": true}}");
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.VenueSignOnSheets);
+            var page = await _driver.WaitForPage<SignOnSheetPage>();
+            var vm = (SignOnSheetViewModel)page.BindingContext;
+            await Until(() => vm.SignOnSheetEntries.Count == 2 && !vm.IsBusy);
+            Assert.Equal("Front Desk", vm.SiteName);
+            var rows = (List<TimeClockEntryReportExport>)_driver.Find<ListView>(page, "EntryList").ItemsSource;
+            Assert.Equal(new[] { "Morgan Lee ", "Erin Walsh " }, rows.Select(r => r.FullNameWithSubcontractorAbbreviation));
+            Assert.Contains(Log(), r => r.Path == "/api/v1/timesheet/report/timeclockreport" && r.Query.Contains("positionID=301"));
+
+            await Tool(page, "PDF");
+            var pdf = await _driver.WaitForPage<SignOnSheetGeneratePDFPage>();
+            await _driver.OnMain(() => _driver.Find<Button>(pdf, "GeneratePdfButton").SendClicked());
+            await Until(() => PhonePdfSaveAndOpen.Opened.Any(f => f.EndsWith($"SignOnSheet_{vm.ReportSelectedStartDate:yyyyMMdd}_{vm.ReportSelectedEndDate:yyyyMMdd}.pdf")));
+            Assert.StartsWith("%PDF", File.ReadAllText(PhonePdfSaveAndOpen.Opened.Last()));
+            var asked = _app.Requests().Last(r => r.Path == "/mvc/download/TimeClockReport").Body;
+            Assert.Equal(71, asked.GetProperty("LocationID").GetInt32());
+            Assert.Equal(301, asked.GetProperty("PositionIDs")[0].GetInt32());
+        }
+
+        [Fact]
+        public async Task SignOnSheetPdfNeedsAClockIn()
+        {
+            using var clockIn = await ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 202, \"IsClockedIn\": false}}");
+            var before = _app.Requests().Length;
+            var menu = await SignIn("manager@example.test", "manager123");
+            await _driver.OpenMenu(menu, MenuItemEnum.VenueSignOnSheets);
+            var page = await _driver.WaitForPage<SignOnSheetPage>();
+            var vm = (SignOnSheetViewModel)page.BindingContext;
+            await Until(() => vm.EmployeeClockIn != null && !vm.IsBusy);
+            Assert.Empty(vm.SignOnSheetEntries);
+
+            await Tool(page, "PDF");
+            await _driver.WaitForAlert("You have to be Clocked in to enable this feature.");
+            Assert.IsType<SignOnSheetPage>(await _driver.CurrentPage());
+            Assert.DoesNotContain(_app.Requests().Skip(before), r => r.Path == "/mvc/download/TimeClockReport" || r.Path == "/api/v1/timesheet/report/timeclockreport");
+        }
+
+        const string IsClockedIn = "/api/v1/compliance/isclockedin";
+
+        /// <summary>
+        /// Has the server answer GETs of a path with this JSON until disposed: the body is stored
+        /// as the server stores what the app sends, and forgotten at the end. The clock-in state
+        /// is kept out of the data folder so other areas' tests keep their own.
+        /// </summary>
+        static async Task<IDisposable> ServerAnswers(string path, string json)
+        {
+            var http = new System.Net.Http.HttpClient { BaseAddress = new Uri(GalbeRio.Stubs.Server.StubServer.DefaultUrl) };
+            (await http.PostAsync(path, new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+            return new Forget(() => http.DeleteAsync(path).GetAwaiter().GetResult().Dispose());
+        }
+
+        sealed class Forget : IDisposable
+        {
+            readonly Action _forget;
+            public Forget(Action forget) => _forget = forget;
+            public void Dispose() => _forget();
+        }
+
+        /// <summary>The server's log with the query strings, which Requests() leaves out.</summary>
+        (string Method, string Path, string Query)[] Log()
+        {
+            using (var stream = new FileStream(_app.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries)
+                    .Select(line => JsonDocument.Parse(line).RootElement)
+                    .Select(e => (e.GetProperty("method").GetString(), e.GetProperty("path").GetString(), Uri.UnescapeDataString(e.GetProperty("query").GetString())))
+                    .ToArray();
+            }
+        }
+
+        Task Tool(Page page, string text) => _driver.OnMain(() =>
+        {
+            var item = page.ToolbarItems.Single(t => t.Text == text);
+            if (item.Command != null)
+            {
+                item.Command.Execute(item.CommandParameter);
+            }
+            else
+            {
+                ((IMenuItemController)item).Activate();
+            }
+        });
+
+        /// <summary>
+        /// Starts fresh and signs in. StartFresh leaves the first-install flag as an earlier test
+        /// left it, and SignInToMenu waits for the permission page a new install shows.
+        /// </summary>
+        async Task<RootPageMaster> SignIn(string user, string password)
+        {
+            await _driver.OnMain(() => Helpers.UserDefaultsManager.IsFirstInstall = true);
+            await _driver.StartFresh();
+            return await _driver.SignInToMenu(user, password);
+        }
+
+        /// <summary>Taps the view that holds a named tap recognizer.</summary>
+        void Tap(Page page, string name)
+        {
+            var tap = _driver.Find<TapGestureRecognizer>(page, name);
+            tap.SendTapped((View)tap.Parent);
+        }
+
+        async Task Until(Func<bool> condition, int seconds = 10)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!await _driver.OnMain(condition))
+            {
+                Assert.True(DateTime.Now < until, "timed out");
+                await Task.Delay(50);
+            }
+        }
+    }
+}
