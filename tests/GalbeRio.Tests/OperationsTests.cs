@@ -13,6 +13,8 @@ using GalbeRio.ViewModels;
 using GalbeRio.Views.Common.SignOnSheet;
 using GalbeRio.ViewModels.LiveOperations;
 using GalbeRio.Views;
+using GalbeRio.Views.Common.EmployeeOnboard;
+using GalbeRio.Views.Common.FreshChat;
 using GalbeRio.Views.Common.Menu;
 using GalbeRio.Views.Common.WelfareCheck;
 using Xamarin.Forms;
@@ -120,6 +122,63 @@ namespace GalbeRio.Tests
             await _driver.WaitForAlert("You have to be Clocked in to enable this feature.");
             Assert.IsType<SignOnSheetPage>(await _driver.CurrentPage());
             Assert.DoesNotContain(_app.Requests().Skip(before), r => r.Path == "/mvc/download/TimeClockReport" || r.Path == "/api/v1/timesheet/report/timeclockreport");
+        }
+
+        [Fact]
+        public async Task OnboardingRequestOpensTheWorkflowAndTheMenuKeepsAnEntryForIt()
+        {
+            using var initial = await ServerAnswers("/api/v1/mobile/getinitialrequest", "{\"RequiredComplianceCount\": 0, \"PolicyDocumentCount\": {\"TotalCount\": 0}}");
+            using var onboard = await ServerAnswers("/onboard/check", "{\"data\": {\"IsOnBoardingRequired\": true}, \"errors\": []}");
+            await _driver.OnMain(() => Helpers.UserDefaultsManager.IsFirstInstall = true);
+            await _driver.StartFresh();
+            _driver.Phone.Alerts.Answers.Enqueue("accept");
+            var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
+
+            await _driver.WaitForAlert("You have new Onboarding request.");
+            var page = await _driver.WaitForPage<OnBoardingPage>();
+            var url = await _driver.OnMain(() => ((UrlWebViewSource)_driver.Find<WebView>(page, "OnBoardView").Source).Url);
+            Assert.Contains("mvc/workflow?employeeId=201&companyId=12&fileViewingKey=", url);
+            await Tool(page, Constants.ACTIONSHEETVIEW_CANCEL);
+            await _driver.WaitForPage<RootPageDetail>();
+
+            var entries = await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Select(m => m.MenuItemEnum).ToList());
+            Assert.Equal(entries.IndexOf(MenuItemEnum.MyProfile) - 1, entries.IndexOf(MenuItemEnum.OnBoarding));
+            await _driver.OpenMenu(menu, MenuItemEnum.OnBoarding);
+            var fromMenu = await _driver.WaitForPage<OnBoardingPage>();
+            await Until(() => ((OnBoardingViewModel)fromMenu.BindingContext).HasOnBoardingRequest);
+            Assert.Contains(_app.Requests(), r => r.Path == "/onboard/check");
+        }
+
+        [Fact]
+        public async Task SupportChatSendsAMessageAndShowsTheAgentsReply()
+        {
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.FreshChat);
+            var page = await _driver.WaitForPage<FreshChatPage>();
+            var vm = (FreshChatViewModel)page.BindingContext;
+            await Until(() => FreshChatManager.GetInstance().ChannelID != null && !vm.IsBusy);
+            Assert.Equal("ch-support", FreshChatManager.GetInstance().ChannelID);
+            await _driver.OnMain(() => page.SendAppearing());
+            try
+            {
+                await _driver.OnMain(() =>
+                {
+                    _driver.Find<Editor>(page, "ChatTextInput").Text = "My roster app shows the wrong site for Monday";
+                    _driver.Find<Button>(page, "SendButton").SendClicked();
+                });
+                await Until(() => vm.Messages.Count == 2 && vm.Messages[0].ID == "msg-1");
+                Assert.Equal("Thanks, we have moved your Monday shift to Harbour Tower.", vm.Messages[1].MessagePart[0].Text.Detail);
+                Assert.Equal("agent", vm.Messages[1].ActorType);
+                Assert.Equal("", _driver.Find<Editor>(page, "ChatTextInput").Text);
+
+                var sent = _app.Requests().Last(r => r.Path == "/freshchat/conversations").Body;
+                Assert.Equal("ch-support", sent.GetProperty("channel_id").GetString());
+                Assert.Equal("My roster app shows the wrong site for Monday", sent.GetProperty("messages")[0].GetProperty("message_parts")[0].GetProperty("text").GetProperty("content").GetString());
+            }
+            finally
+            {
+                await _driver.OnMain(() => page.SendDisappearing());
+            }
         }
 
         const string IsClockedIn = "/api/v1/compliance/isclockedin";
