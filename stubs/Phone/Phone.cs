@@ -144,8 +144,6 @@ namespace GalbeRio.Stubs.Phone
                     }
                 };
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
-                // A new main page (the menu after sign-in) is no descendant event: mark it too.
-                App.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(Application.MainPage)) ShowOnScreen(App.MainPage); };
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
                 LayOutOnScreen(App.MainPage);
                 // A modal page is shown and hidden by the platform, which tells it so, as the
