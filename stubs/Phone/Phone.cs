@@ -31,7 +31,7 @@ namespace GalbeRio.Stubs.Phone
             DependencyService.Register<GalbeRio.Common.Interfaces.IDeviceController, PhoneDeviceController>();
             DependencyService.Register<GalbeRio.Client.Interfaces.ISqlite, GalbeRio.Droid.SqliteAndroid>();
             DependencyService.Register<GalbeRio.Interfaces.IMessage, PhoneToast>();
-            DependencyService.Register<GalbeRio.Interfaces.IImageProviderService, PhoneImagePicker>();
+            DependencyService.Register<GalbeRio.Interfaces.IImageProviderService, GalbeRio.Droid.DependencyService.ImageProviderService>();
             DependencyService.Register<GalbeRio.Interfaces.IPDFSaveAndOpen, PhonePdfSaveAndOpen>();
             DependencyService.Register<GalbeRio.Interfaces.IPushNotifcationTokenService, PhonePushToken>();
             DependencyService.Register<GalbeRio.Interfaces.IPermission, PhonePermissions>();
@@ -70,6 +70,9 @@ namespace GalbeRio.Stubs.Phone
         static readonly System.Reflection.PropertyInfo IsPlatformEnabled =
             typeof(VisualElement).GetProperty("IsPlatformEnabled");
 
+        static readonly System.Reflection.PropertyInfo AppNavigation =
+            typeof(Application).GetProperty("NavigationProxy");
+
         /// <summary>
         /// Marks a page, and the pages inside it, as drawn by the platform, as a renderer does:
         /// only then does Forms hand its alerts to the phone.
@@ -86,6 +89,12 @@ namespace GalbeRio.Stubs.Phone
             }
         }
 
+        /// <summary>Gives the main page the screen's size, as the renderer does when it shows it.</summary>
+        static void LayOutOnScreen(Page page)
+        {
+            page.Layout(new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
+        }
+
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
         public Task StartApp()
         {
@@ -93,9 +102,24 @@ namespace GalbeRio.Stubs.Phone
             {
                 App = new App(new PhoneDisplaySettings(), Version.Parse(Xamarin.Essentials.AppInfo.VersionString));
                 Application.Current = App;
+                var navigation = new PhoneNavigation();
+                ((NavigationProxy)AppNavigation.GetValue(App)).Inner = navigation;
                 ShowOnScreen(App.MainPage);
+                // A new main page is a new root on the phone: the modal pages go and it is drawn.
+                // It is laid out to the screen, as the renderer does; a new main page (the menu
+                // after sign-in) is not announced as a descendant.
+                App.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        navigation.Reset();
+                        ShowOnScreen(App.MainPage);
+                        LayOutOnScreen(App.MainPage);
+                    }
+                };
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
                 App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
+                LayOutOnScreen(App.MainPage);
                 App.SendStart();
                 return Task.CompletedTask;
             });
