@@ -56,7 +56,6 @@ namespace GalbeRio.Tests
             Assert.Equal(new[] { "Alan Alarm", "Carla Callout" }, shown);
 
             var carla = viewModel.GroupedPatrolSiteContacts.SelectMany(g => g).Last();
-            await _driver.OnMain(() => { var mp = Application.Current.MainPage; Console.WriteLine($"DBG main={mp.GetType().Name} enabled={typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.Instance|System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Public).GetValue(mp)} modal={mp.Navigation.ModalStack.Count}"); });
             _driver.Phone.Alerts.Answers.Enqueue("Call");
             await _driver.OnMain(() => viewModel.ContactTappedCommand.Execute(carla));
             await WaitUntil(() => Xamarin.Essentials.Launcher.Opened.Any(u => u.ToString() == "tel:0411000002"));
@@ -230,8 +229,6 @@ namespace GalbeRio.Tests
         {
             Xamarin.Essentials.Geolocation.Current = new Xamarin.Essentials.Location(-33.8601, 151.2001) { Accuracy = 5 };
             await _driver.StartFresh();
-            // StartFresh leaves the first-install flag cleared after the first sign-in of the run.
-            await _driver.OnMain(() => GalbeRio.Helpers.UserDefaultsManager.IsFirstInstall = true);
             _since = _app.Requests().Length;
             var menu = await _driver.SignInToMenu(user, password);
             await _driver.OpenMenu(menu, MenuItemEnum.PatrolSites);
