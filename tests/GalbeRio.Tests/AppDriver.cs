@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using GalbeRio.Helpers;
 using GalbeRio.Stubs.Phone;
@@ -16,6 +17,8 @@ namespace GalbeRio.Tests
     {
         public Phone Phone { get; }
 
+        int _alertsBeforeStart;
+
         public AppDriver(AppFixture fixture)
         {
             Phone = fixture.Phone;
@@ -28,10 +31,16 @@ namespace GalbeRio.Tests
             {
                 UserDefaultsManager.IsFirstInstall = true;
                 UserDefaultsManager.ResetDefaults();
+                // A new install is a new process too: the app's cache and in-memory data start
+                // empty.
+                Akavache.BlobCache.LocalMachine = new Akavache.Sqlite3.SQLitePersistentBlobCache();
+                typeof(CachedData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             });
+            await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
             while (Phone.Alerts.Answers.TryDequeue(out _))
             {
             }
+            _alertsBeforeStart = Phone.Alerts.Shown.Count;
             await Phone.StartApp();
         }
 
@@ -56,13 +65,13 @@ namespace GalbeRio.Tests
             throw new TimeoutException($"{typeof(T).Name} not shown; showing {(await CurrentPage())?.GetType().Name}; alerts: {string.Join(" | ", Phone.Alerts.Shown.Select(a => a.ToString()))}");
         }
 
-        /// <summary>Waits until an alert with this text in its message has been shown.</summary>
+        /// <summary>Waits until an alert with this text in its message has been shown since the start.</summary>
         public async Task<ShownAlert> WaitForAlert(string messagePart, int seconds = 20)
         {
             var until = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < until)
             {
-                var alert = Phone.Alerts.Shown.LastOrDefault(a => a.Message != null && a.Message.Contains(messagePart));
+                var alert = Phone.Alerts.Shown.Skip(_alertsBeforeStart).LastOrDefault(a => a.Message != null && a.Message.Contains(messagePart));
                 if (alert != null)
                 {
                     return alert;

@@ -26,19 +26,22 @@ namespace GalbeRio.Tests
             AppSettingsManager.Instance.SetServer(ServerEnum.Au);
         }
 
-        /// <summary>The requests the server has seen, oldest first, as (method, path, body).</summary>
-        public (string Method, string Path, JsonElement Body)[] Requests()
+        /// <summary>The requests the server has seen, oldest first, as (method, path, query
+        /// unescaped, body).</summary>
+        public (string Method, string Path, string Query, JsonElement Body)[] Requests()
         {
             if (!File.Exists(LogFile))
             {
-                return Array.Empty<(string, string, JsonElement)>();
+                return Array.Empty<(string, string, string, JsonElement)>();
             }
             using (var stream = new FileStream(LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             using (var reader = new StreamReader(stream))
             {
-                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries)
+                // A line still being written has no line end yet and is left for the next read.
+                var text = reader.ReadToEnd();
+                return text.Substring(0, text.LastIndexOf('\n') + 1).Split('\n', StringSplitOptions.RemoveEmptyEntries)
                     .Select(line => JsonDocument.Parse(line).RootElement)
-                    .Select(e => (e.GetProperty("method").GetString(), e.GetProperty("path").GetString(), e.GetProperty("body")))
+                    .Select(e => (e.GetProperty("method").GetString(), e.GetProperty("path").GetString(), Uri.UnescapeDataString(e.GetProperty("query").GetString()), e.GetProperty("body")))
                     .ToArray();
             }
         }

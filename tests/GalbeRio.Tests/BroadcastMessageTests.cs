@@ -154,15 +154,7 @@ namespace GalbeRio.Tests
         /// <summary>The query strings of the logged requests to this path, oldest first.</summary>
         string[] Query(string method, string path)
         {
-            using (var stream = new FileStream(_app.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = new StreamReader(stream))
-            {
-                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries)
-                    .Select(line => JsonDocument.Parse(line).RootElement)
-                    .Where(e => e.GetProperty("method").GetString() == method && e.GetProperty("path").GetString() == path)
-                    .Select(e => e.GetProperty("query").GetString())
-                    .ToArray();
-            }
+            return _app.Requests().Where(r => r.Method == method && r.Path == path).Select(r => r.Query).ToArray();
         }
 
         /// <summary>Reads a value on the main thread until it passes the check.</summary>

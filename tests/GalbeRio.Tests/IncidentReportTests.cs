@@ -258,7 +258,7 @@ namespace GalbeRio.Tests
 
         async Task<JsonElement> SentReport(string method, int after)
         {
-            (string Method, string Path, JsonElement Body) request = default;
+            (string Method, string Path, string Query, JsonElement Body) request = default;
             await Until(() => (request = _app.Requests().Skip(after).FirstOrDefault(r => r.Method == method && r.Path == "/api/v4/compliance/incidentreport")).Path != null);
             return JsonDocument.Parse(request.Body.GetProperty("fields").GetProperty("compliance").GetString()).RootElement;
         }

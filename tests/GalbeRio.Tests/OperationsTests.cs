@@ -202,18 +202,8 @@ namespace GalbeRio.Tests
             public void Dispose() => _forget();
         }
 
-        /// <summary>The server's log with the query strings, which Requests() leaves out.</summary>
-        (string Method, string Path, string Query)[] Log()
-        {
-            using (var stream = new FileStream(_app.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = new StreamReader(stream))
-            {
-                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries)
-                    .Select(line => JsonDocument.Parse(line).RootElement)
-                    .Select(e => (e.GetProperty("method").GetString(), e.GetProperty("path").GetString(), Uri.UnescapeDataString(e.GetProperty("query").GetString())))
-                    .ToArray();
-            }
-        }
+        /// <summary>The server's log.</summary>
+        (string Method, string Path, string Query, JsonElement Body)[] Log() => _app.Requests();
 
         Task Tool(Page page, string text) => _driver.OnMain(() =>
         {

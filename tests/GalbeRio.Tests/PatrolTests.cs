@@ -287,7 +287,7 @@ namespace GalbeRio.Tests
             return _driver.OnMain(() => ((Grid)page.Content).Children.OfType<ZXingScannerView>().First().ShowToCamera(rgb, matrix.Width, matrix.Height));
         }
 
-        (string Method, string Path, JsonElement Body)[] Recent() => _app.Requests().Skip(_since).ToArray();
+        (string Method, string Path, string Query, JsonElement Body)[] Recent() => _app.Requests().Skip(_since).ToArray();
 
         async Task<JsonElement> WaitForRequest(string method, string path)
         {

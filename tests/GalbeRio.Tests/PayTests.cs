@@ -144,7 +144,7 @@ namespace GalbeRio.Tests
             }
         }
 
-        (string Method, string Path, JsonElement Body)[] Recent() => _app.Requests().Skip(_since).ToArray();
+        (string Method, string Path, string Query, JsonElement Body)[] Recent() => _app.Requests().Skip(_since).ToArray();
 
         async Task<JsonElement> WaitForRequest(string method, string path)
         {

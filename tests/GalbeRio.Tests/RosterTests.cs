@@ -182,15 +182,7 @@ namespace GalbeRio.Tests
         /// <summary>The query strings of the requests to this path since the log had this many lines.</summary>
         List<string> Queries(string path, int since)
         {
-            using (var stream = new FileStream(_app.LogFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-            using (var reader = new StreamReader(stream))
-            {
-                return reader.ReadToEnd().Split('\n', StringSplitOptions.RemoveEmptyEntries).Skip(since)
-                    .Select(line => JsonDocument.Parse(line).RootElement)
-                    .Where(e => e.GetProperty("path").GetString() == path)
-                    .Select(e => Uri.UnescapeDataString(e.GetProperty("query").GetString()))
-                    .ToList();
-            }
+            return _app.Requests().Skip(since).Where(r => r.Path == path).Select(r => r.Query).ToList();
         }
 
         /// <summary>The bodies sent to this path since the request log had this many lines.</summary>

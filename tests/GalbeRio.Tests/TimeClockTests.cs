@@ -298,7 +298,7 @@ namespace GalbeRio.Tests
         /// Runs the action on the main thread and waits for a new alert with the text; returns the
         /// requests and alerts that came meanwhile.
         /// </summary>
-        async Task<((string Method, string Path, JsonElement Body)[] Requests, List<Stubs.Phone.ShownAlert> Alerts)> Act(Action action, string alertText)
+        async Task<((string Method, string Path, string Query, JsonElement Body)[] Requests, List<Stubs.Phone.ShownAlert> Alerts)> Act(Action action, string alertText)
         {
             var requestsBefore = _app.Requests().Length;
             var alertsBefore = _driver.Phone.Alerts.Shown.Count;
