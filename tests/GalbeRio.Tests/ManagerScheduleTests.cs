@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using GalbeRio.Common;
 using GalbeRio.Common.Models;
 using GalbeRio.ViewModels.ManagerSchedule;
 using System.Threading.Tasks;
@@ -170,6 +171,92 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task ShareToCustomerAndSubcontractorAndRejectASharedShift()
+        {
+            // To the customer: Erin Walsh's two shifts are chosen, Sam Patel's is left out.
+            var schedule = await OpenSchedule(0);
+            var week = ((ManagerSchedulePageViewModel)schedule.BindingContext).SelectedDateTime.GetStartDayOfTheWeek();
+            var customer = await OpenShare<ManagerScheduleShareToCustomerPage>(schedule, "ShareToCustomerButton");
+            var customerRows = await ShareRows(customer);
+            Assert.Equal(new[] { "Erin Walsh  (Shift Count : 2)", "Sam Patel  (Shift Count : 1)" }, customerRows.Select(r => r.Text));
+            await _driver.OnMain(() => customerRows[0].List.NotifyRowTapped(0, 0, null));
+            await Tool(customer, "Share");
+            await _driver.WaitForAlert("Successfully shared shifts to customer");
+            await _driver.WaitForPage<ManagerSchedulePage>();
+            var toCustomer = Log().Last(r => r.Path == "/api/v1/scheduleShiftPublishSharing/sendShiftToCustomer").Body;
+            Assert.Equal(new[] { 6002, 6005 }, toCustomer.GetProperty("ShiftIDs").EnumerateArray().Select(i => i.GetInt32()));
+            Assert.Equal(71, toCustomer.GetProperty("CustomerID").GetInt32());
+            Assert.Equal(week, toCustomer.GetProperty("PublishedWeek").GetDateTime());
+            var staff = toCustomer.GetProperty("SharedStaff").EnumerateArray().Single();
+            Assert.Equal(201, staff.GetProperty("EmployeeID").GetInt32());
+            Assert.True(staff.GetProperty("IsShared").GetBoolean());
+
+            // To the subcontractor: Shield Security's shifts at both sites, one set to auto-publish.
+            var subcontractor = await OpenShare<ManagerScheduleShareToSubcontractorPage>(schedule, "ShareToSubcontractorButton");
+            var subcontractorRows = await ShareRows(subcontractor);
+            Assert.Equal(new[] { "Shield Security (SHS) (Shift Count : 2 in total with 1 auto-publish)" }, subcontractorRows.Select(r => r.Text));
+            await _driver.OnMain(() => subcontractorRows[0].List.NotifyRowTapped(0, 0, null));
+            await Tool(subcontractor, "Share");
+            await _driver.WaitForAlert("Successfully shared shifts to subcontractor");
+            await _driver.WaitForPage<ManagerSchedulePage>();
+            var toSubcontractor = Log().Last(r => r.Path == "/api/v1/scheduleShiftPublishSharing/sendShiftToSubcontractor").Body;
+            Assert.Equal(new[] { 6007, 6008 }, toSubcontractor.GetProperty("CustomerShiftIDs").EnumerateArray().Select(i => i.GetInt32()));
+            Assert.Equal(202, toSubcontractor.GetProperty("PublishedById").GetInt32());
+            var sharing = toSubcontractor.GetProperty("SiteSharingParams").EnumerateArray().Single();
+            Assert.Equal(51, sharing.GetProperty("SubcontractorID").GetInt32());
+            Assert.Equal(new[] { (302, false), (301, true) }, sharing.GetProperty("SharedSites").EnumerateArray()
+                .Select(site => (site.GetProperty("SiteID").GetInt32(), site.GetProperty("AutoPublishEnabled").GetBoolean())));
+
+            // The car park shift is a copy shared from another company: Delete asks for a reason and rejects it.
+            var vm = (ManagerSchedulePageViewModel)schedule.BindingContext;
+            await Until(() => vm.Shifts.Count == 3 && vm.Shifts[2].IsSharedShiftCopy);
+            await _driver.OnMain(() => _driver.Find<ListView>(schedule, "ShiftList").NotifyRowTapped(0, 2, null));
+            var edit = await _driver.WaitForPage<ManagerEditShiftPage>();
+            var reject = _driver.Find<ManagerScheduleRejectSharedShiftContentView>(edit, "ManagerScheduleRejectSharedShiftView");
+            await _driver.OnMain(() =>
+            {
+                _driver.Find<Button>(edit, "DeleteButton").SendClicked();
+                Assert.True(_driver.Find<StackLayout>(edit, "ManagerScheduleRejectSharedShiftStackLayout").IsVisible);
+                reject.FindByName<Editor>("RejectReasonEditor").Text = "No licensed staff free that night";
+                reject.FindByName<Button>("RejectButton").SendClicked();
+            });
+            await _driver.WaitForAlert("Successfully deleted employee shift");
+            await _driver.WaitForPage<ManagerSchedulePage>();
+            var rejected = Log().Last(r => r.Path == "/api/v1/schedule/delete").Body;
+            Assert.Equal(6003, rejected.GetProperty("ScheduleShiftId").GetInt32());
+            Assert.Equal("No licensed staff free that night", rejected.GetProperty("RejectReason").GetString());
+        }
+
+        [Fact]
+        public async Task SharingNothingOrRejectingWithoutAReasonSendsNothing()
+        {
+            var schedule = await OpenSchedule(0);
+            var before = Log().Length;
+            var customer = await OpenShare<ManagerScheduleShareToCustomerPage>(schedule, "ShareToCustomerButton");
+            await ShareRows(customer);
+            await Tool(customer, "Share");
+            await _driver.WaitForAlert("No shifts selected");
+            Assert.IsType<ManagerScheduleShareToCustomerPage>(await _driver.CurrentPage());
+            await Tool(customer, "Cancel");
+            await _driver.WaitForPage<ManagerSchedulePage>();
+
+            var vm = (ManagerSchedulePageViewModel)schedule.BindingContext;
+            await Until(() => vm.Shifts.Count == 3 && vm.Shifts[2].IsSharedShiftCopy);
+            await _driver.OnMain(() => _driver.Find<ListView>(schedule, "ShiftList").NotifyRowTapped(0, 2, null));
+            var edit = await _driver.WaitForPage<ManagerEditShiftPage>();
+            var reject = _driver.Find<ManagerScheduleRejectSharedShiftContentView>(edit, "ManagerScheduleRejectSharedShiftView");
+            var required = await _driver.OnMain(() =>
+            {
+                _driver.Find<Button>(edit, "DeleteButton").SendClicked();
+                reject.FindByName<Button>("RejectButton").SendClicked();
+                return reject.FindByName<Label>("ReasonRequiredLabel").IsVisible;
+            });
+            Assert.True(required);
+            Assert.IsType<ManagerEditShiftPage>(await _driver.CurrentPage());
+            Assert.DoesNotContain(Log().Skip(before), r => r.Path == "/api/v1/scheduleShiftPublishSharing/sendShiftToCustomer" || r.Path == "/api/v1/schedule/delete");
+        }
+
+        [Fact]
         public async Task MistakesAreRefusedWithTheAppsMessageAndNothingIsSent()
         {
             var before = _app.Requests().Length;
@@ -219,6 +306,28 @@ namespace GalbeRio.Tests
             });
             Assert.True(await _driver.OnMain(() => _driver.Find<StackLayout>(publish, "OvertimeOverrideStackLayout").IsVisible));
             return publish;
+        }
+
+        /// <summary>Opens the schedule's options and taps one of its share buttons.</summary>
+        async Task<T> OpenShare<T>(ManagerSchedulePage schedule, string button) where T : Page
+        {
+            await Tool(schedule, "Options");
+            var options = _driver.Find<ManagerSchedulePublishOptionView>(schedule, "ManagerSchedulePublishOptionView");
+            await _driver.OnMain(() => options.FindByName<Button>(button).SendClicked());
+            return await _driver.WaitForPage<T>();
+        }
+
+        /// <summary>Waits for a share page's list and returns each row's text, as its cell shows it, with the list.</summary>
+        async Task<(string Text, ListView List)[]> ShareRows(Page page)
+        {
+            var list = _driver.Find<ListView>(page, "GroupedShiftList");
+            await Until(() => list.ItemsSource is System.Collections.IList l && l.Count > 0 && !((ViewModels.BaseViewModel)page.BindingContext).IsBusy);
+            return await _driver.OnMain(() => list.ItemsSource.Cast<object>().Select(row =>
+            {
+                var cell = (ViewCell)list.ItemTemplate.CreateContent();
+                cell.BindingContext = row;
+                return (((StackLayout)cell.View).Children.OfType<Label>().First().Text, list);
+            }).ToArray());
         }
 
         /// <summary>Taps the view that holds a named tap recognizer.</summary>

@@ -18,7 +18,8 @@ namespace GalbeRio.Tests
     /// The mobile time clock from the menu's clock button. The employee's clock context holds two
     /// shifts to clock in (Harbour Depot, signature required; Northgate Mall); the manager's holds
     /// a finished shift still clocked in at Eastside Warehouse, to be forced out with a site
-    /// manager's sign-off.
+    /// manager's sign-off; the guard's holds last night's shift, still clocked in at Harbour Depot,
+    /// to clock out of.
     /// </summary>
     [Collection("app")]
     public class TimeClockTests : IDisposable
@@ -72,6 +73,40 @@ namespace GalbeRio.Tests
             Assert.Equal("2099-01-15T08:00:00", body.GetProperty("Entry").GetProperty("TimeIn").GetString());
             Assert.Equal(JsonValueKind.String, body.GetProperty("SignatureByteArray").ValueKind);
             Assert.Equal(2, body.GetProperty("Questions").GetArrayLength());
+        }
+
+        [Fact]
+        public async Task ScheduledShiftClockOutSendsPositionNotesAndSignature()
+        {
+            // The guard is still clocked in on last night's Harbour Depot shift, which ended at 06:00.
+            var page = await OpenClock("guard@example.test", "guard123", HarbourDepotLat - 0.0003, HarbourDepotLon);
+            var viewModel = (MobileTimeClockViewModel)page.BindingContext;
+            var menu = await _driver.OnMain(() => (RootPageViewModel)((MasterDetailPage)_driver.Phone.App.MainPage).Master.BindingContext);
+            await WaitUntil(() => menu.ClockInOutButtonText == "CLOCK OUT", () => menu.ClockInOutButtonText);
+            Assert.Equal("Harbour Depot", viewModel.EmployeeScheduleShift.EmployeeSchedule.LocationName);
+            Assert.True(viewModel.IsClockOutButtonShown);
+            Assert.False(viewModel.IsClockInButtonShown);
+
+            var (requests, alerts) = await Act(() =>
+            {
+                _driver.Find<Editor>(page, "NotesEditor").Text = "Handed over to day shift";
+                Sign(page, "signaturePad");
+                _driver.Phone.Alerts.Answers.Enqueue("06:00"); // late: clock out at the shift's end
+                _driver.Find<Button>(page, "ClockOutButton").SendClicked();
+            }, "Successfully Clocked Out!");
+
+            await _driver.WaitForPage<RootPageDetail>();
+            Assert.Contains(alerts, a => a.ToString().Contains("finishing up your schedule late"));
+            var body = requests.Single(r => r.Method == "POST" && r.Path == "/api/v3/mobile/TimeClock/ClockOut").Body;
+            var entry = body.GetProperty("Entries").EnumerateArray().Single();
+            Assert.Equal(9601, entry.GetProperty("Id").GetInt32());
+            Assert.Equal("2025-06-04T06:00:00", entry.GetProperty("TimeOut").GetString());
+            Assert.Equal(204, entry.GetProperty("OutEnteredById").GetInt32());
+            Assert.Equal(HarbourDepotLat - 0.0003, entry.GetProperty("OutLatitude").GetDouble(), 6);
+            Assert.False(entry.GetProperty("IsOffSite").GetBoolean());
+            Assert.False(entry.GetProperty("IsManagerApprovedClockOut").GetBoolean());
+            Assert.Equal("Handed over to day shift", body.GetProperty("TimeSheetNote").GetProperty("Note").GetString());
+            Assert.Equal(JsonValueKind.String, body.GetProperty("SignatureByteArray").ValueKind);
         }
 
         [Fact]
