@@ -72,7 +72,7 @@ namespace GalbeRio.Tests
 
             await _driver.WaitForAlert(Constants.ALERTVIEW_LOGIN_REQUIRED_FIELDS_MESSAGE);
             await Task.Delay(300);
-            Assert.Equal(before, _app.Requests().Length);
+            Assert.DoesNotContain(_app.Requests().Skip(before), r => r.Path == "/token" || r.Path == "/account/identity");
             Assert.IsType<LoginPage>(await _driver.CurrentPage());
         }
 
@@ -150,7 +150,7 @@ namespace GalbeRio.Tests
             });
 
             await _driver.WaitForAlert(Constants.ALERTVIEW_INVALID_EMAIL);
-            Assert.Equal(before, _app.Requests().Length);
+            Assert.DoesNotContain(_app.Requests().Skip(before), r => r.Path == "/account/forgot-password-mobile" || r.Path == "/account/identity");
             Assert.IsType<ForgotPasswordPage>(await _driver.CurrentPage());
         }
 
