@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net.Http;
-using System.Text;
 using System.Text.Json;
 using System.Linq;
 using System.Threading.Tasks;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
 using GalbeRio.Helpers;
-using GalbeRio.Stubs.Server;
 using GalbeRio.ViewModels;
 using GalbeRio.ViewModels.Roster;
 using GalbeRio.Views.Common.Menu;
@@ -134,31 +130,18 @@ namespace GalbeRio.Tests
         public async Task CustomerAccountSeesItsGuardRoster()
         {
             var start = _app.Requests().Length;
-            // The employee's account info is answered as a customer account for this test only.
-            using (var http = new HttpClient())
-            {
-                var customer = File.ReadAllText(Path.Combine(StubServer.DefaultDataDir, "api/v1/employee/accountInfoByPersonIdv2.json")).TrimEnd().TrimEnd('}') + ", \"CustomerAccountID\": 71 }";
-                await http.PutAsync(AccountInfoUrl, new StringContent(customer, Encoding.UTF8, "application/json"));
-                try
-                {
-                    var menu = await SignIn("employee@example.test", "employee123");
-                    var entries = await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Select(m => m.MenuItemEnum).ToList());
-                    Assert.Contains(MenuItemEnum.GuardRoster, entries);
-                    Assert.DoesNotContain(MenuItemEnum.MyRoster, entries);
+            var menu = await SignIn("customer@example.test", "customer123");
+            var entries = await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Select(m => m.MenuItemEnum).ToList());
+            Assert.Contains(MenuItemEnum.GuardRoster, entries);
+            Assert.DoesNotContain(MenuItemEnum.MyRoster, entries);
 
-                    await _driver.OpenMenu(menu, MenuItemEnum.GuardRoster);
-                    var page = await _driver.WaitForPage<TeamSchedulePage>();
-                    var viewModel = (TeamScheduleViewModel)page.BindingContext;
-                    await Until(() => viewModel.GroupedShifts.Count == 1 && !viewModel.IsBusy);
-                    Assert.Equal(new[] { "Emma Employee", "Sam Porter" }, viewModel.GroupedShifts[0].Select(s => s.EmployeeName.Trim()));
-                    Assert.NotEmpty(Queries("/api/v1/schedule/mobile/customeraccount/guardroster", start));
-                    Assert.Empty(Queries("/api/v1/schedule/mobile/v2/teamschedule", start));
-                }
-                finally
-                {
-                    await http.DeleteAsync(AccountInfoUrl);
-                }
-            }
+            await _driver.OpenMenu(menu, MenuItemEnum.GuardRoster);
+            var page = await _driver.WaitForPage<TeamSchedulePage>();
+            var viewModel = (TeamScheduleViewModel)page.BindingContext;
+            await Until(() => viewModel.GroupedShifts.Count == 1 && !viewModel.IsBusy);
+            Assert.Equal(new[] { "Emma Employee", "Sam Porter" }, viewModel.GroupedShifts[0].Select(s => s.EmployeeName.Trim()));
+            Assert.NotEmpty(Queries("/api/v1/schedule/mobile/customeraccount/guardroster", start));
+            Assert.Empty(Queries("/api/v1/schedule/mobile/v2/teamschedule", start));
         }
 
         Task<List<OfferedShiftViewCell>> Cells(Page page)
@@ -176,8 +159,6 @@ namespace GalbeRio.Tests
             await _driver.StartFresh();
             return await _driver.SignInToMenu(user, password);
         }
-
-        const string AccountInfoUrl = "http://127.0.0.1:5080/api/v1/employee/accountInfoByPersonIdv2";
 
         /// <summary>The query strings of the requests to this path since the log had this many lines.</summary>
         List<string> Queries(string path, int since)

@@ -70,6 +70,13 @@ namespace GalbeRio.ViewModels.Checkpoint
             _dialogService = dialogService;
 
             this.CheckpointListType = checkpointListType;
+
+            // Adding and updating a checkpoint place it at the cached GPS reading, which only a
+            // running location listener keeps; it is started here if nothing has started it.
+            if (!Plugin.Geolocator.CrossGeolocator.Current.IsListening)
+            {
+                Xamarin.Forms.DependencyService.Get<GalbeRio.IBackgroundTasks>().StartLocationListening();
+            }
         }
 
         /// <summary>

@@ -489,7 +489,10 @@ namespace GalbeRio.Views.Common.Menu
                 case MenuItemEnum.IncidentRegister:
                     if (UserDefaultsManager.IsCustomerAccount)
                     {
-                        return new CustomerManagedSitesPage();
+                        // The site list reads its "Source" to know where a tapped site leads.
+                        var customerSitesPage = new CustomerManagedSitesPage();
+                        customerSitesPage.Parameters.Add("Source", MenuItemEnum.IncidentRegister.ToString());
+                        return customerSitesPage;
                     }
                     var incidentReportTabs = new List<TabbedView>
                     {
