@@ -45,6 +45,7 @@ namespace GalbeRio.Views.Common.Menu
         OnBoarding,
         DocumentLibrary,
         NotAvailable,
-        DigitalOccurenceLog
+        DigitalOccurenceLog,
+        TeamChat
     }
 }

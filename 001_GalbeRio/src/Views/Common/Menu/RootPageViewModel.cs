@@ -18,6 +18,7 @@ using GalbeRio.Interfaces;
 using GalbeRio.UtilityClass;
 using GalbeRio.ViewModels;
 using GalbeRio.Views.Common.BroadcastMessages;
+using GalbeRio.Views.Common.Chat;
 using GalbeRio.Views.Common.ComplianceForm;
 using GalbeRio.Views.Common.DailyOccurenceLog.View;
 using GalbeRio.Views.Common.EmployeeOnboard;
@@ -578,6 +579,10 @@ namespace GalbeRio.Views.Common.Menu
                 if (companyConfig?.EnableBroadcastMessage ?? false)
                 {
                     menuItems.Add(new RootPageMenuItem("Team Message", typeof(BroadcastMessagesListPage), MenuItemEnum.TeamMessage));
+                }
+                if (companyConfig?.ChatEnabled ?? false)
+                {
+                    menuItems.Add(new RootPageMenuItem("Team Chat", typeof(ChatDialogsPage), MenuItemEnum.TeamChat));
                 }
                 if (companyConfig?.EnablePolicyDocuments ?? false)
                 {
