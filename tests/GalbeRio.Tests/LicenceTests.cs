@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using GalbeRio.Common.Models;
 using GalbeRio.Common.Models.Renewal;
@@ -13,6 +14,7 @@ using GalbeRio.Views.Common.ComplianceRenewal;
 using GalbeRio.Views.Common.Menu;
 using GalbeRio.Views.Common.MyProfile.View;
 using GalbeRio.Views.Employee.SecurityLicenseRenewal;
+using GalbeRio.Views.Manager.SecurityLicense;
 using Xamarin.Forms;
 using Xunit;
 
@@ -127,6 +129,67 @@ namespace GalbeRio.Tests
             await _driver.WaitForAlert("Attachment is required.");
             Assert.Equal(sentBefore, _app.Requests().Count(r => r.Path == "/api/v1/selfservice/submit_security_license"));
             Assert.IsType<LicenseItemPage>(await _driver.CurrentPage());
+        }
+
+        [Fact]
+        public async Task ManagerListsStaffLicencesAndFiltersThemByStatus()
+        {
+            var page = await OpenManagerLicences();
+            var list = _driver.Find<ListView>(page, "LicenceListView");
+            var all = await Until(() => LicenceNumbers(list), n => n.Length == 4);
+            Assert.Equal(new[] { "VIC-883211", "NSW-552310", "VIC-663018", "QLD-771904" }, all);
+            Assert.Equal(new[] { "1" }, LastStatusFilter());
+
+            // Picking Critical turns All off, so only Critical is asked for.
+            var filter = await OpenFilter(page);
+            await _driver.OnMain(() => Tap(Chip(filter, "Critical")));
+            await _driver.OnMain(() => filter.FindByName<Button>("ApplyButton").SendClicked());
+            var critical = await Until(() => LicenceNumbers(list), n => n.Length == 2);
+            Assert.Equal(new[] { "NSW-552310", "VIC-663018" }, critical);
+            Assert.Equal(new[] { "5" }, LastStatusFilter());
+            Assert.Empty(await _driver.OnMain(() => _driver.Find<Grid>(page, "ParentContainer").Children.OfType<SecurityLicenseStatusFilterContentView>().ToArray()));
+        }
+
+        [Fact]
+        public async Task ManagerTurningOffEveryStatusListsAllAgain()
+        {
+            var page = await OpenManagerLicences();
+            var list = _driver.Find<ListView>(page, "LicenceListView");
+            await Until(() => LicenceNumbers(list), n => n.Length == 4);
+            var loads = _app.Requests().Count(r => r.Path == "/securitylicense/getbycompanyId");
+
+            // All is the only status on; tapping it off leaves none, and the filter turns All on again.
+            var filter = await OpenFilter(page);
+            await _driver.OnMain(() => Tap(Chip(filter, "All")));
+            await _driver.OnMain(() => filter.FindByName<Button>("ApplyButton").SendClicked());
+            await Until(() => _app.Requests().Count(r => r.Path == "/securitylicense/getbycompanyId"), c => c > loads);
+            Assert.Equal(new[] { "1" }, LastStatusFilter());
+            Assert.Equal(4, (await Until(() => LicenceNumbers(list), n => n.Length == 4)).Length);
+        }
+
+        async Task<SecurityLicenseListPage> OpenManagerLicences()
+        {
+            await _driver.OnMain(() => UserDefaultsManager.IsFirstInstall = true);
+            await _driver.StartFresh();
+            var menu = await _driver.SignInToMenu("manager@example.test", "manager123");
+            await _driver.OpenMenu(menu, MenuItemEnum.Licenses);
+            return await _driver.WaitForPage<SecurityLicenseListPage>();
+        }
+
+        async Task<SecurityLicenseStatusFilterContentView> OpenFilter(SecurityLicenseListPage page)
+        {
+            await _driver.OnMain(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "Filter")).Activate());
+            return await _driver.OnMain(() => _driver.Find<Grid>(page, "ParentContainer").Children.OfType<SecurityLicenseStatusFilterContentView>().Single());
+        }
+
+        static SelectionContentView Chip(SecurityLicenseStatusFilterContentView filter, string status) => filter.FindByName<Grid>("TabGrid").Children.OfType<SelectionContentView>().Single(c => c.Text == status);
+
+        static string[] LicenceNumbers(ListView list) => ((IEnumerable)list.ItemsSource).Cast<EmployeeSecurityLicense>().Select(l => l.LicenseNumber).ToArray();
+
+        string[] LastStatusFilter()
+        {
+            var query = _app.Requests().Last(r => r.Path == "/securitylicense/getbycompanyId").Query;
+            return Regex.Matches(query, "statusFilter=([^&]*)").Select(m => m.Groups[1].Value).ToArray();
         }
 
         async Task<RootPageMaster> SignInFresh()

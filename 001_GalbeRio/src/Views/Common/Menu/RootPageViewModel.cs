@@ -39,6 +39,7 @@ using GalbeRio.Views.Employee.SecurityLicenseRenewal;
 using GalbeRio.Views.Employee.TeamSchedule;
 using GalbeRio.Views.GenericView.TabbedViewBase;
 using GalbeRio.Views.Manager;
+using GalbeRio.Views.Manager.SecurityLicense;
 
 namespace GalbeRio.Views.Common.Menu
 {
@@ -478,6 +479,13 @@ namespace GalbeRio.Views.Common.Menu
                 case MenuItemEnum.DocumentLibrary:
                     return new TabbedViewBasePage(await ProvidePolicyDocumentTabs(), Constants.POLICY_DOCUMENT_TABBED_TITLE, TabTypeEnum.PolicyDocument);
                 case MenuItemEnum.Licenses:
+                    // Managers and admins (the roles with the management grid) get their staff's
+                    // licences; everyone else gets their own.
+                    Enum.TryParse(UserDefaultsManager.CurrentUserRole, true, out RoleType licenceRole);
+                    if (licenceRole == RoleType.SuperAdmin || licenceRole == RoleType.Admin || licenceRole == RoleType.Manager)
+                    {
+                        return new SecurityLicenseListPage();
+                    }
                     return new LicensesPage(UserDefaultsManager.CurrentUserEmployeeId);
                 case MenuItemEnum.Schedule:
                     return new LocationSelectPage(LocationPageType.Schedule, LocationsFilterType.Managed);

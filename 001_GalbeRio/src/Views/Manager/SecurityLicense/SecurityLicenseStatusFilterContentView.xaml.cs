@@ -70,8 +70,9 @@ namespace GalbeRio.Views.Manager.SecurityLicense
             var colorResource = new ColorResourceDictionary();
 
             // Views are rebuilt on every call. Clearing first keeps CheckSelectionStatus and
-            // GetAllSelectedStatus working only on the current set.
+            // GetAllSelectedStatus working only on the current set, and the grid showing only it.
             viewModel.SelectionViews.Clear();
+            TabGrid.Children.Clear();
             foreach (var filter in filters)
             {
                 var selectionView = new SelectionContentView();
