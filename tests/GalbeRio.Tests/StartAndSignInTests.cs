@@ -227,14 +227,19 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task MenuShowsBadgeCountsFromTheServer()
         {
+            // The start-up prompts load the renewal list and the document lists too, and each
+            // writes its own count back: their data agrees with the counts served here.
+            var renewals = File.ReadAllText(Path.Combine(StubServer.DefaultDataDir, "api/v1/selfservice/compliancelist.json"))
+                .Replace("\"requiredComplianceCount\": 0", "\"requiredComplianceCount\": 2");
             using (DataFile("POST/api/v1/schedule/employee/unseen/offeredshifts.json", "3"))
-            using (DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":2,\"PolicyDocumentCount\":{\"CompanyDocumentCount\":1,\"SiteDocumentCount\":2,\"CustomerDocumentCount\":1,\"ConfirmedShiftRequiredCount\":0}}"))
-            using (DataFile("GET/api/v1/policydocument/policydocumentunacknowledgecount.json", "{\"CompanyDocumentCount\":1,\"SiteDocumentCount\":2,\"CustomerDocumentCount\":1,\"ConfirmedShiftRequiredCount\":0}"))
+            using (DataFile("GET/api/v1/selfservice/compliancelist.json", renewals))
+            using (DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":2,\"PolicyDocumentCount\":{\"CompanyDocumentCount\":2,\"SiteDocumentCount\":1,\"CustomerDocumentCount\":0,\"ConfirmedShiftRequiredCount\":0}}"))
+            using (DataFile("GET/api/v1/policydocument/policydocumentunacknowledgecount.json", "{\"CompanyDocumentCount\":2,\"SiteDocumentCount\":1,\"CustomerDocumentCount\":0,\"ConfirmedShiftRequiredCount\":0}"))
             {
                 await _driver.StartFresh();
                 var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
 
-                await WaitFor(() => Badge(menu, MenuItemEnum.OfferedShifts) == 3 && Badge(menu, MenuItemEnum.MyProfile) == 2 && Badge(menu, MenuItemEnum.DocumentLibrary) == 4,
+                await WaitFor(() => Badge(menu, MenuItemEnum.OfferedShifts) == 3 && Badge(menu, MenuItemEnum.MyProfile) == 2 && Badge(menu, MenuItemEnum.DocumentLibrary) == 3,
                     () => $"offered {Badge(menu, MenuItemEnum.OfferedShifts)}, profile {Badge(menu, MenuItemEnum.MyProfile)}, documents {Badge(menu, MenuItemEnum.DocumentLibrary)}");
             }
         }
