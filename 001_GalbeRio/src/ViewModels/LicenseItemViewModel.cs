@@ -23,7 +23,7 @@ namespace GalbeRio.ViewModels
     /// Edits one security licence and submits it for approval with its attachments; files picked
     /// on the device are uploaded, the ones already on the server are kept unless removed.
     /// </summary>
-    public class LicenseItemViewModel : BaseViewModel
+    public class LicenseItemViewModel : ComplianceRenewalAttachmentsViewModel
     {
         /// <summary>
         /// UK licence numbers are exactly this many digits.
@@ -32,28 +32,11 @@ namespace GalbeRio.ViewModels
 
         readonly IDialogService _dialogService;
         readonly ILicenseRenewalService _licenseRenewalService;
-        Attachment _attachmentToBeDeleted;
-        ICommand _viewAttachmentButtonTapped;
 
         public EventHandler ReloadListEventHandler;
         public EventHandler NavigationPopEventHandler;
 
         public SecurityLicense SecurityLicense { get; }
-
-        public ObservableCollection<ComplianceRenewalAttachment> Attachments { get; } = new ObservableCollection<ComplianceRenewalAttachment>();
-
-        /// <summary>
-        /// Set by the page, which opens the tapped attachment.
-        /// </summary>
-        public ICommand ViewAttachmentButtonTapped
-        {
-            get { return _viewAttachmentButtonTapped; }
-            set
-            {
-                _viewAttachmentButtonTapped = value;
-                OnPropertyChanged(nameof(ViewAttachmentButtonTapped));
-            }
-        }
 
         public string LicenseNumber
         {
@@ -97,61 +80,6 @@ namespace GalbeRio.ViewModels
         }
 
         #region Commands
-        public ICommand AddPhotoCommand => new Command(async () =>
-        {
-            var picture = await ImagePickerUtility.ProvidePicker(null, null);
-            if (picture?.Stream == null)
-            {
-                return;
-            }
-            Attachments.Add(new ComplianceRenewalAttachment
-            {
-                IsLocalFile = true,
-                LocalFile = new MultipartRequestFile
-                {
-                    Id = Guid.NewGuid().ToString(),
-                    Stream = picture.Stream,
-                    FileName = Guid.NewGuid().ToString() + ".jpg",
-                    CompleteFilePath = picture.Path,
-                    MultiPartFileType = MultipartFileType.jpeg
-                }
-            });
-        });
-
-        public ICommand AddFileCommand => new Command(async () =>
-        {
-            var file = await FilePickerUtility.PickFile();
-            if (file == null)
-            {
-                return;
-            }
-            Attachments.Add(new ComplianceRenewalAttachment
-            {
-                IsLocalFile = true,
-                LocalFile = new MultipartRequestFile
-                {
-                    Id = Guid.NewGuid().ToString(),
-                    Stream = await file.OpenReadAsync(),
-                    FileName = file.FileName,
-                    CompleteFilePath = file.FullPath,
-                    MultiPartFileType = MultipartFileType.pdf
-                }
-            });
-        });
-
-        public ICommand RemoveAttachmentCommand => new Command<ComplianceRenewalAttachment>(attachment =>
-        {
-            if (attachment == null)
-            {
-                return;
-            }
-            if (!attachment.IsLocalFile)
-            {
-                _attachmentToBeDeleted = attachment.RemoteAttachment;
-            }
-            Attachments.Remove(attachment);
-        });
-
         public ICommand SubmitLicenseCommand => new Command(async () => await SubmitLicense());
         #endregion
 

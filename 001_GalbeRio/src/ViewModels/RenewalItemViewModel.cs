@@ -22,12 +22,10 @@ namespace GalbeRio.ViewModels
     /// Edits one employee renewal (its type, reference number, expiry and attachments) and submits
     /// it for approval.
     /// </summary>
-    public class RenewalItemViewModel : BaseViewModel
+    public class RenewalItemViewModel : ComplianceRenewalAttachmentsViewModel
     {
         readonly IDialogService _dialogService;
         readonly ILicenseRenewalService _licenseRenewalService;
-        Attachment _attachmentToBeDeleted;
-        ICommand _viewAttachmentButtonTapped;
 
         public EventHandler ReloadListEventHandler;
         public EventHandler NavigationPopEventHandler;
@@ -38,21 +36,6 @@ namespace GalbeRio.ViewModels
         public EventHandler NavigationSelectionPage;
 
         public EmployeeRenewal EmployeeRenewal { get; }
-
-        public ObservableCollection<ComplianceRenewalAttachment> Attachments { get; } = new ObservableCollection<ComplianceRenewalAttachment>();
-
-        /// <summary>
-        /// Set by the page, which opens the tapped attachment.
-        /// </summary>
-        public ICommand ViewAttachmentButtonTapped
-        {
-            get { return _viewAttachmentButtonTapped; }
-            set
-            {
-                _viewAttachmentButtonTapped = value;
-                OnPropertyChanged(nameof(ViewAttachmentButtonTapped));
-            }
-        }
 
         public string DescriptionText => string.IsNullOrEmpty(EmployeeRenewal.Description) ? Constants.COMPLIANCE_RENEWAL_TAP_TO_ADD_DESCRIPTION : EmployeeRenewal.Description;
 
@@ -119,61 +102,6 @@ namespace GalbeRio.ViewModels
 
         #region Commands
         public ICommand SelectRenewalTypeCommand => new Command(() => NavigationSelectionPage?.Invoke(this, EventArgs.Empty));
-
-        public ICommand AddPhotoCommand => new Command(async () =>
-        {
-            var picture = await ImagePickerUtility.ProvidePicker(null, null);
-            if (picture?.Stream == null)
-            {
-                return;
-            }
-            Attachments.Add(new ComplianceRenewalAttachment
-            {
-                IsLocalFile = true,
-                LocalFile = new MultipartRequestFile
-                {
-                    Id = Guid.NewGuid().ToString(),
-                    Stream = picture.Stream,
-                    FileName = Guid.NewGuid().ToString() + ".jpg",
-                    CompleteFilePath = picture.Path,
-                    MultiPartFileType = MultipartFileType.jpeg
-                }
-            });
-        });
-
-        public ICommand AddFileCommand => new Command(async () =>
-        {
-            var file = await FilePickerUtility.PickFile();
-            if (file == null)
-            {
-                return;
-            }
-            Attachments.Add(new ComplianceRenewalAttachment
-            {
-                IsLocalFile = true,
-                LocalFile = new MultipartRequestFile
-                {
-                    Id = Guid.NewGuid().ToString(),
-                    Stream = await file.OpenReadAsync(),
-                    FileName = file.FileName,
-                    CompleteFilePath = file.FullPath,
-                    MultiPartFileType = MultipartFileType.pdf
-                }
-            });
-        });
-
-        public ICommand RemoveAttachmentCommand => new Command<ComplianceRenewalAttachment>(attachment =>
-        {
-            if (attachment == null)
-            {
-                return;
-            }
-            if (!attachment.IsLocalFile)
-            {
-                _attachmentToBeDeleted = attachment.RemoteAttachment;
-            }
-            Attachments.Remove(attachment);
-        });
 
         public ICommand SubmitEmployeeRenewalCommand => new Command(async () => await SubmitEmployeeRenewal());
         #endregion
