@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -133,6 +134,50 @@ namespace GalbeRio.Tests
                 Find<Entry>(login, "PasswordEntry").Text = password;
                 Find<Button>(login, "LoginButton").SendClicked();
             });
+        }
+
+        /// <summary>Taps a view as a finger does: its own tap, or the nearest parent's.</summary>
+        public static void Tap(View view)
+        {
+            var target = view;
+            while (!target.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+            {
+                target = (View)target.Parent;
+            }
+            target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
+        }
+
+        public static T Descendant<T>(Element element) where T : Element => Descendants<T>(element).First();
+
+        /// <summary>Every element of this type inside the element (inside a cell's view for a cell).</summary>
+        public static IEnumerable<T> Descendants<T>(Element element) where T : Element
+        {
+            var root = element is ViewCell cell ? cell.View : element;
+            foreach (var child in ((IElementController)root).LogicalChildren)
+            {
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (var inner in Descendants<T>(child))
+                {
+                    yield return inner;
+                }
+            }
+        }
+
+        /// <summary>Waits until the condition holds, checked off the main thread.</summary>
+        public static async Task Until(Func<bool> condition, int seconds = 20)
+        {
+            var until = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > until)
+                {
+                    throw new TimeoutException("condition not met");
+                }
+                await Task.Delay(50);
+            }
         }
     }
 }

@@ -16,6 +16,8 @@ using GalbeRio.Views.GenericView.TabbedViewBase;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -175,11 +177,6 @@ namespace GalbeRio.Tests
             var list = tab.FindByName<ListView>("DocumentsListView");
             Assert.NotNull(list);
             return list;
-        }
-
-        static void Tap(View view)
-        {
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
         }
 
         /// <summary>Taps the check box as a finger does.</summary>

@@ -10,6 +10,8 @@ using GalbeRio.Views.Common.Menu;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -269,46 +271,6 @@ namespace GalbeRio.Tests
             return question.GetProperty("Answers").EnumerateArray().Select(a => a.GetProperty("ComplianceQuestionValue").GetString()).ToArray();
         }
 
-        static void Tap(View view)
-        {
-            var target = view;
-            while (!target.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
-            {
-                target = (View)target.Parent;
-            }
-            target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
-        }
-
-        static T Descendant<T>(Element element) where T : Element => Descendants<T>(element).First();
-
-        static IEnumerable<T> Descendants<T>(Element element) where T : Element
-        {
-            var root = element is ViewCell cell ? cell.View : element;
-            foreach (var child in ((IElementController)root).LogicalChildren)
-            {
-                if (child is T found)
-                {
-                    yield return found;
-                }
-                foreach (var inner in Descendants<T>(child))
-                {
-                    yield return inner;
-                }
-            }
-        }
-
-        static async Task Until(Func<bool> condition, int seconds = 20)
-        {
-            var until = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (DateTime.Now > until)
-                {
-                    throw new TimeoutException("condition not met");
-                }
-                await Task.Delay(50);
-            }
-        }
         #endregion
     }
 }

@@ -18,6 +18,8 @@ using GalbeRio.Views.Manager.SecurityLicense;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -226,17 +228,6 @@ namespace GalbeRio.Tests
             await _driver.OnMain(() => _driver.Find<Button>(item, "AddPhotoButton").Command.Execute(null));
             await Until(() => attachments.Count, c => c == before + 1);
             PhoneImagePicker.PictureFile = null;
-        }
-
-        static void Tap(View view)
-        {
-            var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
-            if (tap.Command != null)
-            {
-                tap.Command.Execute(tap.CommandParameter);
-                return;
-            }
-            tap.SendTapped(view);
         }
 
         /// <summary>Reads a value on the main thread until it passes the check.</summary>

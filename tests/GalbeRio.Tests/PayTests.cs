@@ -12,6 +12,8 @@ using GalbeRio.Views.GenericView.TabbedViewBase;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -129,8 +131,6 @@ namespace GalbeRio.Tests
             await WaitUntil(() => ((WageAdvancementWithdrawViewModel)withdraw.BindingContext).EmployeeAvailableFund != null);
             return (tabs, withdraw);
         }
-
-        static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
 
         static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
         {

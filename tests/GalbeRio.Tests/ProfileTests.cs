@@ -11,6 +11,8 @@ using GalbeRio.Views.Common.MyProfile.ViewModel;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -37,7 +39,7 @@ namespace GalbeRio.Tests
                 _driver.Find<Button>(profile, "SaveButton").Command.Execute(null);
             });
             await Until(() => CachedData.Instance.CurrentEmployee.FirstName, n => n == "Emily");
-            var saved = _app.Requests().Last(r => r.Path == "/account/v2/mobileUpdateUserInfo").Body;
+            var saved = await Sent("/account/v2/mobileUpdateUserInfo");
             Assert.Equal("Emily", saved.GetProperty("FirstName").GetString());
             Assert.Equal("0400000009", saved.GetProperty("Mobile").GetString());
             Assert.Equal(101, saved.GetProperty("PersonId").GetInt32());
@@ -48,9 +50,9 @@ namespace GalbeRio.Tests
             await _driver.OnMain(() => _driver.Find<Button>(profile, "ChangePhotoButton").Command.Execute(null));
             var photo = await Until(() => ((MyProfileViewModel)profile.BindingContext).ProfilePhotoSource.PhotoPath, p => p.EndsWith("p101-2024-03-06_medium.jpg"));
             PhoneImagePicker.PictureFile = null;
-            var upload = _app.Requests().Last(r => r.Path == "/mvc/photos/Upload").Body;
+            var upload = await Sent("/mvc/photos/Upload");
             Assert.Equal("ProfilePhoto", upload.GetProperty("files")[0].GetProperty("name").GetString());
-            var update = _app.Requests().Last(r => r.Path == "/account/v1/mobileUpdateProfilePhoto").Body;
+            var update = await Sent("/account/v1/mobileUpdateProfilePhoto");
             Assert.Equal(101, update.GetProperty("PersonId").GetInt32());
             Assert.Equal("p101-2024-03-06", update.GetProperty("ImageBaseName").GetString());
         }
@@ -149,12 +151,14 @@ namespace GalbeRio.Tests
             return file;
         }
 
-        static void Tap(View view)
+        /// <summary>Reads a value on the main thread until it passes the check.</summary>
+        /// <summary>The body of the last request to this path, once the server has it.</summary>
+        async Task<System.Text.Json.JsonElement> Sent(string path)
         {
-            view.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(view);
+            await AppDriver.Until(() => _app.Requests().Any(r => r.Path == path));
+            return _app.Requests().Last(r => r.Path == path).Body;
         }
 
-        /// <summary>Reads a value on the main thread until it passes the check.</summary>
         async Task<T> Until<T>(Func<T> read, Func<T, bool> check, int seconds = 20)
         {
             var until = DateTime.Now.AddSeconds(seconds);

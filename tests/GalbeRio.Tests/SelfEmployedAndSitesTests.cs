@@ -24,6 +24,8 @@ using Plugin.NFC;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     /// <summary>
@@ -317,8 +319,6 @@ namespace GalbeRio.Tests
             await WaitUntil(() => _driver.Phone.CurrentPage?.Title == title);
             return await _driver.CurrentPage();
         }
-
-        static void Tap(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
 
         (string Method, string Path, string Query, JsonElement Body)[] Recent() => _app.Requests().Skip(_since).ToArray();
 

@@ -17,6 +17,8 @@ using GalbeRio.Views.Common.OnboardProcess;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     [Collection("app")]
@@ -271,14 +273,6 @@ namespace GalbeRio.Tests
         }
 
         #region Helpers
-        static void Tap(View view)
-        {
-            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
-            {
-                tap.SendTapped(view);
-            }
-        }
-
         async Task PassPermissionPriming()
         {
             var priming = await _driver.WaitForPage<PermissionPrimingPage>();

@@ -12,6 +12,8 @@ using SignaturePad.Forms;
 using Xamarin.Forms;
 using Xunit;
 
+using static GalbeRio.Tests.AppDriver;
+
 namespace GalbeRio.Tests
 {
     /// <summary>
@@ -356,20 +358,6 @@ namespace GalbeRio.Tests
             }
         }
 
-        static IEnumerable<T> Descendants<T>(Element element) where T : Element
-        {
-            foreach (var child in ((IElementController)element).LogicalChildren)
-            {
-                if (child is T match)
-                {
-                    yield return match;
-                }
-                foreach (var inner in Descendants<T>(child))
-                {
-                    yield return inner;
-                }
-            }
-        }
         #endregion
     }
 }
