@@ -1,5 +1,5 @@
-// Stand-in for the phone's alert dialogs: records every alert and action sheet the app shows and
-// answers it from a queue that a test or driver may fill, else with Cancel.
+// Stand-in for the phone's alert dialogs: records every alert, action sheet and text prompt the app
+// shows and answers it from a queue that a test or driver may fill, else with Cancel.
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Xamarin.Forms;
@@ -23,7 +23,8 @@ namespace GalbeRio.Stubs.Phone
         readonly List<ShownAlert> _shown = new List<ShownAlert>();
 
         /// <summary>Answers for the next dialogs, in order: an alert takes "accept" for its
-        /// accept button; an action sheet takes the text of the button to tap.</summary>
+        /// accept button; an action sheet takes the text of the button to tap; a prompt takes the
+        /// text typed and accepted.</summary>
         public ConcurrentQueue<string> Answers { get; } = new ConcurrentQueue<string>();
 
         public IReadOnlyList<ShownAlert> Shown
@@ -48,6 +49,11 @@ namespace GalbeRio.Stubs.Phone
             {
                 Record(new ShownAlert { Title = args.Title, Cancel = args.Cancel, Accept = args.Destruction, Buttons = new List<string>(args.Buttons).ToArray() });
                 args.SetResult(Answers.TryDequeue(out var answer) ? answer : args.Cancel);
+            });
+            MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, args) =>
+            {
+                Record(new ShownAlert { Title = args.Title, Message = args.Message, Accept = args.Accept, Cancel = args.Cancel });
+                args.SetResult(Answers.TryDequeue(out var answer) ? answer : null);
             });
         }
 

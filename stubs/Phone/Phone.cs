@@ -93,6 +93,14 @@ namespace GalbeRio.Stubs.Phone
                 navigationPage.Popped -= PagePopped;
                 navigationPage.Popped += PagePopped;
             }
+            if (element is MasterDetailPage masterDetailPage)
+            {
+                // A new detail page is shown, and the one it replaces hidden, by the platform.
+                masterDetailPage.PropertyChanging -= DetailChanging;
+                masterDetailPage.PropertyChanging += DetailChanging;
+                masterDetailPage.PropertyChanged -= DetailChanged;
+                masterDetailPage.PropertyChanged += DetailChanged;
+            }
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
                 ShowOnScreen(child);
@@ -121,19 +129,77 @@ namespace GalbeRio.Stubs.Phone
             ((NavigationPage)sender).CurrentPage?.SendAppearing();
         }
 
+        static void DetailChanging(object sender, PropertyChangingEventArgs e)
+        {
+            if (e.PropertyName == nameof(MasterDetailPage.Detail))
+            {
+                Show(((MasterDetailPage)sender).Detail, false);
+            }
+        }
+
+        static void DetailChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(MasterDetailPage.Detail))
+            {
+                Show(((MasterDetailPage)sender).Detail, true);
+            }
+        }
+
+        /// <summary>
+        /// Tells a page that it appears or disappears, as its renderer does when its view is
+        /// attached to or detached from the window: a menu page its menu and detail page too, a
+        /// navigation page its current page.
+        /// </summary>
+        static void Show(Page page, bool appearing)
+        {
+            if (page == null)
+            {
+                return;
+            }
+            if (appearing)
+            {
+                page.SendAppearing();
+            }
+            else
+            {
+                page.SendDisappearing();
+            }
+            if (page is MasterDetailPage masterDetailPage)
+            {
+                Show(masterDetailPage.Master, appearing);
+                Show(masterDetailPage.Detail, appearing);
+            }
+        }
+
+        /// <summary>The page on top: the last modal page, else the main page.</summary>
+        Page TopPage => App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
+
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
         public Task StartApp()
         {
             return MainThread.Run(() =>
             {
+                // A new start ends the app that ran before, whose page goes from the screen.
+                if (App != null)
+                {
+                    Show(TopPage, false);
+                }
                 App = new App(new PhoneDisplaySettings(), Version.Parse(Xamarin.Essentials.AppInfo.VersionString));
                 Application.Current = App;
                 var navigation = new PhoneNavigation();
                 ((NavigationProxy)AppNavigation.GetValue(App)).Inner = navigation;
                 ShowOnScreen(App.MainPage);
-                // A new main page is a new root on the phone: the modal pages go and it is drawn.
-                // It is laid out to the screen, as the renderer does; a new main page (the menu
-                // after sign-in) is not announced as a descendant.
+                // A new main page is a new root on the phone: the page on top goes with the modal
+                // pages, and the new one is drawn, laid out to the screen and told it appears, as
+                // the renderer does; a new main page (the menu after sign-in) is not announced as
+                // a descendant.
+                App.PropertyChanging += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(Application.MainPage))
+                    {
+                        Show(TopPage, false);
+                    }
+                };
                 App.PropertyChanged += (sender, e) =>
                 {
                     if (e.PropertyName == nameof(Application.MainPage))
@@ -141,16 +207,27 @@ namespace GalbeRio.Stubs.Phone
                         navigation.Reset();
                         ShowOnScreen(App.MainPage);
                         LayOutOnScreen(App.MainPage);
+                        Show(App.MainPage, true);
                     }
                 };
                 App.DescendantAdded += (sender, e) => ShowOnScreen(e.Element);
-                App.ModalPushing += (sender, e) => ShowOnScreen(e.Modal);
                 LayOutOnScreen(App.MainPage);
-                // A modal page is shown and hidden by the platform, which tells it so, as the
-                // Android head's renderers do.
-                App.ModalPushed += (sender, e) => e.Modal.SendAppearing();
-                App.ModalPopped += (sender, e) => e.Modal.SendDisappearing();
+                // A modal page is shown over the page on top, which it hides, and on closing
+                // uncovers it again; the platform tells them so, as the Android head's renderers
+                // do.
+                App.ModalPushing += (sender, e) =>
+                {
+                    ShowOnScreen(e.Modal);
+                    Show(TopPage, false);
+                };
+                App.ModalPushed += (sender, e) => Show(e.Modal, true);
+                App.ModalPopped += (sender, e) =>
+                {
+                    Show(e.Modal, false);
+                    Show(TopPage, true);
+                };
                 App.SendStart();
+                Show(App.MainPage, true);
                 return Task.CompletedTask;
             });
         }

@@ -36,6 +36,7 @@ namespace GalbeRio.Tests
                 // empty.
                 Akavache.BlobCache.LocalMachine = new Akavache.Sqlite3.SQLitePersistentBlobCache();
                 typeof(CachedData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                typeof(Views.Common.WelfareCheck.WelfareCheckManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             });
             await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
             while (Phone.Alerts.Answers.TryDequeue(out _))
@@ -164,6 +165,26 @@ namespace GalbeRio.Tests
                     yield return inner;
                 }
             }
+        }
+
+        /// <summary>
+        /// Has the server answer GETs of a path with this JSON until disposed: the body is stored
+        /// as the server stores what the app sends, and forgotten at the end. An answer that one
+        /// test needs (a clock-in state, a shift to force out) is kept out of the data folder so
+        /// other areas' tests keep their own.
+        /// </summary>
+        public static async Task<IDisposable> ServerAnswers(string path, string json)
+        {
+            var http = new System.Net.Http.HttpClient { BaseAddress = new Uri(GalbeRio.Stubs.Server.StubServer.DefaultUrl) };
+            (await http.PostAsync(path, new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+            return new Forget(() => http.DeleteAsync(path).GetAwaiter().GetResult().Dispose());
+        }
+
+        sealed class Forget : IDisposable
+        {
+            readonly Action _forget;
+            public Forget(Action forget) => _forget = forget;
+            public void Dispose() => _forget();
         }
 
         /// <summary>Waits until the condition holds, checked off the main thread.</summary>

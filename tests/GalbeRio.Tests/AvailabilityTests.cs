@@ -38,12 +38,12 @@ namespace GalbeRio.Tests
         {
             var start = _app.Requests().Length;
             var page = await OpenAvailability();
+            await Until(() => Sent("/api/v1/schedule/mobile/availability", start).Count == 1);
 
             await TapDays(page, 10, 11);
             await Click(page, "Available");
             await Until(() => Shows(page, Saved));
 
-            Assert.NotEmpty(Sent("/api/v1/schedule/mobile/availability", start));
             var events = Sent(SavePath, start).Single().GetProperty("Events").EnumerateArray().ToList();
             Assert.Equal(new[] { Day(10), Day(11) }, events.Select(e => e.GetProperty("StartTime").GetDateTime().Date));
             Assert.All(events, e => Assert.True(e.GetProperty("AllDay").GetBoolean() && e.GetProperty("IsAvailable").GetBoolean()));

@@ -367,7 +367,6 @@ namespace GalbeRio.Tests
             await _driver.OpenMenu(menu, MenuItemEnum.Schedule);
             var locations = await _driver.WaitForPage<LocationSelectPage>();
             var list = (ListView)locations.Content;
-            await _driver.OnMain(() => locations.SendAppearing());
             await Until(() => list.ItemsSource is System.Collections.IList l && l.Count > locationIndex);
             await _driver.OnMain(() => list.NotifyRowTapped(0, locationIndex, null));
             return await _driver.WaitForPage<ManagerSchedulePage>();

@@ -141,7 +141,6 @@ namespace GalbeRio.Tests
             await _driver.OpenMenu(menu, MenuItemEnum.ApproveTimeSheet);
             var locations = await _driver.WaitForPage<LocationSelectPage>();
             var list = (ListView)locations.Content;
-            await _driver.OnMain(() => locations.SendAppearing());
             await Until(() => list.ItemsSource is System.Collections.IList l && l.Count > 0);
             await _driver.OnMain(() => list.NotifyRowTapped(0, 0, null));
             var page = await _driver.WaitForPage<TimesheetsPage>();

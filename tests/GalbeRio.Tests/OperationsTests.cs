@@ -61,13 +61,9 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task WelfareCheckPushShowsTheCheckAndImOkSendsTheAnswer()
         {
-            var menu = await SignIn("employee@example.test", "employee123");
-            // What the Android head does: the menu appears, then the welfare-check push arrives.
-            await _driver.OnMain(() =>
-            {
-                menu.SendAppearing();
-                MessagingCenter.Send<object, bool>(this, Constants.MessagingCenterKey.DashboardLoad.ToString(), false);
-            });
+            await SignIn("employee@example.test", "employee123");
+            // The welfare-check push arrives while the menu is shown.
+            await _driver.OnMain(() => MessagingCenter.Send<object, bool>(this, Constants.MessagingCenterKey.DashboardLoad.ToString(), false));
             var page = await _driver.WaitForPage<WelfareCheckPage>();
             var content = (StackLayout)page.Content;
             Assert.Equal("Welfare Check", page.Title);
@@ -85,7 +81,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task SignOnSheetListsTheSitesWeekAndSavesItsPdf()
         {
-            using var clockIn = await ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 201, \"PositionID\": 301, \"LocationID\": 71, \"PositionName\": \"Front Desk\", \"IsClockedIn\": true}}");
+            using var clockIn = await AppDriver.ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 201, \"PositionID\": 301, \"LocationID\": 71, \"PositionName\": \"Front Desk\", \"IsClockedIn\": true}}");
             var menu = await SignIn("employee@example.test", "employee123");
             await _driver.OpenMenu(menu, MenuItemEnum.VenueSignOnSheets);
             var page = await _driver.WaitForPage<SignOnSheetPage>();
@@ -109,7 +105,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task SignOnSheetPdfNeedsAClockIn()
         {
-            using var clockIn = await ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 202, \"IsClockedIn\": false}}");
+            using var clockIn = await AppDriver.ServerAnswers(IsClockedIn, "{\"Result\": {\"EmployeeID\": 202, \"IsClockedIn\": false}}");
             var before = _app.Requests().Length;
             var menu = await SignIn("manager@example.test", "manager123");
             await _driver.OpenMenu(menu, MenuItemEnum.VenueSignOnSheets);
@@ -127,8 +123,8 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task OnboardingRequestOpensTheWorkflowAndTheMenuKeepsAnEntryForIt()
         {
-            using var initial = await ServerAnswers("/api/v1/mobile/getinitialrequest", "{\"RequiredComplianceCount\": 0, \"PolicyDocumentCount\": {\"TotalCount\": 0}}");
-            using var onboard = await ServerAnswers("/onboard/check", "{\"data\": {\"IsOnBoardingRequired\": true}, \"errors\": []}");
+            using var initial = await AppDriver.ServerAnswers("/api/v1/mobile/getinitialrequest", "{\"RequiredComplianceCount\": 0, \"PolicyDocumentCount\": {\"TotalCount\": 0}}");
+            using var onboard = await AppDriver.ServerAnswers("/onboard/check", "{\"data\": {\"IsOnBoardingRequired\": true}, \"errors\": []}");
             await _driver.OnMain(() => Helpers.UserDefaultsManager.IsFirstInstall = true);
             await _driver.StartFresh();
             _driver.Phone.Alerts.Answers.Enqueue("accept");
@@ -158,49 +154,22 @@ namespace GalbeRio.Tests
             var vm = (FreshChatViewModel)page.BindingContext;
             await Until(() => FreshChatManager.GetInstance().ChannelID != null && !vm.IsBusy);
             Assert.Equal("ch-support", FreshChatManager.GetInstance().ChannelID);
-            await _driver.OnMain(() => page.SendAppearing());
-            try
+            await _driver.OnMain(() =>
             {
-                await _driver.OnMain(() =>
-                {
-                    _driver.Find<Editor>(page, "ChatTextInput").Text = "My roster app shows the wrong site for Monday";
-                    _driver.Find<Button>(page, "SendButton").SendClicked();
-                });
-                await Until(() => vm.Messages.Count == 2 && vm.Messages[0].ID == "msg-1");
-                Assert.Equal("Thanks, we have moved your Monday shift to Harbour Tower.", vm.Messages[1].MessagePart[0].Text.Detail);
-                Assert.Equal("agent", vm.Messages[1].ActorType);
-                Assert.Equal("", _driver.Find<Editor>(page, "ChatTextInput").Text);
+                _driver.Find<Editor>(page, "ChatTextInput").Text = "My roster app shows the wrong site for Monday";
+                _driver.Find<Button>(page, "SendButton").SendClicked();
+            });
+            await Until(() => vm.Messages.Count == 2 && vm.Messages[0].ID == "msg-1");
+            Assert.Equal("Thanks, we have moved your Monday shift to Harbour Tower.", vm.Messages[1].MessagePart[0].Text.Detail);
+            Assert.Equal("agent", vm.Messages[1].ActorType);
+            Assert.Equal("", _driver.Find<Editor>(page, "ChatTextInput").Text);
 
-                var sent = _app.Requests().Last(r => r.Path == "/freshchat/conversations").Body;
-                Assert.Equal("ch-support", sent.GetProperty("channel_id").GetString());
-                Assert.Equal("My roster app shows the wrong site for Monday", sent.GetProperty("messages")[0].GetProperty("message_parts")[0].GetProperty("text").GetProperty("content").GetString());
-            }
-            finally
-            {
-                await _driver.OnMain(() => page.SendDisappearing());
-            }
+            var sent = _app.Requests().Last(r => r.Path == "/freshchat/conversations").Body;
+            Assert.Equal("ch-support", sent.GetProperty("channel_id").GetString());
+            Assert.Equal("My roster app shows the wrong site for Monday", sent.GetProperty("messages")[0].GetProperty("message_parts")[0].GetProperty("text").GetProperty("content").GetString());
         }
 
         const string IsClockedIn = "/api/v1/compliance/isclockedin";
-
-        /// <summary>
-        /// Has the server answer GETs of a path with this JSON until disposed: the body is stored
-        /// as the server stores what the app sends, and forgotten at the end. The clock-in state
-        /// is kept out of the data folder so other areas' tests keep their own.
-        /// </summary>
-        static async Task<IDisposable> ServerAnswers(string path, string json)
-        {
-            var http = new System.Net.Http.HttpClient { BaseAddress = new Uri(GalbeRio.Stubs.Server.StubServer.DefaultUrl) };
-            (await http.PostAsync(path, new System.Net.Http.StringContent(json, System.Text.Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
-            return new Forget(() => http.DeleteAsync(path).GetAwaiter().GetResult().Dispose());
-        }
-
-        sealed class Forget : IDisposable
-        {
-            readonly Action _forget;
-            public Forget(Action forget) => _forget = forget;
-            public void Dispose() => _forget();
-        }
 
         /// <summary>The server's log.</summary>
         (string Method, string Path, string Query, JsonElement Body)[] Log() => _app.Requests();

@@ -259,8 +259,11 @@ namespace GalbeRio.Tests
             var site = await _driver.WaitForPage<PatrolFeaturePage>();
             var viewModel = (PatrolFeatureViewModel)site.BindingContext;
             await WaitUntil(() => viewModel.PatrolSiteInstruction != null && !viewModel.IsBusy);
+            var shown = _driver.Phone.Alerts.Shown.Count;
             await _driver.OnMain(() => _driver.Find<Button>(site, "StartPatrolButton").SendClicked());
             await WaitUntil(() => viewModel.IsPatrolStarted && !viewModel.IsSuccessAnimating);
+            // The phone's good fix is there at the first press.
+            Assert.DoesNotContain(_driver.Phone.Alerts.Shown.Skip(shown), a => a.Title == GalbeRio.Common.Constants.GPS_HIGH_ERROR_ACCURACY_TITLE);
             return site;
         }
 

@@ -49,6 +49,15 @@ namespace GalbeRio.Tests
             var sent = Sent("/api/v1/schedule/employee/confirmAllSchedulev3", start);
             Assert.Equal(new[] { 9001, 9002 }, sent.Select(b => b.GetProperty("PublishedShiftIds")[0].GetInt32()));
             Assert.All(sent, b => Assert.True(b.GetProperty("Value").GetBoolean()));
+
+            // The worked Loading Dock shift takes a note typed into the prompt.
+            _driver.Phone.Alerts.Answers.Enqueue("Gate 3 was locked, used gate 4");
+            await _driver.OnMain(() => viewModel.AddNotesCommand.Execute(viewModel.Shifts.Single(s => s.Id == 5005)));
+            await Until(() => Sent("/api/TimeClock/AddTimeSheetNote", start).Count == 1);
+            var note = Sent("/api/TimeClock/AddTimeSheetNote", start)[0];
+            Assert.Equal(7405, note.GetProperty("TimeSheetEntryId").GetInt32());
+            Assert.Equal("Gate 3 was locked, used gate 4", note.GetProperty("Note").GetString());
+            Assert.Contains(_driver.Phone.Alerts.Shown, a => a.Title == "Add Notes" && a.Message == "Loading Dock");
         }
 
         [Fact]

@@ -147,7 +147,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task ForcedClockOutGoesThroughTheSiteManagersApproval()
         {
-            var page = await OpenForcedClockOut();
+            var page = await OpenForcedClockOut(atSignIn: true);
             Assert.Equal(new[] { "Site Supervisor", "Eastside Warehouse" }, Descendants<Label>(page).Take(2).Select(l => l.Text));
             await _driver.OnMain(() =>
             {
@@ -182,7 +182,7 @@ namespace GalbeRio.Tests
         {
             var gps = (DeviceGeolocator)CrossGeolocator.Current;
             await _driver.StartFresh();
-            var menu = await SignIn("employee@example.test", "employee123");
+            var menu = await SignIn<RootPageDetail>("employee@example.test", "employee123");
             var before = _app.Requests().Length;
             gps.IsGeolocationEnabled = false;
             try
@@ -248,7 +248,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task SiteManagersApprovalWithoutANameIsRefused()
         {
-            var page = await OpenForcedClockOut();
+            var page = await OpenForcedClockOut(atSignIn: false);
             await _driver.OnMain(() => _driver.Find<Button>(page, "SubmitToManagerButton").SendClicked());
             var approval = await _driver.WaitForPage<ManagerClockOutApprovalPage>();
 
@@ -268,34 +268,49 @@ namespace GalbeRio.Tests
         {
             Xamarin.Essentials.Geolocation.Current = new Xamarin.Essentials.Location(latitude, longitude);
             await _driver.StartFresh();
-            var menu = await SignIn(user, password);
+            var menu = await SignIn<RootPageDetail>(user, password);
             await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).OnClockUserCommand.Execute(null));
             var page = await _driver.WaitForPage<MobileTimeClockPage>();
             ReadGps();
             return page;
         }
 
-        /// <summary>The manager, at Eastside Warehouse, taps the clock button.</summary>
-        async Task<ForceClockOutPage> OpenForcedClockOut()
+        /// <summary>
+        /// The manager, at Eastside Warehouse, is sent to the forced clock-out: by the menu's
+        /// check at sign-in, where the server holds the shift to force out, or by the clock
+        /// button.
+        /// </summary>
+        async Task<ForceClockOutPage> OpenForcedClockOut(bool atSignIn)
         {
             Xamarin.Essentials.Geolocation.Current = new Xamarin.Essentials.Location(-33.8916, 151.2291);
             await _driver.StartFresh();
-            var menu = await SignIn("manager@example.test", "manager123");
-            await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).OnClockUserCommand.Execute(null));
+            if (atSignIn)
+            {
+                var context = System.IO.File.ReadAllText(System.IO.Path.Combine(GalbeRio.Stubs.Server.StubServer.DefaultDataDir, "api/TimeClock/v5/Context@employeeId=202.json"));
+                using (await ServerAnswers("/api/TimeClock/forceclockout/Context", JsonDocument.Parse(context).RootElement.GetProperty("forceClockOutSchedule").GetRawText()))
+                {
+                    await SignIn<ForceClockOutPage>("manager@example.test", "manager123");
+                }
+            }
+            else
+            {
+                var menu = await SignIn<RootPageDetail>("manager@example.test", "manager123");
+                await _driver.OnMain(() => ((RootPageViewModel)menu.BindingContext).OnClockUserCommand.Execute(null));
+            }
             var page = await _driver.WaitForPage<ForceClockOutPage>();
             ReadGps();
             return page;
         }
 
         /// <summary>
-        /// Signs in; the permission page shows only on the first sign-in of the run (the
-        /// first-install flag outlives StartFresh).
+        /// Signs in until a T shows; the permission page shows only on the first sign-in of the
+        /// run (the first-install flag outlives StartFresh).
         /// </summary>
-        async Task<RootPageMaster> SignIn(string user, string password)
+        async Task<RootPageMaster> SignIn<T>(string user, string password) where T : Page
         {
             await _driver.SignIn(user, password);
             var until = DateTime.Now.AddSeconds(20);
-            while (DateTime.Now < until && !(await _driver.CurrentPage() is RootPageDetail))
+            while (DateTime.Now < until && !(await _driver.CurrentPage() is T))
             {
                 if (await _driver.CurrentPage() is Views.Common.OnboardProcess.PermissionPrimingPage priming)
                 {
@@ -303,7 +318,7 @@ namespace GalbeRio.Tests
                 }
                 await Task.Delay(50);
             }
-            await _driver.WaitForPage<RootPageDetail>();
+            await _driver.WaitForPage<T>();
             return await _driver.OnMain(() => (RootPageMaster)((MasterDetailPage)_driver.Phone.App.MainPage).Master);
         }
 

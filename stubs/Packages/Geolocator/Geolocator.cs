@@ -79,8 +79,10 @@ namespace Plugin.Geolocator
     /// <summary>
     /// The phone's GPS. A fix is Xamarin.Essentials.Geolocation.Current at the moment it is read
     /// (null: no fix). While listening it is read every minimumTime, first one minimumTime after
-    /// the start; PositionChanged fires when the fix has moved at least minimumDistance metres
-    /// from the last one reported, and PositionError once each time the fix goes missing.
+    /// the start; a fix there is already is handed over at once, on the main loop that started
+    /// listening, as the phone's location updates come on the main looper. PositionChanged fires
+    /// when the fix has moved at least minimumDistance metres from the last one reported, and
+    /// PositionError once each time the fix goes missing.
     /// </summary>
     public class DeviceGeolocator : IGeolocator
     {
@@ -137,6 +139,8 @@ namespace Plugin.Geolocator
                 _timer = new Timer(_ => ReadNow(), null, minimumTime, minimumTime);
             }
 
+            SynchronizationContext.Current?.Post(_ => Read(false), null);
+
             return Task.FromResult(true);
         }
 
@@ -155,7 +159,9 @@ namespace Plugin.Geolocator
         /// Reads the fix now, as the listening timer does, and raises the event it calls for; a
         /// test uses it to skip the wait. Does nothing when not listening.
         /// </summary>
-        public void ReadNow()
+        public void ReadNow() => Read(true);
+
+        void Read(bool reportMissing)
         {
             EventArgs raise;
             lock (_gate)
@@ -166,7 +172,11 @@ namespace Plugin.Geolocator
                 }
 
                 var fix = ReadFix();
-                if (fix == null)
+                if (fix == null && !reportMissing)
+                {
+                    raise = null;
+                }
+                else if (fix == null)
                 {
                     raise = _errorReported ? null : new PositionErrorEventArgs(IsGeolocationEnabled ? GeolocationError.PositionUnavailable : GeolocationError.Unauthorized);
                     _errorReported = true;

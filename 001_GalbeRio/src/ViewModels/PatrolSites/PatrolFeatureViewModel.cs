@@ -167,6 +167,13 @@ namespace GalbeRio.ViewModels.PatrolSites
             _companyService = companyService;
             _dialogService = dialogService;
 
+            // Starting a patrol and scanning its checkpoints read the cached GPS reading, which
+            // only a running location listener keeps; it is started here if nothing has started it.
+            if (!Plugin.Geolocator.CrossGeolocator.Current.IsListening)
+            {
+                DependencyService.Get<IBackgroundTasks>().StartLocationListening();
+            }
+
             LoadDetailsCommand.Execute(null);
         }
 
