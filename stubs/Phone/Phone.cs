@@ -147,10 +147,11 @@ namespace GalbeRio.Stubs.Phone
 
         /// <summary>
         /// Tells a page that it appears or disappears, as its renderer does when its view is
-        /// attached to or detached from the window: a menu page its menu and detail page too, a
+        /// attached to or detached from the window: a menu page its detail page too, and its menu
+        /// where the menu's drawer is attached or detached with it (not under a modal page); a
         /// navigation page its current page.
         /// </summary>
-        static void Show(Page page, bool appearing)
+        static void Show(Page page, bool appearing, bool withMenu = true)
         {
             if (page == null)
             {
@@ -166,7 +167,10 @@ namespace GalbeRio.Stubs.Phone
             }
             if (page is MasterDetailPage masterDetailPage)
             {
-                Show(masterDetailPage.Master, appearing);
+                if (withMenu)
+                {
+                    Show(masterDetailPage.Master, appearing);
+                }
                 Show(masterDetailPage.Detail, appearing);
             }
         }
@@ -174,15 +178,22 @@ namespace GalbeRio.Stubs.Phone
         /// <summary>The page on top: the last modal page, else the main page.</summary>
         Page TopPage => App.MainPage.Navigation.ModalStack.LastOrDefault() ?? App.MainPage;
 
+        /// <summary>The page on top and the main page with its menu go from the screen.</summary>
+        void LeaveScreen()
+        {
+            Show(TopPage, false);
+            Show(App.MainPage, false);
+        }
+
         /// <summary>Creates the app as the Android head's MainActivity does and sends it start.</summary>
         public Task StartApp()
         {
             return MainThread.Run(() =>
             {
-                // A new start ends the app that ran before, whose page goes from the screen.
+                // A new start ends the app that ran before, whose pages go from the screen.
                 if (App != null)
                 {
-                    Show(TopPage, false);
+                    LeaveScreen();
                 }
                 App = new App(new PhoneDisplaySettings(), Version.Parse(Xamarin.Essentials.AppInfo.VersionString));
                 Application.Current = App;
@@ -197,7 +208,7 @@ namespace GalbeRio.Stubs.Phone
                 {
                     if (e.PropertyName == nameof(Application.MainPage))
                     {
-                        Show(TopPage, false);
+                        LeaveScreen();
                     }
                 };
                 App.PropertyChanged += (sender, e) =>
@@ -218,13 +229,13 @@ namespace GalbeRio.Stubs.Phone
                 App.ModalPushing += (sender, e) =>
                 {
                     ShowOnScreen(e.Modal);
-                    Show(TopPage, false);
+                    Show(TopPage, false, false);
                 };
                 App.ModalPushed += (sender, e) => Show(e.Modal, true);
                 App.ModalPopped += (sender, e) =>
                 {
                     Show(e.Modal, false);
-                    Show(TopPage, true);
+                    Show(TopPage, true, false);
                 };
                 App.SendStart();
                 Show(App.MainPage, true);

@@ -213,6 +213,8 @@ namespace GalbeRio.Tests
             await _driver.StartFresh();
             var managerMenu = await _driver.SignInToMenu("manager@example.test", "manager123");
             var managerItems = await MenuItems(managerMenu);
+            await _driver.StartFresh();
+            var siteManagerItems = await MenuItems(await _driver.SignInToMenu("sitemanager@example.test", "sitemanager123"));
 
             Assert.DoesNotContain(employeeItems, i => i is RootPageGridMenuItem);
             Assert.Equal(
@@ -224,6 +226,8 @@ namespace GalbeRio.Tests
                 new[] { MenuItemEnum.Schedule, MenuItemEnum.ApproveTimeSheet, MenuItemEnum.LiveOps, MenuItemEnum.IncidentRegister, MenuItemEnum.DigitalOccurenceLog },
                 grid.Items.Select(i => i.MenuItemEnum));
             Assert.Contains(managerItems, i => i.MenuItemEnum == MenuItemEnum.MyRoster);
+            // The other management roles get the grid too.
+            Assert.Equal(grid.Items.Select(i => i.MenuItemEnum), Assert.IsType<RootPageGridMenuItem>(siteManagerItems.First()).Items.Select(i => i.MenuItemEnum));
         }
 
         [Fact]

@@ -51,12 +51,16 @@ namespace GalbeRio.Tests
         {
             var page = await OpenClock("employee@example.test", "employee123", HarbourDepotLat + 0.0004, HarbourDepotLon);
             var viewModel = (MobileTimeClockViewModel)page.BindingContext;
+            var menu = await _driver.OnMain(() => (RootPageViewModel)((MasterDetailPage)_driver.Phone.App.MainPage).Master.BindingContext);
+            await WaitUntil(() => menu.ClockInOutButtonText == "CLOCK IN", () => menu.ClockInOutButtonText);
             var shifts = await PickShift(page, 0);
             Assert.Equal(new[] { "Harbour Depot", "Northgate Mall" }, shifts);
             Assert.Equal("Harbour Depot", viewModel.EmployeeScheduleShift.EmployeeSchedule.LocationName);
             Assert.True(viewModel.IsQuestionViewShow);
             Assert.Equal(new[] { "Are you fit for duty?", "Do you have your licence with you?" }, viewModel.Questions.Select(q => q.Title));
 
+            // The server has the clock-in from now on.
+            using var clockedIn = await ServerAnswers("/api/v1/compliance/isclockedin", "{\"Result\": {\"EmployeeID\": 201, \"PositionID\": 31, \"IsClockedIn\": true}}");
             var (requests, alerts) = await Act(() =>
             {
                 _driver.Find<Editor>(page, "NotesEditor").Text = "Gate keys collected";
@@ -66,6 +70,8 @@ namespace GalbeRio.Tests
             }, "Successfully Clocked In!");
 
             await _driver.WaitForPage<RootPageDetail>();
+            // The menu names its clock button anew with no further tap.
+            await WaitUntil(() => menu.ClockInOutButtonText == "CLOCK OUT", () => menu.ClockInOutButtonText);
             Assert.Contains(alerts, a => a.ToString().Contains("clocking in early"));
             var body = requests.Single(r => r.Method == "POST" && r.Path == "/api/mobile/TimeClock/v4/ClockIn").Body;
             Assert.Equal(31, body.GetProperty("PositionId").GetInt32());

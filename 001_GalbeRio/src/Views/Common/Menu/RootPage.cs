@@ -28,15 +28,6 @@ namespace GalbeRio.Views.Common.Menu
 
             _masterPage.MenuItemsListView.ItemSelected += MenuItemsListView_ItemSelected;
             _masterPage.NavigatePageEventHandler += (sender, contentPage) => ShowPage(contentPage, null);
-            // The clock button is named again each time the menu is shown, after a clock in or
-            // out on another page.
-            IsPresentedChanged += (sender, e) =>
-            {
-                if (IsPresented)
-                {
-                    _masterPage._rootPageViewModel.RefreshClockStatus();
-                }
-            };
         }
 
         /// <summary>

@@ -79,14 +79,24 @@ namespace GalbeRio.Views.Common.Menu
         }
 
         /// <summary>
-        /// Only the force-logout subscription is removed here, so a DeviceSessionExpired message
-        /// sent while this page is hidden is not handled by it. The welfare-check and
-        /// compliance-form subscriptions are left in place.
+        /// Only the force-logout and clock subscriptions are removed here, so a
+        /// DeviceSessionExpired message sent while this page is hidden is not handled by it. The
+        /// welfare-check and compliance-form subscriptions are left in place.
         /// </summary>
         void RootPageMaster_Disappearing(object sender, EventArgs e)
         {
             MessagingCenter.Unsubscribe<object>(this, MessagingCenterKey.DeviceSessionExpired.ToString());
+            foreach (var clockSignal in ClockSignals)
+            {
+                MessagingCenter.Unsubscribe<object>(this, clockSignal.ToString());
+            }
         }
+
+        /// <summary>
+        /// Sent after a clock in or out and when the clock pages close: the clock button is named
+        /// again.
+        /// </summary>
+        static readonly MessagingCenterKey[] ClockSignals = { MessagingCenterKey.SliderTimeClockUpdate, MessagingCenterKey.MobiletimeClockDetached, MessagingCenterKey.ForceClockOutPopped };
 
         /// <summary>
         /// Runs on every appearance. The subscriptions below are made again each time the page is
@@ -125,6 +135,12 @@ namespace GalbeRio.Views.Common.Menu
             });
 
             MessagingCenter.Subscribe<object>(this, MessagingCenterKey.DeviceSessionExpired.ToString(), ProcessForceLogout);
+            foreach (var clockSignal in ClockSignals)
+            {
+                MessagingCenter.Subscribe<object>(this, clockSignal.ToString(), sender => _rootPageViewModel.RefreshClockStatus());
+            }
+
+            _rootPageViewModel.RefreshDueStatuses();
         }
 
         public static RootPageMaster Instance

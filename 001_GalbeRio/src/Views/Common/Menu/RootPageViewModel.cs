@@ -61,6 +61,13 @@ namespace GalbeRio.Views.Common.Menu
         private readonly WelfareCheckManager _welfareCheckManager;
         private readonly IRunsheetService _runsheetService;
         private readonly IActionLogService _actionLogService;
+        private readonly SliderBackgroundProcessUtility _sliderBackgroundProcessUtility = new SliderBackgroundProcessUtility();
+
+        /// <summary>
+        /// The roles that manage staff, as the manager pages count them: they get the management
+        /// grid and their staff's licences.
+        /// </summary>
+        private static readonly RoleType[] ManagementRoles = { RoleType.SuperAdmin, RoleType.Admin, RoleType.Manager, RoleType.Director, RoleType.MasterManager, RoleType.SiteManager, RoleType.EmployeeManager };
         #endregion
 
         #region Navigation Events
@@ -479,10 +486,9 @@ namespace GalbeRio.Views.Common.Menu
                 case MenuItemEnum.DocumentLibrary:
                     return new TabbedViewBasePage(await ProvidePolicyDocumentTabs(), Constants.POLICY_DOCUMENT_TABBED_TITLE, TabTypeEnum.PolicyDocument);
                 case MenuItemEnum.Licenses:
-                    // Managers and admins (the roles with the management grid) get their staff's
-                    // licences; everyone else gets their own.
+                    // The management roles get their staff's licences; everyone else gets their own.
                     Enum.TryParse(UserDefaultsManager.CurrentUserRole, true, out RoleType licenceRole);
-                    if (licenceRole == RoleType.SuperAdmin || licenceRole == RoleType.Admin || licenceRole == RoleType.Manager)
+                    if (ManagementRoles.Contains(licenceRole))
                     {
                         return new SecurityLicenseListPage();
                     }
@@ -543,19 +549,15 @@ namespace GalbeRio.Views.Common.Menu
             else
             {
                 Enum.TryParse(UserDefaultsManager.CurrentUserRole, true, out RoleType roleType);
-                switch (roleType)
+                if (ManagementRoles.Contains(roleType))
                 {
-                    case RoleType.SuperAdmin:
-                    case RoleType.Admin:
-                    case RoleType.Manager:
-                        menuItems.Add(new RootPageGridMenuItem
-                        {
-                            RootPageMenuType = RootPageMenuType.Grid,
-                            MenuItemEnum = MenuItemEnum.NotAvailable,
-                            Items = ProvideAdminMenuItems(companyConfig)
-                        });
-                        menuItems.Add(new RootPageMenuItem(string.Empty, null, RootPageMenuType.Separator, MenuItemEnum.NotAvailable));
-                        break;
+                    menuItems.Add(new RootPageGridMenuItem
+                    {
+                        RootPageMenuType = RootPageMenuType.Grid,
+                        MenuItemEnum = MenuItemEnum.NotAvailable,
+                        Items = ProvideAdminMenuItems(companyConfig)
+                    });
+                    menuItems.Add(new RootPageMenuItem(string.Empty, null, RootPageMenuType.Separator, MenuItemEnum.NotAvailable));
                 }
 
                 menuItems.Add(new RootPageMenuItem("My Roster", typeof(MyRosterPage), MenuItemEnum.MyRoster));
@@ -690,8 +692,8 @@ namespace GalbeRio.Views.Common.Menu
         }
 
         /// <summary>
-        /// Fills the header and the badges from the server. Each part fails on its own, leaving
-        /// its default.
+        /// Starts the initial requests and fills the offered shifts badge; the statuses come from
+        /// RefreshDueStatuses when the menu shows. Each part fails on its own, leaving its default.
         /// </summary>
         private async Task LoadAsync()
         {
@@ -700,8 +702,6 @@ namespace GalbeRio.Views.Common.Menu
                 return;
             }
 
-            RefreshClockStatus();
-            UpdateEmployeeAvailableFunds();
             InitialRequestManager.GetInstance().GetInitialRequest();
 
             try
@@ -713,7 +713,44 @@ namespace GalbeRio.Views.Common.Menu
             catch (Exception)
             {
             }
+        }
 
+        /// <summary>
+        /// Asks the server again for each status the menu shows (clock button, patrol status,
+        /// document badge, wage advancement, onboarding entry) whose interval has passed since it
+        /// was last asked.
+        /// </summary>
+        public void RefreshDueStatuses()
+        {
+            if (UserDefaultsManager.IsCustomerAccount)
+            {
+                return;
+            }
+
+            if (_sliderBackgroundProcessUtility.IsRequestNeeded(SliderBackgroundProcess.TimeClock))
+            {
+                RefreshClockStatus();
+            }
+            if (_sliderBackgroundProcessUtility.IsRequestNeeded(SliderBackgroundProcess.Patrols))
+            {
+                RefreshPatrolStatus();
+            }
+            if (_sliderBackgroundProcessUtility.IsRequestNeeded(SliderBackgroundProcess.PolicyDocument))
+            {
+                RefreshPolicyDocumentCount();
+            }
+            if (_sliderBackgroundProcessUtility.IsRequestNeeded(SliderBackgroundProcess.WageAdvancement))
+            {
+                UpdateEmployeeAvailableFunds();
+            }
+            if (_sliderBackgroundProcessUtility.IsRequestNeeded(SliderBackgroundProcess.OnBoarding))
+            {
+                RefreshOnBoarding();
+            }
+        }
+
+        private async void RefreshPolicyDocumentCount()
+        {
             try
             {
                 var policyDocumentCount = await _policyDocumentService.GetUnacknowledgeDocumentCount(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId, DateTime.Now);
@@ -726,7 +763,22 @@ namespace GalbeRio.Views.Common.Menu
             catch (Exception)
             {
             }
+        }
 
+        private async void RefreshOnBoarding()
+        {
+            try
+            {
+                var onBoardingStatus = await _employeeService.CheckOnboardingStatus(UserDefaultsManager.CurrentUserCompanyId, UserDefaultsManager.CurrentUserEmployeeId);
+                ShowOnBoardingMenuItem(onBoardingStatus?.IsOnBoardingRequired ?? false);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private async void RefreshPatrolStatus()
+        {
             try
             {
                 var activeRunsheet = await _runsheetService.GetActiveRunsheet();
