@@ -73,6 +73,21 @@ namespace GalbeRio.Tests
             Assert.Equal(new[] { Day(12), Day(13) }, leaves.Select(l => l.GetProperty("Date").GetDateTime().Date));
             Assert.All(leaves, l => Assert.Equal(4, l.GetProperty("LeaveType").GetInt32()));
             Assert.All(leaves, l => Assert.Equal("Flu, doctor's note to follow", l.GetProperty("TimeOffRequest").GetProperty("Reason").GetString()));
+
+            // The pending leave of 16 March 2030 is changed with its own type, reason and manager.
+            await ShowMarch2030(page);
+            await TapDays(page, 16);
+            await Click(page, "Leave");
+            leavePage = await _driver.WaitForPage<LeaveDetailRequestPage>();
+            viewModel = (LeaveDetailRequestViewModel)leavePage.BindingContext;
+            await Until(() => viewModel.LeaveBalanceText != string.Empty && !viewModel.IsBusy);
+            Assert.Equal("Annual Leave", viewModel.LeaveTypeName);
+            await _driver.OnMain(() => Descendants(leavePage).OfType<Button>().Single(b => b.Text == "Submit").SendClicked());
+            await Until(() => Sent(LeavePath, start).Count == 2);
+            var pending = Sent(LeavePath, start)[1].GetProperty("UpdatedLeaves").EnumerateArray().Single();
+            Assert.Equal(1201, pending.GetProperty("ID").GetInt32());
+            Assert.Equal(3, pending.GetProperty("LeaveType").GetInt32());
+            Assert.Equal("Moving house", pending.GetProperty("TimeOffRequest").GetProperty("Reason").GetString());
         }
 
         [Fact]
@@ -89,23 +104,49 @@ namespace GalbeRio.Tests
             await _driver.WaitForPage<AvailabilityPage>();
             await Until(() => Sent(SavePath, start).Count == 1);
 
-            await TapDays(page, 15);
-            await Click(page, "Partly Unavailable");
-            var partly = await _driver.WaitForPage<PartiallyUnavailablePage>();
-            await SetTime(partly, 0, new TimeSpan(13, 0, 0));
-            await Click(partly, "Save");
-            await _driver.WaitForPage<AvailabilityPage>();
+            await PartlyUnavailable(page, 13, 15, 16);
             await Until(() => Sent(SavePath, start).Count == 2);
+
+            // March 2030 holds a stored 08:00–12:00 range on the 9th; the 10th has none.
+            await ShowMarch2030(page);
+            await PartlyUnavailable(page, 10, 9, 10);
+            await Until(() => Sent(SavePath, start).Count == 3);
 
             var whole = Sent(SavePath, start)[0].GetProperty("Events")[0];
             Assert.Equal(Day(14), whole.GetProperty("StartTime").GetDateTime());
             Assert.False(whole.GetProperty("IsAvailable").GetBoolean());
             Assert.Equal("Exam day", whole.GetProperty("TimeOffRequest").GetProperty("Reason").GetString());
-            var part = Sent(SavePath, start)[1].GetProperty("Events")[0];
-            Assert.Equal(Day(15).AddHours(13), part.GetProperty("StartTime").GetDateTime());
-            Assert.Equal(Day(15).AddHours(17), part.GetProperty("EndTime").GetDateTime());
-            Assert.False(part.GetProperty("AllDay").GetBoolean());
+            var parts = Sent(SavePath, start)[1].GetProperty("Events").EnumerateArray().ToList();
+            Assert.Equal(new[] { Day(15).AddHours(13), Day(16).AddHours(13) }, parts.Select(p => p.GetProperty("StartTime").GetDateTime()));
+            Assert.Equal(new[] { Day(15).AddHours(17), Day(16).AddHours(17) }, parts.Select(p => p.GetProperty("EndTime").GetDateTime()));
+            Assert.All(parts, p => Assert.False(p.GetProperty("AllDay").GetBoolean()));
+            var mixed = Sent(SavePath, start)[2].GetProperty("Events").EnumerateArray().ToList();
+            Assert.Equal(new[] { 1102, 0 }, mixed.Select(p => p.GetProperty("Id").GetInt32()));
+            Assert.Equal(new[] { new DateTime(2030, 3, 9, 10, 0, 0), new DateTime(2030, 3, 10, 10, 0, 0) }, mixed.Select(p => p.GetProperty("StartTime").GetDateTime()));
+            Assert.Equal(new[] { new DateTime(2030, 3, 9, 12, 0, 0), new DateTime(2030, 3, 10, 12, 0, 0) }, mixed.Select(p => p.GetProperty("EndTime").GetDateTime()));
             await Until(() => Shows(page, Saved));
+        }
+
+        /// <summary>Pages the calendar to March 2030, the month of the stored availability and leave.</summary>
+        async Task ShowMarch2030(AvailabilityPage page)
+        {
+            var months = (2030 - DateTime.Now.Year) * 12 + 3 - DateTime.Now.Month;
+            for (var i = 0; i < Math.Abs(months); i++)
+            {
+                await Click(page, months > 0 ? "Next" : "Previous");
+            }
+            await Until(() => Descendants(page).OfType<CalendarDateView>().Any(d => d.CalendarEventModel?.Id == 1102));
+        }
+
+        /// <summary>Marks the days of the shown month partly unavailable from the given hour.</summary>
+        async Task PartlyUnavailable(AvailabilityPage page, int fromHour, params int[] days)
+        {
+            await TapDays(page, days);
+            await Click(page, "Partly Unavailable");
+            var partly = await _driver.WaitForPage<PartiallyUnavailablePage>();
+            await SetTime(partly, 0, new TimeSpan(fromHour, 0, 0));
+            await Click(partly, "Save");
+            await _driver.WaitForPage<AvailabilityPage>();
         }
 
         [Fact]
@@ -160,7 +201,7 @@ namespace GalbeRio.Tests
                 foreach (var day in days)
                 {
                     var overlay = Descendants(page).OfType<AndroidTapGestureRecognizerCalendarView>()
-                        .Single(o => !o.CalendarDateView.isEmptyDateView && o.CalendarDateView.CalendarDate.Date == Day(day));
+                        .Single(o => !o.CalendarDateView.isEmptyDateView && o.CalendarDateView.CalendarDate.Day == day);
                     ((TapGestureRecognizer)overlay.GestureRecognizers[0]).SendTapped(overlay);
                 }
             });

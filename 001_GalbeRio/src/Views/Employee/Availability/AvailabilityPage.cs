@@ -191,10 +191,12 @@ namespace GalbeRio.Views.Employee.Availability
             {
                 return;
             }
-            // Ranges already stored for the chosen days are edited; otherwise the page starts one.
+            // One event per chosen day: a range already stored for the day is edited, any other
+            // day goes in unset (00:00–00:00) for the page to give the picked times.
             var partialSchedules = selected
-                .Where(d => d.CalendarEventModel != null && !d.CalendarEventModel.AllDay && !d.CalendarEventModel.IsAvailable)
-                .Select(d => d.CalendarEventModel)
+                .Select(d => d.CalendarEventModel != null && !d.CalendarEventModel.AllDay && !d.CalendarEventModel.IsAvailable
+                    ? d.CalendarEventModel
+                    : new CalendarEventModel { Id = d.CalendarEventModel?.Id ?? 0, StartTime = d.CalendarDate.Date, EndTime = d.CalendarDate.Date })
                 .ToList();
             var selectedCalendarEvent = selected.Count == 1 ? selected.First().CalendarEventModel : null;
             var page = new PartiallyUnavailablePage(this, selectedCalendarEvent, selected.Select(d => d.CalendarDate.Date).ToList(),

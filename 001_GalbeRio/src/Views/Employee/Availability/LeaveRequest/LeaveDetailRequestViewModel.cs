@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
 using GalbeRio.Client.Interfaces;
@@ -29,6 +30,7 @@ namespace GalbeRio.Views.Employee.Availability.LeaveRequest
         readonly List<LeaveRequestModel> _newLeaves;
         readonly List<LeaveRequestModel> _updateLeaves;
         readonly List<CalendarEventModel> _updatedCalendarEventModels;
+        readonly LeaveRequestModel _existingPendingLeave;
 
         LeaveDetailRequestType _requestType;
         EmployeeDto _manager;
@@ -110,8 +112,10 @@ namespace GalbeRio.Views.Employee.Availability.LeaveRequest
             _newLeaves = newLeaves;
             _updateLeaves = updateLeaves;
             _updatedCalendarEventModels = updatedCalendarEventModels;
+            _existingPendingLeave = existingPendingLeave;
 
-            // A pending request being changed keeps its reason and manager.
+            // A pending request being changed keeps its reason and manager, and its leave type
+            // once the types are loaded.
             if (existingPendingLeave?.TimeOffRequest != null)
             {
                 Reason = existingPendingLeave.TimeOffRequest.Reason ?? string.Empty;
@@ -132,6 +136,10 @@ namespace GalbeRio.Views.Employee.Availability.LeaveRequest
             {
                 LeaveDetail = await _scheduleService.GetLeaveDetail(UserDefaultsManager.CurrentUserCompanyId);
                 OnPropertyChanged(nameof(LeaveDetail));
+                if (_existingPendingLeave != null)
+                {
+                    TimeSheetEntryType = LeaveDetail.TimeSheetEntries.FirstOrDefault(t => t.Id == _existingPendingLeave.TimeSheetEntryTypeID);
+                }
                 _employeeLeave = await _employeeLeaveService.GetEmployeeLeave(UserDefaultsManager.CurrentUserEmployeeId);
                 OnPropertyChanged(nameof(LeaveBalanceText));
             }
