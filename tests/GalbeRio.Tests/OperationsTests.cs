@@ -137,7 +137,7 @@ namespace GalbeRio.Tests
             await _driver.WaitForAlert("You have new Onboarding request.");
             var page = await _driver.WaitForPage<OnBoardingPage>();
             var url = await _driver.OnMain(() => ((UrlWebViewSource)_driver.Find<WebView>(page, "OnBoardView").Source).Url);
-            Assert.Contains("mvc/workflow?employeeId=201&companyId=12&fileViewingKey=", url);
+            Assert.StartsWith(GalbeRio.Stubs.Server.StubServer.DefaultUrl + "/mvc/workflow?employeeId=201&companyId=12&fileViewingKey=", url);
             await Tool(page, Constants.ACTIONSHEETVIEW_CANCEL);
             await _driver.WaitForPage<RootPageDetail>();
 

@@ -117,6 +117,7 @@ namespace GalbeRio.Tests
             Assert.Equal(802, end.GetProperty("PatrolSiteId").GetInt32());
             Assert.Equal(3301, end.GetProperty("IncidentCallout").GetProperty("IncidentCalloutId").GetInt32());
             Assert.Equal("WO-7710-B", end.GetProperty("IncidentCallout").GetProperty("WorkOrderNumber").GetString());
+            Assert.Equal(new DateTime(2024, 5, 2, 21, 15, 0), end.GetProperty("IncidentCallout").GetProperty("IncidentAdvisedDateTime").GetDateTime());
             await WaitUntil(() => viewModel.IsPatrolNotStarted);
         }
 

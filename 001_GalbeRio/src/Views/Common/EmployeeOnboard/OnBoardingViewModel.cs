@@ -38,7 +38,7 @@ namespace GalbeRio.Views.Common.EmployeeOnboard
         /// CachedData.Instance.CurrentEmployee to be set.
         /// </summary>
         public string UrlSource =>
-            $"{AppSettingsManager.Instance.AppSettings.BaseEndpoint}mvc/workflow?employeeId={UserDefaultsManager.CurrentUserEmployeeId}&companyId={UserDefaultsManager.CurrentUserCompanyId}&fileViewingKey={FileViewerKeyUtility.Create(CachedData.Instance.CurrentEmployee.PersonID)}";
+            $"{AppSettingsManager.Instance.AppSettings.BaseEndpoint}/mvc/workflow?employeeId={UserDefaultsManager.CurrentUserEmployeeId}&companyId={UserDefaultsManager.CurrentUserCompanyId}&fileViewingKey={FileViewerKeyUtility.Create(CachedData.Instance.CurrentEmployee.PersonID)}";
 
         public OnBoardingViewModel(
             IEmployeeService employeeService,

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Xamarin.Forms;
+using GalbeRio.Client.BaseHttpClient.APIVersion2;
 using GalbeRio.Client.Interfaces;
 using GalbeRio.Common;
 using GalbeRio.Common.Models;
@@ -133,6 +134,10 @@ namespace GalbeRio.Views.Common.OfferedShifts
                 {
                     ShowHireFirstRespondentSuccess?.Invoke(this, EventArgs.Empty);
                 }
+            }
+            catch (ApiValidationException ex)
+            {
+                ShowErrorMessage?.Invoke(this, ex.GetFirstErrorMessage());
             }
             catch (Exception ex)
             {

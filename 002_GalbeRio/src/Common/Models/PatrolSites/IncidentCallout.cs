@@ -33,6 +33,16 @@ namespace GalbeRio.Common.Models.PatrolSites
         public DateTime IncidentAdvisedDateTime { get; set; }
         public int? DocketNumber { get; set; }
 
+        /// <summary>
+        /// The date picker's side of IncidentAdvisedDateTime: a picked date keeps the advised time.
+        /// </summary>
+        [Newtonsoft.Json.JsonIgnore]
+        public DateTime AdvisedDate
+        {
+            get { return IncidentAdvisedDateTime.Date; }
+            set { IncidentAdvisedDateTime = value.Date + AdvisedTime; }
+        }
+
         [Newtonsoft.Json.JsonIgnore]
         public TimeSpan AdvisedTime
         {
