@@ -81,9 +81,15 @@ namespace GalbeRio.Tests
             });
             Assert.Equal(200, viewModel.WithdrawalValue);
 
-            await _driver.OnMain(() => withdraw.FindByName<Button>("TransferButton").SendClicked());
+            // The confirmation is opened, closed and opened again; one confirmation sends one withdrawal.
             var confirmation = withdraw.FindByName<WageAdvancementTransferConfirmationView>("WageAdvancementTransferConfirmationView");
-            await WaitUntil(() => withdraw.FindByName<ContentView>("WageAdvancementTransferConfirmationViewLayout").IsVisible);
+            var confirmationLayout = withdraw.FindByName<ContentView>("WageAdvancementTransferConfirmationViewLayout");
+            await _driver.OnMain(() => withdraw.FindByName<Button>("TransferButton").SendClicked());
+            await WaitUntil(() => confirmationLayout.IsVisible);
+            await _driver.OnMain(() => Descendants(confirmation).OfType<Button>().Single(b => b.Text == "Close").SendClicked());
+            await WaitUntil(() => !confirmationLayout.IsVisible);
+            await _driver.OnMain(() => withdraw.FindByName<Button>("TransferButton").SendClicked());
+            await WaitUntil(() => confirmationLayout.IsVisible);
             await _driver.OnMain(() => confirmation.FindByName<Button>("TransferButton").SendClicked());
 
             var body = await WaitForRequest("POST", "/wageadvancement/withdraw");
@@ -96,7 +102,9 @@ namespace GalbeRio.Tests
             await _driver.OnMain(() => tabsViewModel.ChangeViewCommand.Execute(tabsViewModel.TabbedViews.First(t => t.Name == "History")));
             var historyViewModel = (WageAdvancementHistoryViewModel)history.BindingContext;
             await WaitUntil(() => historyViewModel.Ledgers?.Count == 2);
-            Assert.Equal(new[] { 120.00m, 180.40m }, historyViewModel.Ledgers.Select(l => l.Amount).ToArray());
+            var rows = await _driver.OnMain(() => Descendants(history).OfType<ListView>().Single().TemplatedItems.Select(c => Descendants(c).OfType<Label>().Select(l => l.Text).ToList()).ToList());
+            Assert.Equal(new[] { "120.00", "180.40" }, rows.Select(r => r[1]));
+            Assert.Single(Recent(), r => r.Path == "/wageadvancement/withdraw");
         }
 
         [Fact]

@@ -60,8 +60,8 @@ namespace GalbeRio.Views.Common.WadgeAdvancement
                     WageAdvancementTransferConfirmationView.SetBindingContext(_viewModel.WithdrawalValue,
                                                                               _viewModel.EmployeeAvailableFund.BankAccount,
                                                                               _viewModel.TransferFee);
-                    // Handlers are added on every tap to the same inline view, so repeated taps
-                    // stack extra subscriptions on Android.
+                    // The same inline view is reused on every tap; its handlers are set, not
+                    // added, so it keeps one of each.
                     SetWageAdvancementTransferConfirmationViewEventHandler(WageAdvancementTransferConfirmationView);
                     return;
                 }
@@ -92,7 +92,7 @@ namespace GalbeRio.Views.Common.WadgeAdvancement
         }
 
         void SetWageAdvancementTransferConfirmationViewEventHandler(WageAdvancementTransferConfirmationView wageAdvancementTransferConfirmationView){
-            wageAdvancementTransferConfirmationView.TransferTappedEventHandler += (o, args) => {
+            wageAdvancementTransferConfirmationView.TransferTappedEventHandler = (o, args) => {
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
@@ -117,7 +117,7 @@ namespace GalbeRio.Views.Common.WadgeAdvancement
                 });
             };
 
-            wageAdvancementTransferConfirmationView.CloseTappedEventHandler += (o, args) => {
+            wageAdvancementTransferConfirmationView.CloseTappedEventHandler = (o, args) => {
                 DismissPublishOptionPopUp();
             };
         }
@@ -144,14 +144,14 @@ namespace GalbeRio.Views.Common.WadgeAdvancement
         }
 
         void SetWadgeAdvancementEditWithdrawAmountView(WadgeAdvancementEditWithdrawAmountView wadgeAdvancementEditWithdrawAmountView){
-            wadgeAdvancementEditWithdrawAmountView.SaveTappedEventHandler += (o, i) => {
+            wadgeAdvancementEditWithdrawAmountView.SaveTappedEventHandler = (o, i) => {
                 // The edited amount replaces WithdrawalValue without checks here; the zero check
                 // happens at transfer time.
                 _viewModel.WithdrawalValue = i;
                 DismissPublishOptionPopUp();
             };
 
-            wadgeAdvancementEditWithdrawAmountView.CloseTappedEventHandler += (o, args) => {
+            wadgeAdvancementEditWithdrawAmountView.CloseTappedEventHandler = (o, args) => {
                 DismissPublishOptionPopUp();
             };
         }
