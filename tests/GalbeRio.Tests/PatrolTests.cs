@@ -173,6 +173,9 @@ namespace GalbeRio.Tests
             var before = _driver.Phone.Alerts.Shown.Count;
             await ShowQr(qrPage, Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"PatrolSiteLocationCheckpointId\":0}")));
             await WaitUntil(() => _driver.Phone.Alerts.Shown.Count > before);
+            await ShowQr(qrPage, "https://example.test/menu");
+            await WaitUntil(() => _driver.Phone.Alerts.Shown.Count > before + 1);
+            Assert.All(_driver.Phone.Alerts.Shown.Skip(before), a => Assert.Contains(GalbeRio.Common.Constants.ALERTVIEW_PATROL_SITE_QRCODE_RESULT_SITELOCATION_NULL_MESSAGE, a.Message));
 
             var paths = Recent().Select(r => r.Method + " " + r.Path).ToArray();
             Assert.DoesNotContain("POST /patrolsitelocationcheckpoint/nfc/scan", paths);

@@ -159,10 +159,10 @@ namespace GalbeRio.ViewModels
         }
 
         /// <summary>
-        /// Blocks until the entry is saved. The response content is empty or "OK" on success,
-        /// otherwise the message to show.
+        /// Saves the entry. The response content is empty or "OK" on success, otherwise the
+        /// message to show.
         /// </summary>
-        public CustomResponseMessage SaveTimesheet()
+        public async Task<CustomResponseMessage> SaveTimesheet()
         {
             var staff = GetSelectedStaff();
             if (staff == null)
@@ -209,7 +209,7 @@ namespace GalbeRio.ViewModels
             IsBusy = true;
             try
             {
-                return Task.Run(() => _timesheetService.SaveTimesheet(timesheet)).Result;
+                return await _timesheetService.SaveTimesheet(timesheet);
             }
             catch (Exception)
             {

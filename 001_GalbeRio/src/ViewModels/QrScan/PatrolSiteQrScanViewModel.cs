@@ -34,11 +34,11 @@ namespace GalbeRio.ViewModels.QrScan
         {
             try
             {
-                // The QR text must be Base64-encoded JSON; decode or parse errors, or a null
-                // result, fall through to the catch and its generic alert.
+                // The QR text must be Base64-encoded JSON; a code that is not one of the app's
+                // gets the same alert as one naming no checkpoint.
                 var checkPoint = JsonConvert.DeserializeObject<PatrolSiteLocationCheckpointQrContent>(text.Base64Decode());
 
-                if (checkPoint.PatrolSiteLocationCheckpointId == 0)
+                if (checkPoint == null || checkPoint.PatrolSiteLocationCheckpointId == 0)
                 {
                     await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_PATROL_SITE_QRCODE_RESULT_SITELOCATION_NULL_MESSAGE, MobileErrorCode.Incomplete);
                     return new ValidateQrContentResult(ScanQrAction.InvalidContent);
@@ -63,6 +63,11 @@ namespace GalbeRio.ViewModels.QrScan
                     ReferenceId2 = checkpointObj.Id,
                     SiteCoordinate = checkpointObj.Coordinates
                 };
+            }
+            catch (Exception ex) when (ex is FormatException || ex is JsonException)
+            {
+                await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_PATROL_SITE_QRCODE_RESULT_SITELOCATION_NULL_MESSAGE, MobileErrorCode.Incomplete);
+                return new ValidateQrContentResult(ScanQrAction.InvalidContent);
             }
             catch (Exception)
             {

@@ -42,8 +42,8 @@ namespace GalbeRio.Views.Manager.Timesheets
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
 
-            ToolbarItems.Add(new ToolbarItem("Save", null, () => {
-                CustomResponseMessage result = timesheetVm.SaveTimesheet();
+            ToolbarItems.Add(new ToolbarItem("Save", null, async () => {
+                CustomResponseMessage result = await timesheetVm.SaveTimesheet();
                 Device.BeginInvokeOnMainThread(async () => {
                     // An empty or "OK" response content counts as success; any other text is shown
                     // to the user as the error.
