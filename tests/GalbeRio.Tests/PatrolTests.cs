@@ -117,6 +117,7 @@ namespace GalbeRio.Tests
             Assert.Equal(802, end.GetProperty("PatrolSiteId").GetInt32());
             Assert.Equal(3301, end.GetProperty("IncidentCallout").GetProperty("IncidentCalloutId").GetInt32());
             Assert.Equal("WO-7710-B", end.GetProperty("IncidentCallout").GetProperty("WorkOrderNumber").GetString());
+            Assert.Equal(new DateTime(2024, 5, 2, 21, 15, 0), end.GetProperty("IncidentCallout").GetProperty("IncidentAdvisedDateTime").GetDateTime());
             await WaitUntil(() => viewModel.IsPatrolNotStarted);
         }
 
@@ -172,6 +173,9 @@ namespace GalbeRio.Tests
             var before = _driver.Phone.Alerts.Shown.Count;
             await ShowQr(qrPage, Convert.ToBase64String(Encoding.UTF8.GetBytes("{\"PatrolSiteLocationCheckpointId\":0}")));
             await WaitUntil(() => _driver.Phone.Alerts.Shown.Count > before);
+            await ShowQr(qrPage, "https://example.test/menu");
+            await WaitUntil(() => _driver.Phone.Alerts.Shown.Count > before + 1);
+            Assert.All(_driver.Phone.Alerts.Shown.Skip(before), a => Assert.Contains(GalbeRio.Common.Constants.ALERTVIEW_PATROL_SITE_QRCODE_RESULT_SITELOCATION_NULL_MESSAGE, a.Message));
 
             var paths = Recent().Select(r => r.Method + " " + r.Path).ToArray();
             Assert.DoesNotContain("POST /patrolsitelocationcheckpoint/nfc/scan", paths);
