@@ -166,6 +166,36 @@ namespace GalbeRio.Tests
             }
         }
 
+        /// <summary>Taps the Previous or Next button of the week picker on the page.</summary>
+        public Task TapWeek(Element page, string button)
+        {
+            return OnMain(() => Descendants<Button>(Descendant<CustomViews.WeekPickerView>(page)).Single(b => b.Text == button).SendClicked());
+        }
+
+        /// <summary>
+        /// Puts a data file into the server's data folder for the length of a test; tests share
+        /// the one server, so it is removed again when disposed.
+        /// </summary>
+        public static IDisposable DataFile(string relativePath, string json)
+        {
+            var path = System.IO.Path.Combine(Stubs.Server.StubServer.DefaultDataDir, relativePath);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, json);
+            return new Removal(path);
+        }
+
+        sealed class Removal : IDisposable
+        {
+            readonly string _path;
+
+            public Removal(string path)
+            {
+                _path = path;
+            }
+
+            public void Dispose() => System.IO.File.Delete(_path);
+        }
+
         /// <summary>Waits until the condition holds, checked off the main thread.</summary>
         public static async Task Until(Func<bool> condition, int seconds = 20)
         {

@@ -41,6 +41,16 @@ namespace GalbeRio.Tests
             Assert.Contains("siteId=31", listed.Query);
             Assert.Contains("employeeid=204", listed.Query);
 
+            // Last week's log, through the week picker.
+            var viewModel = (EmployeeDigitalOccurenceLogViewModel)page.BindingContext;
+            var week = viewModel.SelectedStartDate.AddDays(-7);
+            using (DataFile("GET/company/_/digitaloccurencelog/getsitepaged.json", "{\"data\": [{\"id\": 7103, \"note\": \"Fence panel repaired\", \"dateCreated\": \"2024-03-07T06:00:00\"}], \"errors\": []}"))
+            {
+                await _driver.TapWeek(page, "Previous");
+                Assert.Equal("Fence panel repaired", (await Listed(viewModel, 1)).Single().Note);
+            }
+            Assert.Contains($"startDate={week:MMM+dd+yyyy+HH:mm:ss}", _app.Requests().Last(r => r.Path == "/company/12/digitaloccurencelog/getsitepaged").Query);
+
             var form = await OpenAddEntry(page);
             var cells = await QuestionCells(form);
             var picture = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "galberio-dol-photo.jpg");

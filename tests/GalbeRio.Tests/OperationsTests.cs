@@ -96,6 +96,16 @@ namespace GalbeRio.Tests
             Assert.Equal(new[] { "Morgan Lee ", "Erin Walsh " }, rows.Select(r => r.FullNameWithSubcontractorAbbreviation));
             Assert.Contains(Log(), r => r.Path == "/api/v1/timesheet/report/timeclockreport" && r.Query.Contains("positionID=301"));
 
+            // Last week's sheet, through the week picker.
+            var week = vm.SelectedStartDate.AddDays(-7);
+            using (AppDriver.DataFile("GET/api/v1/timesheet/report/timeclockreport.json", "[{\"PositionId\": 301, \"StaffName\": \"Kim Nash\", \"TimeIn\": \"2026-12-07T06:00:00\"}]"))
+            {
+                await _driver.TapWeek(page, "Previous");
+                await Until(() => vm.SignOnSheetEntries.Count == 1 && !vm.IsBusy);
+            }
+            Assert.Contains($"startDate={week:yyyy-MM-ddTHH:mm:ss}&endDate={week.AddDays(6):yyyy-MM-dd}T23:59:59", Log().Last(r => r.Path == "/api/v1/timesheet/report/timeclockreport").Query);
+            Assert.Equal("Kim Nash ", ((List<TimeClockEntryReportExport>)_driver.Find<ListView>(page, "EntryList").ItemsSource).Single().FullNameWithSubcontractorAbbreviation);
+
             await Tool(page, "PDF");
             var pdf = await _driver.WaitForPage<SignOnSheetGeneratePDFPage>();
             await _driver.OnMain(() => _driver.Find<Button>(pdf, "GeneratePdfButton").SendClicked());

@@ -102,6 +102,16 @@ namespace GalbeRio.Tests
             var answers = Sent("/scheduleshiftoffer/accept", start);
             Assert.Equal(new[] { 8001, 8002 }, answers.Select(b => b.GetProperty("ScheduleShiftStaffOfferIds")[0].GetInt32()));
             Assert.Equal(new[] { true, false }, answers.Select(b => b.GetProperty("Value").GetBoolean()));
+
+            // Next week, through the week picker: its offers are asked for and listed.
+            var week = pageViewModel.SelectedStartDate.AddDays(7);
+            using (AppDriver.DataFile("POST/api/v2/schedule/employee/offeredshifts.json", "{\"HasOfferedShift\": true, \"OfferedShifts\": [{\"Id\": 6003, \"LocationName\": \"Riverside Mall\", \"StartTime\": \"2030-03-12T07:00:00\", \"EndTime\": \"2030-03-12T15:00:00\", \"ScheduleShiftOfferDetail\": {\"StaffOffer\": {\"ScheduleShiftStaffOfferID\": 8003}}}]}"))
+            {
+                await _driver.TapWeek(page, "Next");
+                await Until(() => !pageViewModel.IsBusy && Sent("/api/v2/schedule/employee/offeredshifts", start).Count == 4);
+            }
+            Assert.Equal(week, Sent("/api/v2/schedule/employee/offeredshifts", start)[3].GetProperty("StartTime").GetDateTime());
+            Assert.Equal(new[] { "Riverside Mall" }, (await Cells(page)).Select(c => ((OfferedShiftsGrouping)c.BindingContext).LocationName));
         }
 
         [Fact]
@@ -124,6 +134,17 @@ namespace GalbeRio.Tests
                 Assert.True(viewModel.WeekDays[day].IsActive);
                 Assert.Contains($"SelectedDate={weekDay.CompleteDate:yyyy-MM-dd}", Queries("/api/v1/schedule/mobile/v2/teamschedule", start).Last());
             }
+
+            // Next week, through the week picker, opens on its first day.
+            var week = viewModel.SelectedStartDate.AddDays(7);
+            using (AppDriver.DataFile("GET/api/v1/schedule/mobile/v2/teamschedule.json", "{\"items\": [{\"Id\": 5101, \"PositionID\": 43, \"PositionName\": \"Loading Dock\", \"LocationID\": 31, \"LocationName\": \"Harbour Tower\", \"StartTime\": \"2030-03-11T09:00:00\"}], \"totalItemCount\": 1}"))
+            {
+                await _driver.TapWeek(page, "Next");
+                await Until(() => !viewModel.IsBusy && viewModel.GroupedShifts.Count == 1);
+            }
+            Assert.Contains($"SelectedDate={week:yyyy-MM-ddTHH:mm:ss}", Queries("/api/v1/schedule/mobile/v2/teamschedule", start).Last());
+            Assert.Equal("Harbour Tower - Loading Dock", viewModel.GroupedShifts[0].HeaderName);
+            Assert.True(viewModel.WeekDays[0].IsActive && viewModel.WeekDays[0].CompleteDate == week);
         }
 
         [Fact]

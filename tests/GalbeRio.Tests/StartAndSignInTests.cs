@@ -303,30 +303,6 @@ namespace GalbeRio.Tests
             }
             Assert.Fail($"not reached: {(state == null ? "" : await _driver.OnMain(state))}; showing {(await _driver.CurrentPage())?.GetType().Name}; alerts: {string.Join(" | ", _driver.Phone.Alerts.Shown.Select(a => a.ToString()))}");
         }
-
-        /// <summary>
-        /// Puts a data file into the server's data folder for the length of a test; tests share
-        /// the one server, so it is removed again when disposed.
-        /// </summary>
-        static IDisposable DataFile(string relativePath, string json)
-        {
-            var path = Path.Combine(StubServer.DefaultDataDir, relativePath);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, json);
-            return new Removal(path);
-        }
-
-        sealed class Removal : IDisposable
-        {
-            readonly string _path;
-
-            public Removal(string path)
-            {
-                _path = path;
-            }
-
-            public void Dispose() => File.Delete(_path);
-        }
         #endregion
     }
 }

@@ -63,6 +63,17 @@ namespace GalbeRio.Tests
             Assert.Equal(7702, sent[1].GetProperty("Id").GetInt32());
             // The night shift ends past midnight, on the next day.
             Assert.Equal(new DateTime(2030, 3, 7, 6, 30, 0), sent[1].GetProperty("EndTime").GetDateTime());
+
+            // Next week, through the week picker once the edit page has closed and the week reloaded.
+            await Until(() => !(_driver.Phone.CurrentPage is EditTimesheetPage) && !viewModel.IsBusy);
+            var week = viewModel.SelectedStartDate.AddDays(7);
+            using (AppDriver.DataFile("GET/api/v1/timesheet/mobile/getmytimesheetsv2.json", "[{\"DayOfTheWeek\": \"2030-03-11T00:00:00\", \"Shifts\": [{\"Id\": 5006, \"PublishedShiftId\": 9006, \"LocationName\": \"Riverside Mall\", \"StartTime\": \"2030-03-11T09:00:00\"}], \"EmployeeTimesheetEntries\": []}]"))
+            {
+                await _driver.TapWeek(await _driver.CurrentPage(), "Next");
+                await Until(() => !viewModel.IsBusy && viewModel.EmployeeTimesheetAndShiftGroups.Count == 1);
+            }
+            Assert.Contains($"startweek={week:yyyy-MM-ddTHH:mm:ss}&endweek={week.AddDays(6):yyyy-MM-dd}T23:59:59", _app.Requests().Last(r => r.Path == "/api/v1/timesheet/mobile/getmytimesheetsv2").Query);
+            Assert.Equal("Riverside Mall", Shift(viewModel, 0).LocationName);
         }
 
         [Fact]
