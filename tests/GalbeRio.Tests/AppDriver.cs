@@ -167,6 +167,24 @@ namespace GalbeRio.Tests
             }
         }
 
+        /// <summary>Taps the Previous or Next button of the week picker on the page.</summary>
+        public Task TapWeek(Element page, string button)
+        {
+            return OnMain(() => Descendants<Button>(Descendant<CustomViews.WeekPickerView>(page)).Single(b => b.Text == button).SendClicked());
+        }
+
+        /// <summary>
+        /// Puts a data file into the server's data folder for the length of a test; tests share
+        /// the one server, so it is removed again when disposed.
+        /// </summary>
+        public static IDisposable DataFile(string relativePath, string json)
+        {
+            var path = System.IO.Path.Combine(Stubs.Server.StubServer.DefaultDataDir, relativePath);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+            System.IO.File.WriteAllText(path, json);
+            return new Forget(() => System.IO.File.Delete(path));
+        }
+
         /// <summary>
         /// Has the server answer GETs of a path with this JSON until disposed: the body is stored
         /// as the server stores what the app sends, and forgotten at the end. An answer that one
