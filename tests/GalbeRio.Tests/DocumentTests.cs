@@ -91,6 +91,8 @@ namespace GalbeRio.Tests
             Assert.Equal(new[] { "City Tower site instructions", "Harbour Mall customer rules" }, required.Select(d => d.Name));
 
             var loads = _app.Requests().Count(r => r.Path == "/api/v1/policydocument/confirmedshiftdocuments");
+            Func<int> customerLoads = () => _app.Requests().Count(r => r.Path == "/api/v1/policydocument/employeepaginatedwithcount" && r.Query.Contains("documentType=Customer"));
+            var customerLoadsBefore = customerLoads();
             await _driver.OnMain(() => requiredList.NotifyRowTapped(1, null));
             var item = await _driver.WaitForPage<PolicyDocumentItemPage>();
             await _driver.OnMain(() => { Tick(_driver.Find<BindableCheckBox>(item, "checkBox")); Agree(item); });
@@ -101,6 +103,8 @@ namespace GalbeRio.Tests
             Assert.True(acknowledged.GetProperty("RequiresSignOffBeforeShift").GetBoolean());
             // The required list is fetched again after the acknowledgement.
             await Until(() => _app.Requests().Count(r => r.Path == "/api/v1/policydocument/confirmedshiftdocuments"), c => c > loads);
+            // So is the list of the tab named after the document's type.
+            await Until(customerLoads, c => c > customerLoadsBefore);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace GalbeRio.Views.Common.PolicyDocument
                 TriggerUpdateTabCount?.Invoke(null, a);
             };
 
-            TriggerContentViewRefresh += (object o, EventDetail eventDetail) =>
+            TriggerContentViewRefreshCallback += (object o, EventDetail eventDetail) =>
             {
                 // Only the list whose document type matches the requested tab reloads, so a
                 // refresh aimed at another tab leaves this list as it is.

@@ -19,7 +19,7 @@ namespace GalbeRio.Views.Common.PolicyDocument.View {
 
             // Only a refresh aimed at the "Shift Docs" tab reloads this list. Refresh events for
             // other tabs are ignored.
-            TriggerContentViewRefresh += (object o, EventDetail eventDetail) =>
+            TriggerContentViewRefreshCallback += (object o, EventDetail eventDetail) =>
             {
                 if (eventDetail.TabToRefresh.Equals("Shift Docs"))
                 {
