@@ -133,16 +133,32 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
-        public async Task ManagerFiltersTheReportListToApprovedReports()
+        public async Task ManagerApprovesAReportAndFiltersTheListBySiteAndApproval()
         {
             var list = await OpenManagerList();
             await ListedReports(list, 2);
             var start = _app.Requests().Length;
 
+            // Approved on a row sends the new status, and the row shows it.
+            var approve = await _driver.OnMain(() => Descendants<Label>((ViewCell)((ITemplatedItemsView<Xamarin.Forms.Cell>)list.FindByName<ListView>("ListView")).TemplatedItems[1]).Single(l => l.Text == "Approved"));
+            Assert.Equal(Color.Gray, approve.TextColor);
+            await _driver.OnMain(() => Tap(approve));
+            (string Method, string Path, string Query, JsonElement Body) update = default;
+            await Until(() => (update = _app.Requests().Skip(start).FirstOrDefault(r => r.Method == "PUT" && r.Path == "/company/12/incidentreport/9102")).Path != null);
+            Assert.True(update.Body.GetProperty("IsApproved").GetBoolean());
+            await Until(() => approve.TextColor != Color.Gray);
+
             var tabs = await _driver.WaitForPage<GalbeRio.Views.GenericView.TabbedViewBase.TabbedViewBasePage>();
             await _driver.OnMain(() => ((IMenuItemController)tabs.ToolbarItems.Single(t => t.Text == "Filter")).Activate());
             ManagerIncidentReportStatusFilterContentView filter = null;
             await Until(() => (filter = Descendants<ManagerIncidentReportStatusFilterContentView>(tabs).FirstOrDefault()) != null);
+            Assert.Equal(5, await _driver.OnMain(() => Descendants<Label>(filter).Count(l => l.Text == "All")));
+            await _driver.OnMain(() => Tap(Descendants<Label>(filter).First(l => l.Text == "Site")));
+            var sites = await _driver.WaitForPage<GalbeRio.CustomViews.SelectionListView.PaginatedSelectionListViewPage>();
+            await Until(() => sites.MyListView.ItemsSource != null && sites.MyListView.ItemsSource.Cast<object>().Count() == 3);
+            await _driver.OnMain(() => sites.MyListView.NotifyRowTapped(1, null));
+            await _driver.WaitForPage<GalbeRio.Views.GenericView.TabbedViewBase.TabbedViewBasePage>();
+            await Until(() => Descendants<Label>(filter).Any(l => l.Text == "Patrol Officer"));
             await _driver.OnMain(() =>
             {
                 Descendant<Switch>(filter).IsToggled = true;
@@ -152,7 +168,7 @@ namespace GalbeRio.Tests
             var reports = await ListedReports(list, 1);
             Assert.Equal("Trespasser Report", reports.Single().IncidentReport.Title);
             Assert.True(reports.Single().IsApproved);
-            Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/company/12/incidentreport/getpaged");
+            Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/company/12/incidentreport/getpaged" && r.Query.Contains("isApproved=True") && r.Query.Contains("siteId=32"));
             Assert.False(await _driver.OnMain(() => ((VisualElement)filter.Parent).IsVisible));
         }
 
@@ -202,7 +218,7 @@ namespace GalbeRio.Tests
 
         async Task<List<ManagerIncidentReportItemViewModel>> ListedReports(ManagerIncidentReportList list, int count)
         {
-            var viewModel = (ManagerIncidentReportPatrolViewModel)list.BindingContext;
+            var viewModel = (ManagerIncidentReportSiteViewModel)list.BindingContext;
             await Until(() => !viewModel.IsBusy && viewModel.IncidentReports.Count == count);
             return await _driver.OnMain(() => list.FindByName<ListView>("ListView").ItemsSource.Cast<ManagerIncidentReportItemViewModel>().ToList());
         }

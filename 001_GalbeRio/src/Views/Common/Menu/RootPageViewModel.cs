@@ -505,7 +505,7 @@ namespace GalbeRio.Views.Common.Menu
                     }
                     var incidentReportTabs = new List<TabbedView>
                     {
-                        new TabbedView { ContentView = new ManagerIncidentReportList(ReportType.All), Name = Constants.INCIDENT_REPORT_TYPE_SITE_REPORT, IsActive = true, PrimaryToolbarItem = new TabbedToolbarItem { ToolbarCustomButton = "Filter" } }
+                        new TabbedView { ContentView = new ManagerIncidentReportList(ReportType.Site), Name = Constants.INCIDENT_REPORT_TYPE_SITE_REPORT, IsActive = true, PrimaryToolbarItem = new TabbedToolbarItem { ToolbarCustomButton = "Filter" } }
                     };
                     return new TabbedViewBasePage(incidentReportTabs, Constants.INCIDENT_REPORT_TABBED_TITLE, TabTypeEnum.IncidentReport);
                 case MenuItemEnum.GuardCompliance:
