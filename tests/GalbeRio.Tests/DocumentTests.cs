@@ -35,9 +35,15 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task EmployeeAcknowledgesAndSignsPolicyDocuments()
         {
-            var menu = await SignInFresh("employee@example.test", "employee123");
-            // The menu badge shows the unacknowledged documents of every kind.
-            await Until(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Single(m => m.MenuItemEnum == MenuItemEnum.DocumentLibrary).BadgeCount, c => c == 3);
+            // The menu badge shows the unacknowledged documents of every kind. The start-up
+            // initial request writes the same counts, so it is served the counts that agree.
+            RootPageMaster menu;
+            using (AppDriver.DataFile("GET/api/v1/mobile/getinitialrequest.json", "{\"RequiredComplianceCount\":0,\"PolicyDocumentCount\":{\"CompanyDocumentCount\":2,\"SiteDocumentCount\":1,\"CustomerDocumentCount\":0,\"ConfirmedShiftRequiredCount\":0}}"))
+            {
+                menu = await SignInFresh("employee@example.test", "employee123");
+                await Until(() => ((RootPageViewModel)menu.BindingContext).RootPageMenuItems.OfType<RootPageMenuItem>().Single(m => m.MenuItemEnum == MenuItemEnum.DocumentLibrary).BadgeCount, c => c == 3);
+                await _driver.WaitForAlert("You have 3 document/s to review/sign");
+            }
             await _driver.OpenMenu(menu, MenuItemEnum.DocumentLibrary);
             var library = await _driver.WaitForPage<TabbedViewBasePage>();
 
