@@ -36,7 +36,6 @@ namespace GalbeRio.Tests
                 // empty.
                 Akavache.BlobCache.LocalMachine = new Akavache.Sqlite3.SQLitePersistentBlobCache();
                 typeof(CachedData).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                typeof(Views.Common.WelfareCheck.WelfareCheckManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             });
             await Plugin.Geolocator.CrossGeolocator.Current.StopListeningAsync();
             while (Phone.Alerts.Answers.TryDequeue(out _))

@@ -16,6 +16,8 @@ using GalbeRio.Views;
 using GalbeRio.Views.Common.EmployeeOnboard;
 using GalbeRio.Views.Common.FreshChat;
 using GalbeRio.Views.Common.Menu;
+using GalbeRio.Views.Common.MyProfile.View;
+using GalbeRio.Views.Common.MyProfile.ViewModel;
 using GalbeRio.Views.Common.WelfareCheck;
 using Xamarin.Forms;
 using Xunit;
@@ -61,16 +63,28 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task WelfareCheckPushShowsTheCheckAndImOkSendsTheAnswer()
         {
-            await SignIn("employee@example.test", "employee123");
+            // A sign-out and a second sign-in on the same app leave one menu answering pushes.
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyProfile);
+            var profile = await _driver.WaitForPage<MyProfilePage>();
+            await _driver.OnMain(() => ((MyProfileViewModel)profile.BindingContext).LogOutCommand.Execute(null));
+            await _driver.SignIn("employee@example.test", "employee123");
+            await _driver.WaitForPage<RootPageDetail>();
+
             // The welfare-check push arrives while the menu is shown.
+            var asked = _app.Requests().Count(r => r.Path == "/api/v1/mobile/welfarecheck/checkRequestv2");
             await _driver.OnMain(() => MessagingCenter.Send<object, bool>(this, Constants.MessagingCenterKey.DashboardLoad.ToString(), false));
             var page = await _driver.WaitForPage<WelfareCheckPage>();
+            Assert.Equal(asked + 1, _app.Requests().Count(r => r.Path == "/api/v1/mobile/welfarecheck/checkRequestv2"));
             var content = (StackLayout)page.Content;
             Assert.Equal("Welfare Check", page.Title);
             Assert.Equal("Harbour Tower, Front Desk: please confirm you are OK.", content.Children.OfType<Label>().Single().Text);
 
             await _driver.OnMain(() => content.Children.OfType<Button>().Single(b => b.AutomationId == "ImOkButton").SendClicked());
             await _driver.WaitForPage<RootPageDetail>();
+            Assert.Empty(await _driver.OnMain(() => _driver.Phone.App.MainPage.Navigation.ModalStack));
+            // The dropped menu opens no page of its own either.
+            Assert.Empty(await _driver.OnMain(() => menu.Navigation.ModalStack));
             var answer = _app.Requests().Last(r => r.Path == "/api/v1/mobile/welfarecheck/submit").Body;
             Assert.Equal(902, answer.GetProperty("WelfareCheckNotificationId").GetInt32());
             Assert.Equal(7302, answer.GetProperty("TimesheetEntryId").GetInt32());

@@ -206,8 +206,15 @@ namespace GalbeRio.Views.Common.Menu
             _rootPageViewModel.UpdateUnseenOfferedShiftsCount(count);
         }
 
+        /// <summary>
+        /// Drops this menu: it stops answering welfare-check and compliance-form pushes, which it
+        /// keeps while hidden as the current menu.
+        /// </summary>
         public void ResetInstance()
         {
+            MessagingCenter.Unsubscribe<object, bool>(this, MessagingCenterKey.DashboardLoad.ToString());
+            MessagingCenter.Unsubscribe<object, string>(this, MessagingCenterKey.COMPLIANCE_FORM.ToString());
+            _rootPageViewModel.LeaveWelfareCheck();
             instance = null;
         }
         #endregion

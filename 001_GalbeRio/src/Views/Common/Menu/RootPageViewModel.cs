@@ -320,10 +320,7 @@ namespace GalbeRio.Views.Common.Menu
             _runsheetService = runsheetService;
             _actionLogService = actionLogService;
 
-            _welfareCheckManager.WelfareCheckReceivedEventHandler += (sender, welfareCheckNotification) =>
-            {
-                NavigateToWelfareCheckPage?.Invoke(this, welfareCheckNotification);
-            };
+            _welfareCheckManager.WelfareCheckReceivedEventHandler += OnWelfareCheckReceived;
             InitialRequestManager.GetInstance().InitialOnBoardingHandler += (sender, isOnBoardingRequired) =>
             {
                 ShowOnBoardingMenuItem(isOnBoardingRequired);
@@ -335,6 +332,21 @@ namespace GalbeRio.Views.Common.Menu
             {
                 await LoadAsync();
             });
+        }
+        #endregion
+
+        #region Welfare Check
+        void OnWelfareCheckReceived(object sender, WelfareCheckNotification welfareCheckNotification)
+        {
+            NavigateToWelfareCheckPage?.Invoke(this, welfareCheckNotification);
+        }
+
+        /// <summary>
+        /// A dropped menu leaves the shared welfare-check handler, so it no longer opens pages.
+        /// </summary>
+        public void LeaveWelfareCheck()
+        {
+            _welfareCheckManager.WelfareCheckReceivedEventHandler -= OnWelfareCheckReceived;
         }
         #endregion
 
