@@ -18,29 +18,19 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
     /// New timesheet entry of the employee, either for a scheduled shift (site and position fixed
     /// by the shift) or unscheduled (site and position chosen here).
     /// </summary>
-    public class AddTimesheetViewModel : BaseViewModel
+    public class AddTimesheetViewModel : TimesheetFormViewModel
     {
-        readonly IDialogService _dialogService;
         readonly ILocationsService _locationsService;
         readonly ICompanyService _companyService;
-        readonly ITimesheetService _timesheetService;
 
         AssignedLocationModel _selectedLocation;
         PositionModel _selectedPosition;
-        TimesheetEntryType _selectedTimesheetEntryType;
-        string _selectedBreakMinutes;
-        TimeSpan _startTime;
-        TimeSpan _endTime;
         List<AssignedLocationModel> _locationList = new List<AssignedLocationModel>();
         List<PositionModel> _positions = new List<PositionModel>();
 
-        public EventHandler ReloadTimesheetPage;
         public EventHandler PopAddPage;
-        public EventHandler ShowSaveToolbarButton;
 
-        public EmployeeShiftModel EmployeeShiftModel { get; }
-
-        public DateTime Date => EmployeeShiftModel.StartTime.Date;
+        public override DateTime Date => EmployeeShiftModel.StartTime.Date;
 
         public List<AssignedLocationModel> LocationList
         {
@@ -77,51 +67,12 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
             set { _selectedPosition = value; OnPropertyChanged(); }
         }
 
-        public List<TimesheetEntryType> TimesheetEntryTypes { get; }
-
-        public TimesheetEntryType SelectedTimesheetEntryType
-        {
-            get { return _selectedTimesheetEntryType; }
-            set { _selectedTimesheetEntryType = value; OnPropertyChanged(); }
-        }
-
-        /// <summary>
-        /// "0", "15", ... "300" minutes.
-        /// </summary>
-        public List<BreakMinute> BreakMinutes { get; } = Enumerable.Range(0, 21).Select(i => new BreakMinute { Minute = (i * 15).ToString() }).ToList();
-
-        public string SelectedBreakMinutes
-        {
-            get { return _selectedBreakMinutes; }
-            set { _selectedBreakMinutes = value; OnPropertyChanged(); }
-        }
-
-        public TimeSpan StartTime
-        {
-            get { return _startTime; }
-            set { _startTime = value; OnPropertyChanged(); }
-        }
-
-        public TimeSpan EndTime
-        {
-            get { return _endTime; }
-            set { _endTime = value; OnPropertyChanged(); }
-        }
-
-        public string Notes { get; set; }
-
         public AddTimesheetViewModel(EmployeeShiftModel employeeShiftModel, IDialogService dialogService, ILocationsService locationsService, ICompanyService companyService, ITimesheetService timesheetService)
+            : base(employeeShiftModel, employeeShiftModel.StartTime, employeeShiftModel.EndTime, employeeShiftModel.BreakMinutes, dialogService, timesheetService)
         {
-            _dialogService = dialogService;
             _locationsService = locationsService;
             _companyService = companyService;
-            _timesheetService = timesheetService;
 
-            EmployeeShiftModel = employeeShiftModel;
-            StartTime = employeeShiftModel.StartTime.TimeOfDay;
-            EndTime = employeeShiftModel.EndTime.TimeOfDay;
-            SelectedBreakMinutes = employeeShiftModel.BreakMinutes.ToString();
-            TimesheetEntryTypes = CachedData.Instance.TimesheetEntryTypes ?? new List<TimesheetEntryType>();
             SelectedTimesheetEntryType = TimesheetEntryTypes.FirstOrDefault();
             if (employeeShiftModel.HasShift)
             {
@@ -195,45 +146,10 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                 PublishedShiftId = EmployeeShiftModel.HasShift ? EmployeeShiftModel.PublishedShiftId : null,
                 LocationId = SelectedLocation.LocationId,
                 PositionId = SelectedPosition.Id,
-                StartTime = Date + StartTime,
-                EndTime = Date + EndTime,
-                BreakMinutes = Convert.ToInt32(SelectedBreakMinutes),
-                EntryTypeId = SelectedTimesheetEntryType?.Id ?? 0
+                EntryTypeId = SelectedTimesheetEntryType?.Id ?? 0,
+                TimeSheetNote = NewNote()
             };
-            // An end before the start means the shift runs past midnight.
-            if (EndTime < StartTime)
-            {
-                timesheet.EndTime = timesheet.EndTime.AddDays(1);
-            }
-            if (!string.IsNullOrEmpty(Notes))
-            {
-                timesheet.TimeSheetNote = new TimeSheetNote
-                {
-                    Note = Notes,
-                    Source = TimeSheetNoteSource.MobileSubmitTimeSheet,
-                    CreatedBy = UserDefaultsManager.CurrentUserEmployeeId
-                };
-            }
-
-            IsBusy = true;
-            try
-            {
-                var id = await _timesheetService.AddUpdateEmployeeEntry(timesheet);
-                IsBusy = false;
-                if (id == 0)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(false);
-                    return;
-                }
-                await _dialogService.ShowDisplayAlertView(string.Empty, Constants.ALERTVIEW_TIMESHEET_SUCCESS_CREATE, Constants.ALERTVIEW_OK, false);
-                ReloadTimesheetPage?.Invoke(this, EventArgs.Empty);
-                PopAddPage?.Invoke(this, EventArgs.Empty);
-            }
-            catch (Exception)
-            {
-                IsBusy = false;
-                await _dialogService.ShowFailedDisplayAlertView(false);
-            }
+            await SaveTimesheet(timesheet, Constants.ALERTVIEW_TIMESHEET_SUCCESS_CREATE, PopAddPage);
         });
     }
 }

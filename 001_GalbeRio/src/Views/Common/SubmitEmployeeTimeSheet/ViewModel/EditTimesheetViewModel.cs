@@ -18,74 +18,24 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
     /// Changes the times, break, type and note of a submitted timesheet entry; its site and
     /// position stay as submitted.
     /// </summary>
-    public class EditTimesheetViewModel : BaseViewModel
+    public class EditTimesheetViewModel : TimesheetFormViewModel
     {
-        readonly IDialogService _dialogService;
-        readonly ITimesheetService _timesheetService;
         readonly EmployeeTimesheetModel _employeeTimesheetModel;
 
-        TimesheetEntryType _selectedTimesheetEntryType;
-        string _selectedBreakMinutes;
-        TimeSpan _startTime;
-        TimeSpan _endTime;
-
-        public EventHandler ReloadTimesheetPage;
         public EventHandler PopEditPage;
-        public EventHandler ShowSaveToolbarButton;
 
-        public EmployeeShiftModel EmployeeShiftModel { get; }
-
-        public DateTime Date => _employeeTimesheetModel.StartTime.Date;
+        public override DateTime Date => _employeeTimesheetModel.StartTime.Date;
 
         public string LocationName => _employeeTimesheetModel.LocationName ?? EmployeeShiftModel?.LocationName;
 
         public string PositionName => _employeeTimesheetModel.PositionName ?? EmployeeShiftModel?.PositionName;
 
-        public List<TimesheetEntryType> TimesheetEntryTypes { get; }
-
-        public TimesheetEntryType SelectedTimesheetEntryType
-        {
-            get { return _selectedTimesheetEntryType; }
-            set { _selectedTimesheetEntryType = value; OnPropertyChanged(); }
-        }
-
-        /// <summary>
-        /// "0", "15", ... "300" minutes.
-        /// </summary>
-        public List<BreakMinute> BreakMinutes { get; } = Enumerable.Range(0, 21).Select(i => new BreakMinute { Minute = (i * 15).ToString() }).ToList();
-
-        public string SelectedBreakMinutes
-        {
-            get { return _selectedBreakMinutes; }
-            set { _selectedBreakMinutes = value; OnPropertyChanged(); }
-        }
-
-        public TimeSpan StartTime
-        {
-            get { return _startTime; }
-            set { _startTime = value; OnPropertyChanged(); }
-        }
-
-        public TimeSpan EndTime
-        {
-            get { return _endTime; }
-            set { _endTime = value; OnPropertyChanged(); }
-        }
-
-        public string Notes { get; set; }
-
         public EditTimesheetViewModel(EmployeeTimesheetModel employeeTimesheetModel, EmployeeShiftModel employeeShiftModel, IDialogService dialogService,
                                       ILocationsService locationsService, ICompanyService companyService, ITimesheetService timesheetService)
+            : base(employeeShiftModel, employeeTimesheetModel.StartTime, employeeTimesheetModel.EndTime, employeeTimesheetModel.BreakMinutes, dialogService, timesheetService)
         {
-            _dialogService = dialogService;
-            _timesheetService = timesheetService;
             _employeeTimesheetModel = employeeTimesheetModel;
-            EmployeeShiftModel = employeeShiftModel;
 
-            StartTime = employeeTimesheetModel.StartTime.TimeOfDay;
-            EndTime = employeeTimesheetModel.EndTime.TimeOfDay;
-            SelectedBreakMinutes = employeeTimesheetModel.BreakMinutes.ToString();
-            TimesheetEntryTypes = CachedData.Instance.TimesheetEntryTypes ?? new List<TimesheetEntryType>();
             SelectedTimesheetEntryType = TimesheetEntryTypes.FirstOrDefault(t => t.Id == employeeTimesheetModel.EntryTypeId) ?? TimesheetEntryTypes.FirstOrDefault();
             Notes = employeeTimesheetModel.GetUserNotesDisplay;
             Initialize();
@@ -114,53 +64,18 @@ namespace GalbeRio.Views.Common.SubmitEmployeeTimeSheet.ViewModel
                 LocationId = _employeeTimesheetModel.LocationId,
                 PositionId = _employeeTimesheetModel.PositionId,
                 SitePositionId = _employeeTimesheetModel.SitePositionId,
-                StartTime = Date + StartTime,
-                EndTime = Date + EndTime,
-                BreakMinutes = Convert.ToInt32(SelectedBreakMinutes),
                 EntryTypeId = SelectedTimesheetEntryType?.Id ?? _employeeTimesheetModel.EntryTypeId
             };
-            // An end before the start means the shift runs past midnight.
-            if (EndTime < StartTime)
-            {
-                timesheet.EndTime = timesheet.EndTime.AddDays(1);
-            }
             // The employee's own note is changed in place; typed text becomes a new note only
             // when there is none.
             var note = _employeeTimesheetModel.GetUserNotes;
             if (note != null)
             {
                 note.Note = Notes ?? string.Empty;
-                timesheet.TimeSheetNote = note;
             }
-            else if (!string.IsNullOrEmpty(Notes))
-            {
-                timesheet.TimeSheetNote = new TimeSheetNote
-                {
-                    Note = Notes,
-                    Source = TimeSheetNoteSource.MobileSubmitTimeSheet,
-                    CreatedBy = UserDefaultsManager.CurrentUserEmployeeId
-                };
-            }
+            timesheet.TimeSheetNote = note ?? NewNote();
 
-            IsBusy = true;
-            try
-            {
-                var id = await _timesheetService.AddUpdateEmployeeEntry(timesheet);
-                IsBusy = false;
-                if (id == 0)
-                {
-                    await _dialogService.ShowFailedDisplayAlertView(false);
-                    return;
-                }
-                await _dialogService.ShowDisplayAlertView(string.Empty, Constants.ALERTVIEW_TIMESHEET_SUCCESS_EDIT, Constants.ALERTVIEW_OK, false);
-                ReloadTimesheetPage?.Invoke(this, EventArgs.Empty);
-                PopEditPage?.Invoke(this, EventArgs.Empty);
-            }
-            catch (Exception)
-            {
-                IsBusy = false;
-                await _dialogService.ShowFailedDisplayAlertView(false);
-            }
+            await SaveTimesheet(timesheet, Constants.ALERTVIEW_TIMESHEET_SUCCESS_EDIT, PopEditPage);
         });
     }
 }
