@@ -313,11 +313,11 @@ namespace GalbeRio.CustomControls.Calendar
             {
                 datesList.Insert(datesList.Count, null);
             }           
-            // Each call removes the last row, then re-adds one only if the cell count exceeds the
-            // remaining rows, so the grid holds five rows, or six for a 36-to-42 cell month.
+            // Each call removes the last row, then re-adds rows while the cell count exceeds the
+            // remaining rows, so the grid holds enough rows for every week of the month.
             var row = dateGridView.RowDefinitions.LastOrDefault();
             dateGridView.RowDefinitions.Remove(row);
-            if (datesList.Count() > (this.weekDayCount * dateGridView.RowDefinitions.Count))
+            while (datesList.Count() > (this.weekDayCount * dateGridView.RowDefinitions.Count))
             {
                 var rowDefinition = new RowDefinition
                 {
