@@ -102,9 +102,9 @@ namespace GalbeRio.CustomControls
             await notificationLayout.FadeTo(1, span);
 
             await Task.Delay((int)span * 3);
-            // The faded-out layout is never removed, so each call leaves one more invisible child
-            // in relativelayout.
+            // The faded-out layout is then removed from relativelayout.
             await notificationLayout.FadeTo(0, span);
+            relativelayout.Children.Remove(notificationLayout);
         }
 
         /// <summary>
@@ -161,6 +161,7 @@ namespace GalbeRio.CustomControls
 
             await Task.Delay((int)span * 3);
             await notificationLayout.FadeTo(0, span);
+            relativelayout.Children.Remove(notificationLayout);
         }
 
         /// <summary>
@@ -217,6 +218,7 @@ namespace GalbeRio.CustomControls
 
             await Task.Delay((int)span * 3);
             await notificationLayout.FadeTo(0, span);
+            relativelayout.Children.Remove(notificationLayout);
         }
     }
 }
