@@ -67,10 +67,10 @@ namespace GalbeRio.CustomControls.ViewCell
 						text = text.Remove(text.Length - 1);
 						content.Text = text;
 
-						// If dropping the character leaves an empty string, the re-entered handler
-						// has already set "0", but Convert.ToInt32 on the empty local text here
-						// can throw.
-						CachedData.Instance.SetCachedActualBreakMinutes(Convert.ToInt32(text));
+						// The text set above is applied, and the handler re-entered, only after this
+						// handler returns, so the entry still holds the old text here. A text left
+						// empty or still invalid caches zero until the re-entered handler corrects it.
+						CachedData.Instance.SetCachedActualBreakMinutes(timesheetVM.IsValidInput(text) ? Convert.ToInt32(text) : 0);
 						return;
 					}
 
