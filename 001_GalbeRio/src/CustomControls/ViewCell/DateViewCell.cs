@@ -3,9 +3,9 @@ using Xamarin.Forms;
 namespace GalbeRio.CustomControls.ViewCell
 {
     /// <summary>
-    /// Derives from View, not ViewCell, and shows fixed "Mon" and "22" text.
+    /// Derives from ContentView, not ViewCell, and shows fixed "Mon" and "22" text.
     /// </summary>
-    public class DateViewCell : View
+    public class DateViewCell : ContentView
     {
         StackLayout layout;
 
@@ -33,8 +33,8 @@ namespace GalbeRio.CustomControls.ViewCell
             };
             layout.Children.Add(date);
        
-            // The stack is assigned as this view's Parent rather than as its content.
-            Parent = layout;
+            // The stack is assigned as this view's content.
+            Content = layout;
         }
     }
 }
