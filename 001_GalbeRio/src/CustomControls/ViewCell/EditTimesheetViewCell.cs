@@ -17,8 +17,8 @@ namespace GalbeRio.CustomControls.ViewCell
                 Orientation = StackOrientation.Horizontal
             };
 
-            // On Android, dynamicFactor is subtracted from the label width but multiplied into the
-            // entry width, e.g. 0.25 of the display width for screens up to 720.
+            // On Android, dynamicFactor is the entry's share of the display width and the label
+            // takes the rest, e.g. 0.25 of the display width for the entry on screens up to 720.
             var dynamicFactor = 0.0;
 			if(App.AndroidScreenWidth > 720){
 				dynamicFactor = 0.15;
@@ -34,7 +34,7 @@ namespace GalbeRio.CustomControls.ViewCell
 				FontSize = Utils.GetFontSize(),
 				Text = title,
 				Margin = new Thickness(15, 10, 10, 10),
-                WidthRequest = Device.RuntimePlatform == "Android" ? App.DisplaySettings.GetWidth() - dynamicFactor : App.DisplaySettings.GetWidth() * 0.45
+                WidthRequest = Device.RuntimePlatform == "Android" ? App.DisplaySettings.GetWidth() * (1 - dynamicFactor) : App.DisplaySettings.GetWidth() * 0.45
 			};
 			layout.Children.Add(label);
 
