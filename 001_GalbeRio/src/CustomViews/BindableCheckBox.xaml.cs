@@ -145,7 +145,7 @@ namespace GalbeRio.CustomViews
 		/// </summary>
 		void CheckBoxTapped(object sender, EventArgs e)
 		{
-			Checked = !Checked;
+			Checked = !Checked.GetValueOrDefault();
 			OnPropertyChanged(nameof(CheckboxSource));
 			// The handler gets a null sender, and false when Checked is null.
 			if (CheckedEvent != null)
