@@ -56,9 +56,9 @@ namespace GalbeRio.Helpers
         public async Task<Compliance> ReportsOrDOL(int notificationID, ReportType reportType = ReportType.All)
         {
             var result = await Reports(reportType);
-            // Falls back to the occurrence log only when the filtered list is empty; if any report
-            // exists, a missing number yields null without checking the log.
-            if(result.Any()) return result.Where(c => c.NotificationID == notificationID).FirstOrDefault();
+            // Falls back to the occurrence log when no report in the filtered list has this
+            // number.
+            if(result.Any(c => c.NotificationID == notificationID)) return result.Where(c => c.NotificationID == notificationID).FirstOrDefault();
           
             var dol = await OccurrenceReport();
             return dol != null && dol.NotificationID == notificationID ? dol :null;
@@ -91,8 +91,8 @@ namespace GalbeRio.Helpers
         {
             List<Compliance> reports = await Reports(ReportType.All);
             var report = reports.FirstOrDefault(x => x.NotificationID == notificationID);
-            // Throws NullReferenceException when no cached report has this notification number;
-            // nothing here guards the lookup.
+            // Does nothing when no cached report has this notification number.
+            if (report == null) return;
             report.UploadStatus = status;
 
             if (status == IncidentReporUploadStatus.Success)
