@@ -89,9 +89,9 @@ namespace GalbeRio.Helpers
                 });
             }
 
-            // A zero compliance id can also match other unsent items here, so they are removed as
-            // well.
-            var compliance = compliances.FirstOrDefault(ir => ir.ComplianceID == pendingReport.ComplianceID);
+            // A zero compliance id is shared by other unsent items, so only a real compliance id is
+            // matched here.
+            var compliance = compliances.FirstOrDefault(ir => pendingReport.ComplianceID != 0 && ir.ComplianceID == pendingReport.ComplianceID);
 
             if (compliance != null)
             {
@@ -202,6 +202,7 @@ namespace GalbeRio.Helpers
                         if (anyDuplicateSubmittedReport || anyDuplicateUploadedReport)
                         {
                             await CachedData.Instance.CachedIncidentReport.RemoveReport(failedReport.NotificationID);
+                            continue;
                         }
                     }
                     else
@@ -333,7 +334,7 @@ namespace GalbeRio.Helpers
                 });
             }
 
-            var compliance = compliances.FirstOrDefault(ir => ir.IncidentReport.ComplianceID == pendingReport.ComplianceID);
+            var compliance = compliances.FirstOrDefault(ir => pendingReport.ComplianceID != 0 && ir.IncidentReport.ComplianceID == pendingReport.ComplianceID);
 
             if (compliance != null)
             {
