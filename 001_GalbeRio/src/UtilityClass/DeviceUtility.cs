@@ -41,10 +41,19 @@ namespace GalbeRio.UtilityClass
                 }
 
                 // The launch is posted to the main thread and not awaited, so a failure inside it
-                // is not caught by the surrounding catch.
+                // is handled within the posted action.
                 Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await Launcher.OpenAsync(new Uri($"mailto:{email}"));
+                    try
+                    {
+                        await Launcher.OpenAsync(new Uri($"mailto:{email}"));
+                    }
+                    catch (Exception ex)
+                    {
+                        Crashes.TrackError(ex, new Dictionary<string, string> { { Constants.ANALYTICS_METHOD_KEY, "DeviceUtility.SendEmail" } });
+
+                        await dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_FAILED_MESSAGE, Constants.ALERTVIEW_OK);
+                    }
                 });
             }
             catch (Exception ex)
