@@ -1,5 +1,6 @@
 using Xamarin.Essentials;
 using System;
+using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -26,10 +27,10 @@ namespace GalbeRio.UtilityClass
                     ImageSource imageSource = null;
                     try
                     {
-                        var stream = await client.GetStreamAsync(url);
-                        // The stream is opened once and the same stream is returned on every call
-                        // to the factory, so the image can only be read once.
-                        imageSource = ImageSource.FromStream(() => stream);
+                        var bytes = await client.GetByteArrayAsync(url);
+                        // The image is read into memory once and a new stream over it is returned
+                        // on every call to the factory, so the image can be read again.
+                        imageSource = ImageSource.FromStream(() => new MemoryStream(bytes));
                     }
                     catch (Exception)
                     {
