@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -28,10 +29,10 @@ namespace GalbeRio.UtilityClass
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
-                    await Launcher.OpenAsync(new Uri($@"http://maps.apple.com/?q={localtionName}&&ll={latitude}" + "," + $"{longitude}"));
+                    await Launcher.OpenAsync(new Uri($@"http://maps.apple.com/?q={localtionName}&&ll={latitude.Value.ToString(CultureInfo.InvariantCulture)}" + "," + $"{longitude.Value.ToString(CultureInfo.InvariantCulture)}"));
                     break;
                 case Device.Android:
-                    await Launcher.OpenAsync(new Uri($@"https://www.google.com/maps/search/?api=1&query={latitude}" + "," + $"{longitude}"));
+                    await Launcher.OpenAsync(new Uri($@"https://www.google.com/maps/search/?api=1&query={latitude.Value.ToString(CultureInfo.InvariantCulture)}" + "," + $"{longitude.Value.ToString(CultureInfo.InvariantCulture)}"));
                     break;
             }
         }
