@@ -227,7 +227,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
             // A site change always goes through the unpublish path before any assignee rule is
             // checked. The order matters: a site change combined with the same employee still
             // unpublishes.
-            if (_originalSelectedSite.Id != SelectedSite.Id)
+            if (_originalSelectedSite?.Id != SelectedSite?.Id)
             {
                 await SaveUnpublishedShift(hasEmailNotification, hasMobileNotification, hasSMSNotification);
                 return;
