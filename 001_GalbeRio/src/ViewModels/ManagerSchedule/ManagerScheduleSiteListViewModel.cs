@@ -89,6 +89,8 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                     OnLoadMore = async () =>
                     {
                         IsLoadingNextPage = true;
+                        try
+                        {
 
                         var listModel = new List<PositionModel>();
                         switch (UserDefaultsManager.CurrentUserRole.ToEnum<RoleType>())
@@ -121,6 +123,11 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                             _hasNextPage = false;
 
                         return listModel;
+                        }
+                        finally
+                        {
+                            IsLoadingNextPage = false;
+                        }
 
                     },
                     OnCanLoadMore = () => _hasNextPage
@@ -145,7 +152,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
             }
             finally
             {
-              // Cleared here rather than in the callback so the indicator also stops when a
+              // Cleared here as well as in the callback so the indicator also stops when a
               // request throws.
               IsLoadingNextPage = false;
             }
