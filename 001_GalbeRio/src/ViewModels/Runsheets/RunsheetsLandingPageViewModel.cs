@@ -143,24 +143,40 @@ namespace GalbeRio.ViewModels.Runsheets
 
             // Without an active clock-in the session starts with no site; when clocked in, the
             // session is tied to the PositionID returned by the clock-in check.
-            int? siteId = null;
-            var clockInResponse = await _employeeService.IsEmployeeClockedIn();
-            if (clockInResponse.IsClockedIn)
-                siteId = clockInResponse.PositionID;
-
-            var runsheetSession = await RequestStartRunsheetSession(runsheetTemplateId, siteId);
-            // A null session has already been reported to the user inside
-            // RequestStartRunsheetSession, so the only work left here is to skip the redirect.
-            if (!(runsheetSession is null))
+            try
             {
-                // The event is raised with a null sender; handlers get the session only from the
-                // event argument.
-                RedirectToRunsheetSessionDetailPage?.Invoke(null, runsheetSession);
-            }
+                int? siteId = null;
+                var clockInResponse = await _employeeService.IsEmployeeClockedIn();
+                if (clockInResponse.IsClockedIn)
+                    siteId = clockInResponse.PositionID;
 
-            // IsBusy is reset only when both awaits return normally; an exception from the
-            // clock-in check would leave it true.
-            IsBusy = false;
+                var runsheetSession = await RequestStartRunsheetSession(runsheetTemplateId, siteId);
+                // A null session has already been reported to the user inside
+                // RequestStartRunsheetSession, so the only work left here is to skip the redirect.
+                if (!(runsheetSession is null))
+                {
+                    // The event is raised with a null sender; handlers get the session only from the
+                    // event argument.
+                    RedirectToRunsheetSessionDetailPage?.Invoke(null, runsheetSession);
+                }
+            }
+            catch (NoInternetException)
+            {
+                await _dialogService.ShowNoInternetExceptionAlertView();
+            }
+            catch (ApiValidationException ex)
+            {
+                await _dialogService.ShowFailedDisplayAlertView(ex.GetFirstErrorMessage(), false);
+            }
+            catch (Exception)
+            {
+                await _dialogService.ShowFailedDisplayAlertView(false);
+            }
+            finally
+            {
+                // IsBusy is reset whether the awaits above succeed or throw.
+                IsBusy = false;
+            }
         });
 
         #endregion
