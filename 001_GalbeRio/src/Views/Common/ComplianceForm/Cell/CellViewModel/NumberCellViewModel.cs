@@ -131,10 +131,10 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 					var answerIds = setAnswer.Select(sq => sq.ComplianceQuestionID);
 					foreach (var q in _numberTypeSetQuestions)
 					{
-						// Adds only template questions the set lacks; these are the shared
-						// template instances, not copies.
+						// Adds only template questions the set lacks, as copies tagged with the
+						// set number.
 						if (!answerIds.Contains(q.ComplianceQuestionID))
-							setAnswer.Add(q);
+							setAnswer.Add(new Question(q) { SetNumber = setAnswer.index });
 					}
 				}
 
@@ -202,7 +202,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 		void GetNewSubSetAnswers()
 		{
 			// Requires the set template to be loaded; it is null until the first load completes.
-			if (!_numberTypeSetQuestions.Any())
+			if (_numberTypeSetQuestions == null || !_numberTypeSetQuestions.Any())
 				return;
 
 			var answer = Answers.FirstOrDefault();
@@ -337,7 +337,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 				return new Command(async (item) =>
 				{
 					FailedMessage = string.Empty;
-					await CheckAvailableDetails();
+					await GetSetDetails();
 					ForceViewCellUpdateHandler?.Invoke(null, null);
 				});
 			}
