@@ -235,6 +235,11 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
             // type.
             var fileExtension = (type.Equals(Constants.ACTIONSHEETVIEW_PHOTO_OPTION_IMAGE)) ? ".jpg" :  ".pdf";
 
+            if (!streamedImage.CanSeek)
+            {
+                streamedImage = new MemoryStream(ReadFully(streamedImage));
+            }
+
             var isSuccess = await this.UploadAttachment(answer, streamedImage ,Guid.NewGuid() +fileExtension);
             answer.IsUploadSuccess = isSuccess;
             answer.IsReuploadVisible = !isSuccess;
