@@ -165,7 +165,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell.CellViewModel
 
             var answer = this.Answers.FirstOrDefault();
             // _temporaryAnswer keeps the original answer, so cancelling an update can restore it.
-            this._temporaryAnswer = answer ?? new Answer();
+            this._temporaryAnswer = answer;
 
             if (answer == null)
             {
