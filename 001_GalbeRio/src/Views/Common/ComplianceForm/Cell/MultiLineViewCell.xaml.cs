@@ -15,7 +15,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell
             // Falls back to the parent view's context when the cell's own context is not set yet.
             var viewModel = (BindingContext ?? ParentView.BindingContext) as MultiLineCellViewModel;
             // Runs on every text change, so the form gets each edit.
-            viewModel.UpdateAnswer();
+            viewModel?.UpdateAnswer();
         }
     }
 }
