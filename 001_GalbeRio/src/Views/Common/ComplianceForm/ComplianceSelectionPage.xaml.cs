@@ -34,11 +34,11 @@ namespace GalbeRio.Views.Common.ComplianceForm
                                                                                               DependencyService.Get<IIncidentReportFormService>(),
                                                                                               _dialogService);
 
-            // If the question has no options, the page leaves at once with a non-modal pop.
+            // If the question has no options, the page leaves at once with a modal pop.
             _complianceSelectionViewModel.EmptyOptionsHandler += (o ,e) => {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    await Navigation.PopAsync();
+                    await Navigation.PopModalAsync();
                 });
             };
 
