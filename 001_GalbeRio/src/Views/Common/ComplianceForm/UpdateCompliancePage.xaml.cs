@@ -73,6 +73,19 @@ namespace GalbeRio.Views.Common.ComplianceForm
             return true;
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            FileSaveAndOpen.SavingDocumentEventHandler -= OnSavingDocument;
+            FileSaveAndOpen.SavingDocumentEventHandler += OnSavingDocument;
+        }
+
+        protected override void OnDisappearing()
+        {
+            FileSaveAndOpen.SavingDocumentEventHandler -= OnSavingDocument;
+            base.OnDisappearing();
+        }
+
         private void ProvideDetails(bool isEditable, ComplianceSubmitted incidentReport)
         {
             // This adds a second subscription on top of the one made in the constructor, so each
@@ -153,14 +166,16 @@ namespace GalbeRio.Views.Common.ComplianceForm
 
             // When the saving service reports a saved file, its path is opened in the file
             // previewer page.
-            FileSaveAndOpen.SavingDocumentEventHandler += (sender, eventArgs) =>
+            FileSaveAndOpen.SavingDocumentEventHandler += OnSavingDocument;
+        }
+
+        private void OnSavingDocument(object sender, EventArgs eventArgs)
+        {
+            var evtData = (FileManagementEventArgs)eventArgs;
+            Device.BeginInvokeOnMainThread(async () =>
             {
-                var evtData = (FileManagementEventArgs)eventArgs;
-                Device.BeginInvokeOnMainThread(async () =>
-                {
-                    await Navigation.PushAsync(new FilePreviewerPage(evtData.FilePath, true, false, "fileattachments"));
-                });
-            };
+                await Navigation.PushAsync(new FilePreviewerPage(evtData.FilePath, true, false, "fileattachments"));
+            });
         }
     }
 }
