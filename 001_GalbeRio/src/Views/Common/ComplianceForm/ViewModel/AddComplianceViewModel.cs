@@ -50,9 +50,9 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
         }
 
         /// <summary>
-        /// This loads the template off the UI thread and returns at once. If the service returns
-        /// null, IsBusy stays true. Any exception is swallowed, and IsBusy is only cleared on
-        /// success.
+        /// This loads the template off the UI thread and returns at once. IsBusy is cleared when
+        /// the service returns null, on success, and on an exception, which is logged and shown
+        /// to the user.
         /// </summary>
         public void GetIncidentReportTemplate(ComplianceTemplate complianceTemplate)
         {
@@ -68,6 +68,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                     var details = await _incidentReportFormService.GetComplianceTemplate(complianceTemplate.ComplianceFormTemplateID);
                     if (details == null)
                     {
+                        IsBusy = false;
                         return;
                     }
                     details.LocationName = complianceTemplate.LocationName;
@@ -81,8 +82,14 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                     InsertDetails(details);
                     IsBusy = false;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    IsBusy = false;
+                    Crashes.TrackError(ex);
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await _dialogService.ShowFailedDisplayAlertView(false);
+                    });
                 }
             });
         }
