@@ -280,6 +280,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
 
                 if (incidentReport == null)
                 {
+                    IsBusy = false;
                     await _dialogService.ShowFailedDisplayAlertView(false);
                     return;
                 }
@@ -425,7 +426,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             }
             catch (Exception e)
             {
-
+                hasAnswered = false;
             }
 
             return hasAnswered;
@@ -452,7 +453,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             }
             catch (Exception e)
             {
-
+                hasAnswered = false;
             }
 
             return hasAnswered;
