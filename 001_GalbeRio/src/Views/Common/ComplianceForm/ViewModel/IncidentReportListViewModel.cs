@@ -38,6 +38,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
         IDialogService _dialogService;
         int _currentPage = 0;
         int _totalItemCount = 0;
+        int _loadedServerItemCount = 0;
         PositionModel _position;
         bool _hasMysiteAvailable = true;
         public bool isCheckingExistingReports = false;
@@ -63,6 +64,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             set
             {
                 _compliances = value;
+                _compliances.CollectionChanged += (s, e) => OnPropertyChanged("HasComplianceItem");
                 OnPropertyChanged("Compliances");
                 OnPropertyChanged("HasComplianceItem");
             }
@@ -139,6 +141,9 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                         try
                         {
                             var submittedReport = await LoadSumittedList(_currentPage);
+                            // Counted before the merge, which removes server reports that have a
+                            // cached copy from this same list.
+                            _loadedServerItemCount = (_currentPage == 0 ? 0 : _loadedServerItemCount) + submittedReport.Items.Count();
                             // Reports that failed to upload are merged in from the local cache;
                             // the flag asks for them only on the first page, so they are not added
                             // again on every page.
@@ -150,7 +155,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                             // not from a local count, so a server that returns page 0 twice would
                             // repeat that page.
                             _currentPage = submittedReport.Page + 1;
-                            // OnCanLoadMore compares the loaded count with this total, so paging
+                            // OnCanLoadMore compares the loaded server item count with this total, so paging
                             // stops once every reported item is shown. If a load fails, the total
                             // stays 0 and no further page is requested.
                             _totalItemCount = submittedReport.TotalItemCount;
@@ -178,7 +183,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                         // and the error is shown only as an alert.
                         return items;
                     },
-                    OnCanLoadMore = () => Compliances.Count < _totalItemCount
+                    OnCanLoadMore = () => _loadedServerItemCount < _totalItemCount
                 };
 
                 // Loads the first page right away. The task is not awaited because this runs
@@ -282,8 +287,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
         {
             PlaceHolderMessage = LOAD_TIME_IN_STATUS;
             IsBusy = true;
-            // For client accounts this stays a blank object, which the TemplateList case below
-            // dereferences (PositionID.Value).
+            // For client accounts this stays a blank object; the TemplateList case below uses
+            // the position passed to the constructor instead.
             var result = new EmployeeClockIn();
             EmployeeStatus employeeStatus;
             if (IsCustomer)
@@ -304,8 +309,8 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                     break;
                 case EmployeeStatus.TemplateList:
                     // The template page is opened for the position and site where the worker is
-                    // clocked in.
-                    var selectTemplateList = new ComplianceTemplateListPage(new PositionModel
+                    // clocked in, or for the constructor's position on client accounts.
+                    var selectTemplateList = new ComplianceTemplateListPage(IsCustomer ? _position : new PositionModel
                     {
                         Id = result.PositionID.Value,
                         Name = result.PositionName,
