@@ -176,10 +176,14 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                             // Failed local reports are merged in only when the list is still
                             // empty, so they appear once at the top of the first page and not
                             // again on later pages.
-                            items = await IncidentReportCachingUtility.LoadFailedReports(await taskGetAllReports, IncidentReports.Count == 0, reportType);
-                            // A full page is 20 items, so exactly 20 means another page may exist;
+                            var serverReports = await taskGetAllReports;
+                            // Counted before the merge, which removes server reports that have a
+                            // cached copy from this same list.
+                            var serverReportCount = serverReports.Count;
+                            items = await IncidentReportCachingUtility.LoadFailedReports(serverReports, IncidentReports.Count == 0, reportType);
+                            // A full server page is 20 items, so exactly 20 means another page may exist;
                             // a short or empty page stops OnCanLoadMore from asking again.
-                            _hasNextPage = items.Count == 20;
+                            _hasNextPage = serverReportCount == 20;
                             return items.Select(i => new ManagerIncidentReportItemViewModel(i, _incidentReportFormService)).ToList();
                         },
                         OnCanLoadMore = () => { return _hasNextPage; }
