@@ -109,6 +109,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
             set
             {
                 _compliances = value;
+                _compliances.CollectionChanged += (s, e) => OnPropertyChanged("HasComplianceItemBySite");
                 OnPropertyChanged("Compliances");
                 OnPropertyChanged("HasComplianceItemBySite");
             }
