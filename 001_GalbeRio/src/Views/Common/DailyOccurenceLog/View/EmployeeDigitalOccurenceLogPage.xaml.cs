@@ -42,7 +42,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                 {
                     _viewModel.CheckFailedReportBanner(uncheckFailedReport:true);
                 };
-                await Navigation.PushModalAsync(addDigitalOccurrencePage);
+                await Navigation.PushModalAsync(new CustomNavigationPage(addDigitalOccurrencePage));
             });
         }
 
