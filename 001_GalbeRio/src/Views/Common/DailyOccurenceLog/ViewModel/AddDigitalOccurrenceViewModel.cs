@@ -52,8 +52,8 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
         public void GetIncidentReportTemplate(ComplianceTemplate complianceTemplate)
         {
-            // Runs off the UI thread, and any exception is swallowed, so a failed load leaves the
-            // form empty with no alert.
+            // Runs off the UI thread; a failed load clears the busy state, shows an alert and is
+            // logged.
             Task.Run(async () =>
             {
                 try
@@ -68,9 +68,10 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                     Compliance compliance = await _incidentReportFormService.GetComplianceTemplate(complianceTemplate.ComplianceFormTemplateID);
 
-                    // If the service returns null, this exits early and IsBusy stays true.
+                    // If the service returns null, this clears IsBusy and exits early.
                     if (compliance == null)
                     {
+                        IsBusy = false;
                         return;
                     }
 
@@ -89,8 +90,20 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                     IsBusy = false;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    IsBusy = false;
+
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await _dialogService.ShowFailedDisplayAlertView(false);
+                    });
+
+                    var properties = new Dictionary<string, string>{
+                    { Constants.ANALYTICS_METHOD_KEY,"AddDigitalOccurrenceViewModel.GetIncidentReportTemplate"}
+                    };
+
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(ex, properties);
                 }
             });
         }
