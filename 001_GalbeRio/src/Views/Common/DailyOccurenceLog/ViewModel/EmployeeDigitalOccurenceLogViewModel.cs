@@ -131,6 +131,10 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
             // Reuses the clock-in status held by the base class rather than fetching it again.
             DigitalOccurenceLogs.Clear();
 
+            // Employees who are not clocked in keep an empty list, and no logs are requested.
+            if (_employeeClockIn == null || !_employeeClockIn.IsClockedIn)
+                return;
+
             LoadManagedReports(_employeeClockIn);
         }
 
