@@ -48,10 +48,10 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
             IsManager = isManager;
 
-            // Loading starts on a thread-pool thread without being awaited, so the constructor
-            // returns before any entries arrive and the busy flag and collection are set off the
+            // Loading is queued on the UI thread without being awaited, so the constructor
+            // returns before any entries arrive and the busy flag and collection are set on the
             // UI thread.
-            Task.Run(async () => await GetLogDetails());
+            Device.BeginInvokeOnMainThread(async () => await GetLogDetails());
         }
 
         private async Task GetLogDetails()
