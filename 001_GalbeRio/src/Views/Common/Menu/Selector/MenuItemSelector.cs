@@ -12,17 +12,19 @@ namespace GalbeRio.Views.Common.Menu.Selector
 
 
         /// <summary>
-        /// Every read returns a new DataTemplate producing an empty ViewCell.
+        /// Every read returns the same DataTemplate producing an empty ViewCell.
         /// </summary>
         public DataTemplate NothingTemplate
         {
             get
             {
-                return new DataTemplate(() => {
-                    return new ViewCell();
-                });
+                return _nothingTemplate;
             }
         }
+
+        private readonly DataTemplate _nothingTemplate = new DataTemplate(() => {
+            return new ViewCell();
+        });
 
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
