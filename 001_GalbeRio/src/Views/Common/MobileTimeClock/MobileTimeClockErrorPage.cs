@@ -55,7 +55,7 @@ namespace GalbeRio.Views.Common.MobileTimeClock
                 Constraint.Constant(40));
 
             // The body is added after the buttons and fills the whole page, so it is drawn over
-            // them and may take their taps where it overlaps.
+            // them; it is input-transparent so their taps still reach them.
             relativeLayout.Children.Add(InitializeBodyLayout(),
                 Constraint.Constant(0),
                 Constraint.Constant(0),
@@ -90,6 +90,7 @@ namespace GalbeRio.Views.Common.MobileTimeClock
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 Spacing = 20,
+                InputTransparent = true,
                 Margin = new Thickness(0, -50, 0, 0)
             };
 
