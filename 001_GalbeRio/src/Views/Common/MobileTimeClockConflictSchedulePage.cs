@@ -228,9 +228,10 @@ namespace GalbeRio.Views.Common
                 bool isGPSEnabled = await geolocationManager.IsGPSEnabledAsync();
 
                 // When GPS is off, the error page is pushed with the UnscheduledShifts status and
-                // the handler returns. Busy is not cleared on this path.
+                // the handler returns. Busy is cleared on this path before the push.
                 if (!isGPSEnabled)
                 {
+                    viewModel.setViewModelIsBusy(false);
                     await _navigationService.PushModalAsync(new MobileTimeClockErrorPage(MobileTimeClockErrorType.GPSNotEnabled, TimeClockStatus.UnscheduledShifts));
                     return;
                 }
