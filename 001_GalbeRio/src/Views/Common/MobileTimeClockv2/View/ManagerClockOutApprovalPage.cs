@@ -52,7 +52,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.View
                 // Ignores close while busy, so the page is not popped mid-operation.
                 if (_viewModel.IsBusy)
                     return;
-                await Navigation.PopModalAsync(true);
+                await Navigation.PopAsync(true);
             });
 		}
 
