@@ -84,11 +84,11 @@ namespace GalbeRio.Views.Common.MyProfile.View
 			// toolbar buttons
 			if (hasShare)
 			{
-				// Export hands the file name to the caller's handler, then pops; isPushModal is
-				// not consulted here, so this always uses PopAsync.
+				// Export hands the file name to the caller's handler, then pops the same way the
+				// page was pushed.
 				ToolbarItems.Add(new ToolbarItem("Export", null, async () =>
 				{
-					shareEvent?.Invoke(null, azureFileName); await Navigation.PopAsync();
+					shareEvent?.Invoke(null, azureFileName); if (_isPushModal) await Navigation.PopModalAsync(); else await Navigation.PopAsync();
 				}, ToolbarItemOrder.Default));
 			}
 		}
