@@ -85,6 +85,11 @@ namespace GalbeRio.Views.Common.MyProfile.View
             // States come from the matching entry in Countries, matched by CountryCode, not from
             // the Address's own Country object.
             var currentCountry = _viewModel.Countries.Where(c => c.CountryCode == _viewModel.Employee.Address.Country.CountryCode).FirstOrDefault();
+            if (currentCountry == null)
+            {
+                _dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_MYPROFILE_PICK_COUNTRY_FIRST, Constants.ALERTVIEW_OK, false);
+                return;
+            }
             var list = currentCountry.States.Cast<BaseSelectionModel>().ToList();
             var selectionListPage = new SelectionListViewPage(list, "Select");
 
