@@ -379,7 +379,7 @@ namespace GalbeRio.Views.Common.MyProfile.ViewModel
             }
             catch (NoInternetException)
             {
-                // IsBusy is never reset on any path of this method.
+                // IsBusy is reset in the finally block below on every path of this method.
                 await _dialogService.ShowNoInternetExceptionAlertView();
             }
             catch (Exception ex)
@@ -388,6 +388,10 @@ namespace GalbeRio.Views.Common.MyProfile.ViewModel
                     { Constants.ANALYTICS_METHOD_KEY, "MyProfileViewModel.Logout" }
                 };
                 Crashes.TrackError(ex, properties);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 
