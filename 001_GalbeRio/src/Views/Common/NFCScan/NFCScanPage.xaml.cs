@@ -93,6 +93,8 @@ namespace GalbeRio.Views.Common.NFCScan
             Device.BeginInvokeOnMainThread(async () =>
             {
                 _viewModel.StopNFCScanAndUnSubscribeCallbacks();
+                if (!Navigation.ModalStack.Any())
+                    return;
                 await Navigation.PopModalAsync();
             });
         }
