@@ -27,6 +27,7 @@ namespace GalbeRio.Views.Common.NFCScan
         /// dereference it, so they must not run before a tag has validated.
         /// </summary>
         private GalbeRio.Common.Models.SiteLocation _validatedSiteLocation;
+        private bool _checkpointNotCreated;
 
         public NFCScanViewModel(INFCService nfcService, IDialogService dialogService) : base(dialogService)
         {
@@ -82,10 +83,12 @@ namespace GalbeRio.Views.Common.NFCScan
                 
                 arguments.NFCRecord = EncryptedRecord;
                 
+                _checkpointNotCreated = false;
                 await RequestAddMobileNFCLog(Notes, isWithInRange, arguments);
-                // Raised only when RequestAddMobileNFCLog returns without throwing; its own
-                // failure paths (no GPS, ID of 0) show a message but still reach this line.
-                PopNFCPageHandler?.Invoke(null,null);
+                // Raised only when RequestAddMobileNFCLog returns without throwing; its no-GPS
+                // failure path shows a message but still reaches this line, an ID of 0 does not.
+                if (!_checkpointNotCreated)
+                    PopNFCPageHandler?.Invoke(null,null);
             }
             catch (NoInternetException e)
             {
@@ -197,6 +200,7 @@ namespace GalbeRio.Views.Common.NFCScan
                 // An ID of 0 is read as the server not creating the checkpoint.
                 if (res.ID == 0)
                 {
+                    _checkpointNotCreated = true;
                     await DialogService.ShowFailedDisplayAlertView(GalbeRio.Common.Constants.ALERTVIEW_FAILED_MESSAGE, MobileErrorCode.ClockInFailed);
                     FailedNFCTagEventHandler?.Invoke(null, null);
                 }
