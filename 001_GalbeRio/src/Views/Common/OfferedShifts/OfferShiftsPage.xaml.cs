@@ -124,7 +124,7 @@ namespace GalbeRio.Views.Common.OfferedShifts
             };
             notificationLayout.Children.Add(label);
             // Proportional bounds (0,0,1,1) size the banner to the whole absolute layout. It is
-            // never removed after fading, so each call leaves another transparent layer on top.
+            // removed after fading out.
             mainAbsoluteLayout.Children.Add(notificationLayout, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All);
             // Raised so the new banner draws above the list and any earlier banners.
             mainAbsoluteLayout.RaiseChild(notificationLayout);
@@ -139,6 +139,7 @@ namespace GalbeRio.Views.Common.OfferedShifts
             // visible for the full timeout. A negative timeout wraps to a very large uint here.
             await Task.Delay((int)span * 3);
             await notificationLayout.FadeTo(0, span);
+            mainAbsoluteLayout.Children.Remove(notificationLayout);
         }
 
         private void SelectedWeekChanged(object sender, WeekPickerViewCallBackResult result)
