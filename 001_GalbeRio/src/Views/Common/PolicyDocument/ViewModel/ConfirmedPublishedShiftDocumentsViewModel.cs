@@ -71,9 +71,9 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel
         {
             _policyDocumentService = policyDocumentService;
             _dialogService = dialogService;
-            // Loading starts on a background task as soon as the view model is built, so the
+            // Loading is queued on the main thread as soon as the view model is built, so the
             // view-state properties may change after construction returns.
-            Task.Run(async () => await GetConfirmedShiftDocuments());
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(async () => await GetConfirmedShiftDocuments());
         }
 
         #endregion
