@@ -34,6 +34,7 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel {
         bool _isFirstLoad = true;
         int _currentPage = 0;
         int _totalItemCount = 0;
+        int _loadGeneration = 0;
         string _searchString;
         bool _isLoadMore;
         bool _isBusy;
@@ -117,6 +118,7 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel {
         /// </summary>
         public void GetDocumentPolicies() {
             EmployeePolicyDocuments.Clear();
+            _loadGeneration++;
             _currentPage = 0;
             _totalItemCount = 0;
             // Loading stops once Count reaches the TotalItemCount from the last response. For
@@ -162,6 +164,7 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel {
             EmployeePolicyDocuments.LoadMoreAsync();
         }
         public async Task<List<EmployeePolicyDocument>> LoadPolicyDocument(int currentPage) {
+            int loadGeneration = _loadGeneration;
             PolicyDocumentsAndCount paginatedDocumentwithCount =
                 await _policyDocumentService.GetPaginatedPolicyDocumentsWithCount(DateTime.Now,
                 PolicyDocumentType,
@@ -169,6 +172,10 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel {
                 CachedData.Instance.CurrentEmployee.EmployeeID,
                 CachedData.Instance.CurrentEmployee.CompanyID,
                 currentPage);
+            // A response that belongs to paging started before the latest restart is ignored.
+            if (loadGeneration != _loadGeneration) {
+                return new List<EmployeePolicyDocument>();
+            }
             // A missing or empty page marks the list empty and leaves the page and total counters
             // unchanged.
             if (paginatedDocumentwithCount == null || !paginatedDocumentwithCount.PaginatedList.Items.Any()) {
