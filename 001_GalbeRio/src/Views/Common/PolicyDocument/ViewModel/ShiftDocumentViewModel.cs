@@ -145,6 +145,7 @@ namespace GalbeRio.Views.Common.PolicyDocument.ViewModel
                 shiftInfo = await _policyDocumentService.GetShiftDocuments(CachedData.Instance.CurrentEmployee.EmployeeID, CachedData.Instance.CurrentEmployee.CompanyID);
                 if (!shiftInfo.Any())
                 {
+                    EmployeeDocumentGroups = new List<EmployeeDocumentGroup>();
                     HasNoDocuments = true;
                     return;
                 }
