@@ -17,6 +17,7 @@ namespace GalbeRio.Views.Common.SelfEmployed
         private SelfEmployedInvoiceDetailViewModel _viewModel;
         private InvoiceGenerationView _invoiceGenerationView;
         private ICustomPopUpService _customPopUpService;
+        private bool _generationViewCallbacksProvided;
 
         /// <summary>
         /// Builds the page for one invoice period; successInvoiceGeneration is raised with null
@@ -47,9 +48,12 @@ namespace GalbeRio.Views.Common.SelfEmployed
             if (Device.RuntimePlatform == Device.Android)
             {
                 GenerationView.IsVisible = true;
-                // The embedded view is reused, so each tap adds another pair of handlers to it and
-                // one approval then runs generation once per earlier tap.
-                ProvideFilterCallback(InvoiceGenerationViewPopUp);
+                // The embedded view is reused, so its handlers are attached only on the first tap.
+                if (!_generationViewCallbacksProvided)
+                {
+                    ProvideFilterCallback(InvoiceGenerationViewPopUp);
+                    _generationViewCallbacksProvided = true;
+                }
             }
             else
             {
