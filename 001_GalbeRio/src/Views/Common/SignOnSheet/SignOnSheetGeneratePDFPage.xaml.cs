@@ -16,19 +16,33 @@ namespace GalbeRio.Views.Common.SignOnSheet
         public SignOnSheetGeneratePDFPage(SignOnSheetViewModel signOnSheetViewModel)
         {
             InitializeComponent();
-            // When the service reports a saved document, a preview of its file is pushed on the
-            // main thread.
-            FileSaveAndOpen.SavingDocumentEventHandler += (object sender, EventArgs eventArgs) =>
-            {
-                // Any other EventArgs type throws InvalidCastException here.
-                var evtData = (FileManagementEventArgs)eventArgs;
-				Device.BeginInvokeOnMainThread(async () =>
-				{
-					await Navigation.PushAsync(new FilePreviewerPage(evtData.FilePath, true, false, "fileattachments"));
-				});
-            };
 
             BindingContext = signOnSheetViewModel;
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            FileSaveAndOpen.SavingDocumentEventHandler -= OnSavingDocument;
+            FileSaveAndOpen.SavingDocumentEventHandler += OnSavingDocument;
+        }
+
+        protected override void OnDisappearing()
+        {
+            FileSaveAndOpen.SavingDocumentEventHandler -= OnSavingDocument;
+            base.OnDisappearing();
+        }
+
+        // When the service reports a saved document, a preview of its file is pushed on the
+        // main thread.
+        private void OnSavingDocument(object sender, EventArgs eventArgs)
+        {
+            // Any other EventArgs type throws InvalidCastException here.
+            var evtData = (FileManagementEventArgs)eventArgs;
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                await Navigation.PushAsync(new FilePreviewerPage(evtData.FilePath, true, false, "fileattachments"));
+            });
         }
 
         void CancelButtonTapped(object sender, System.EventArgs e)
