@@ -166,9 +166,9 @@ namespace GalbeRio.Views
 
             await Task.Delay((int)timePart * 3);
 
-            // After fading out, the layout stays a child of relativelayout at opacity 0. Each call
-            // adds another layer.
+            // After fading out, the layout is removed from relativelayout.
             await notificationLayout.FadeTo(0, timePart);
+            relativelayout.Children.Remove(notificationLayout);
         }
 
         /// <summary>
@@ -233,6 +233,7 @@ namespace GalbeRio.Views
             await Task.Delay((int)timePart * 3);
 
             await notificationLayout.FadeTo(0, timePart);
+            relativelayout.Children.Remove(notificationLayout);
         }
 
         /// <summary>
@@ -297,6 +298,7 @@ namespace GalbeRio.Views
             await Task.Delay((int)timePart * 3);
 
             await notificationLayout.FadeTo(0, timePart);
+            relativelayout.Children.Remove(notificationLayout);
         }
     }
 }
