@@ -374,8 +374,8 @@ namespace GalbeRio.Views.Employee
             List<CalendarEventModel> listEvts = new List<CalendarEventModel>();
             // With one group and one selected day, each row maps to one event of that group by
             // position. With one group and several days, every event in the group gets the new
-            // times. Once rows have been added, the group at position is used.
-            if (groupedByEvtTime.Count == 1)
+            // times. A row added later uses the group that was appended for it.
+            if (position < partialSchedList.Count)
             {
                 if(daysCount == 1)
                 {
@@ -388,17 +388,16 @@ namespace GalbeRio.Views.Employee
             }
             else
             {
-                listEvts = groupedByEvtTime[position];
+                listEvts = groupedByEvtTime[position - partialSchedList.Count + 1];
             }
             foreach (var evt in listEvts)
             {
                 evt.StartTime = new DateTime(evt.StartTime.Year, evt.StartTime.Month, evt.StartTime.Day, startTime.Hour, startTime.Minute, startTime.Second);
                 evt.EndTime = new DateTime(evt.EndTime.Year, evt.EndTime.Month, evt.EndTime.Day, endTime.Hour, endTime.Minute, endTime.Second);
             }
-            // Rows are assumed to lay out partlyUnavailableList in blocks of daysCount entries.
-            // For example, with 3 days, row 2 writes entries 6, 7 and 8. Only as many entries as
-            // listEvts holds are written.
-            var start = position * daysCount;
+            // The events of listEvts sit next to each other in partlyUnavailableList, starting
+            // where its first event is found. Only as many entries as listEvts holds are written.
+            var start = listEvts.Count > 0 ? partlyUnavailableList.FindIndex(e => ReferenceEquals(e, listEvts[0])) : 0;
             int localCtr = 0;
             for(int j = start; j < start + daysCount; j++)
             {
