@@ -106,9 +106,10 @@ namespace GalbeRio.Views.Employee.PatrolSites
 
                 SetPageTitle();
 
-                // Column definitions are cleared, but existing TabGrid children and
+                // Column definitions and existing TabGrid children are cleared, but
                 // ContentHandlers are not, so each reload adds to them.
                 TabGrid.ColumnDefinitions.Clear();
+                TabGrid.Children.Clear();
                 
                 foreach (var tab in tabbedViews)
                 {
