@@ -50,6 +50,7 @@ namespace GalbeRio.Views.GenericView.TabbedViewBase
             _viewModel.ChangeViewHandler += (object o, TabbedView tabbedView) =>
             {
                 ToolbarItems.Clear();
+                InitializeBackButton(hasBackButton);
                 if (tabbedView.PrimaryToolbarItem == null && tabbedView.SecondaryToolbarItem == null)
                 {
                     ToolbarItems.Clear();
