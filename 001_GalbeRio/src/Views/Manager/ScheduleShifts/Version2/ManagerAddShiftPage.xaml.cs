@@ -291,8 +291,13 @@ namespace GalbeRio.Views.Manager.ScheduleShifts.Version2
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                // The service rate list is scoped by customer location and selected site;
-                // SelectedSite is dereferenced here without a null check.
+                if (_viewModel.SelectedSite == null)
+                {
+                    await DisplayAlert(Constants.ALERTVIEW_FAILED_TITLE, "No site selected", Constants.ALERTVIEW_OK);
+                    return;
+                }
+
+                // The service rate list is scoped by customer location and selected site.
                 var page = new PaginatedSelectionListViewPage(PaginatedSelectionType.ManagerScheduleServiceSelection, "Select Service Rate", _viewModel.Customer.LocationId, _viewModel.SelectedSite.Id);
                 page.MyListView.ItemTapped += async (sender1, itemTapped) =>
                 {
