@@ -118,7 +118,7 @@ namespace GalbeRio.Views.Manager.SiteCheckpoint.SiteCheckpointList
             // page is pushed.
             Device.BeginInvokeOnMainThread(async () =>
             {
-                if (siteLocation?.SiteID == 0 && patrolSiteLocationCheckpoint?.Id == 0)
+                if (siteLocation?.SiteID == 0 || patrolSiteLocationCheckpoint?.Id == 0)
                 {
                     await _dialogService.ShowFailedDisplayAlertView(NFC_NO_RECORD_AVAILABLE, false);
                     return;
