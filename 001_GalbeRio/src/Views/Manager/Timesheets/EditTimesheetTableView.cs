@@ -179,10 +179,10 @@ namespace GalbeRio.Views.Manager.Timesheets
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-               // The cell height follows the layout height plus a fixed 300. For example, a
-               // 120-high layout gives a 420-high cell. It is posted to the main thread because
-               // SizeChanged can fire during layout.
-               noteCell.Height = mainNotesLayout.Height + 300;
+               // The cell height follows the height the layout requests for its content at its
+               // current width. It is posted to the main thread because SizeChanged can fire
+               // during layout.
+               noteCell.Height = mainNotesLayout.Measure(mainNotesLayout.Width > 0 ? mainNotesLayout.Width : double.PositiveInfinity, double.PositiveInfinity, MeasureFlags.IncludeMargins).Request.Height;
             });
         }
 
@@ -297,10 +297,9 @@ namespace GalbeRio.Views.Manager.Timesheets
                         (page as EmployeeTimeSheetPage).HasMadeChanges = true;
                     }
 
-                    // The stored type is the picker index plus one. This relies on the cached
-                    // entry types being listed in Id order starting at 1, so index 0 maps to Id 1.
+                    // The stored type is the Id of the entry type at the picker index.
                     // The value goes to the cached entry, not to model.
-                    CachedData.Instance.GetCachedTimesheetEntry().TimesheetEntryType = pickerView.SelectedIndex + 1;
+                    CachedData.Instance.GetCachedTimesheetEntry().TimesheetEntryType = entryTypeList[pickerView.SelectedIndex].Id;
                 };
             }
 
