@@ -109,8 +109,11 @@ namespace GalbeRio.Views.Manager.Timesheets
                         await _dialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_TIMESHEET_LOCKED_MESSAGE);
                         return;
                     }
-                    var id = CachedData.Instance.GetCachedTimesheetEntry().Id.Value;
-                    timesheetVm.DeleteTimesheet(id);
+                    var id = CachedData.Instance.GetCachedTimesheetEntry().Id;
+                    if (id.HasValue)
+                    {
+                        timesheetVm.DeleteTimesheet(id.Value);
+                    }
                     await this.Navigation.PopAsync();
                 }));
             }
@@ -568,14 +571,17 @@ namespace GalbeRio.Views.Manager.Timesheets
 
                     // DateTime.MinValue marks a shift with no clock-out. It hides the Use Times
                     // button and shows "Open" in the Actual section.
-                    timesheetWithTimeClocks.EndTime = clockTimes.TimeOut ?? DateTime.MinValue;
-                    timesheetWithTimeClocks.StartTime = clockTimes.TimeIn;
+                    timesheetWithTimeClocks.EndTime = clockTimes?.TimeOut ?? DateTime.MinValue;
+                    if (clockTimes != null)
+                    {
+                        timesheetWithTimeClocks.StartTime = clockTimes.TimeIn;
+                    }
 
                     if (clockTimes != null && clockTimes.TimeOut != null && clockTimes.TimeOut != DateTime.MinValue)
                     {
                         shift = $"Shift: { Utils.GetTimeDisplayText(clockTimes.TimeIn)} - { Utils.GetTimeDisplayText(clockTimes.TimeOut.Value)}";
                     }
-                    else
+                    else if (clockTimes != null)
                     {
                         shift = $"Shift: { Utils.GetTimeDisplayText(clockTimes.TimeIn)} - Open";
                     }
