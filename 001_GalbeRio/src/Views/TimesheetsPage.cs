@@ -71,7 +71,7 @@ namespace GalbeRio.Views
 
             relativelayout = new RelativeLayout();
             // The picker sits in the layout so it can be focused from the date button; on
-            // platforms other than Android it is invisible and 1×1, and it is never used there.
+            // Android it is invisible and never used there; elsewhere it is visible but 1×1.
             layout.Children.Add(datePicker);
             relativelayout.Children.Add(layout, Constraint.Constant(0), Constraint.Constant(0),
                                      Constraint.RelativeToParent((parent) =>
@@ -237,7 +237,7 @@ namespace GalbeRio.Views
                 Format = "D",
                 HeightRequest = 1,
                 WidthRequest = 1,
-                IsVisible = Device.RuntimePlatform == Device.Android,
+                IsVisible = Device.RuntimePlatform != Device.Android,
                 IsEnabled = false
             };
 
@@ -379,9 +379,8 @@ namespace GalbeRio.Views
         public void SelectTimesheet(int positionId, bool isApproved, TimesheetEntry modelEntry, TimesheetEntry staffEntry, TimesheetEntry publishedShiftEntry, TimesheetEntry timesheetEntryWithTimeClocks)
         {
             isInitialLoaded = false;
-			// The date label comes from the picker control, not from DateSelected, so on Android,
-			// where dates come from the platform service, it shows whatever the picker last held.
-			string selectedDate = datePicker.Date.ToString (App.DefaultDateFormat);
+			// The date label comes from DateSelected, which every platform's date choice updates.
+			string selectedDate = timesheetVM.DateSelected.ToString (App.DefaultDateFormat);
             EmployeeTimeSheetPage page = new EmployeeTimeSheetPage(selectedDate, isApproved, modelEntry, staffEntry, publishedShiftEntry, timesheetEntryWithTimeClocks, timesheetVM);
             Navigation.PushAsync(page);
         }
