@@ -169,7 +169,12 @@ namespace GalbeRio.Client.BaseHttpClient.APIVersion1
         public async Task<T> CustomPutAsync<T>(string urlString, HttpContent httpContent)
         {
             var response = await CustomPutAsync(urlString, httpContent);
-            // Deserialized without a success check, so an error body can end up bound to T.
+            // Failures that are not validation errors surface as a plain Exception whose message
+            // is the status code name.
+            if (!response.IsSuccessStatusCode)
+            {
+                throw new Exception(response.StatusCode.ToString());
+            }
             return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
         }
 
