@@ -23,6 +23,7 @@ namespace GalbeRio.Client.BaseHttpClient.APIVersion2
         private const int DefaultTimeOutInMinutes = 30;
 
         private static CustomHttpClient _instance;
+        private readonly object _headersLock = new object();
         public static CustomHttpClient Instance()
         {
             // Lazy creation without locking; two first callers on different threads can each build
@@ -223,12 +224,20 @@ namespace GalbeRio.Client.BaseHttpClient.APIVersion2
 
         private void SetHeaders()
         {
-            // Clearing also removes the Accept header added in the constructor, so requests after
-            // the first go out without it.
-            DefaultRequestHeaders.Clear();
-            DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(AuthorizationHeaderName, AdvanceAuthenticationUtility.GetAccessToken());
-            DefaultRequestHeaders.Add(SubscriptionKeyName,
-                KeyEncodingUtility.KeyDecode(AppSettingsManager.Instance.AppSettings.APIServerSubscriptionKey));
+            var accessToken = AdvanceAuthenticationUtility.GetAccessToken();
+            lock (_headersLock)
+            {
+                if (DefaultRequestHeaders.Authorization != null && DefaultRequestHeaders.Authorization.Parameter == accessToken)
+                {
+                    return;
+                }
+                // Clearing also removes the Accept header added in the constructor, so requests after
+                // the first go out without it.
+                DefaultRequestHeaders.Clear();
+                DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(AuthorizationHeaderName, accessToken);
+                DefaultRequestHeaders.Add(SubscriptionKeyName,
+                    KeyEncodingUtility.KeyDecode(AppSettingsManager.Instance.AppSettings.APIServerSubscriptionKey));
+            }
         }
         
         #endregion
