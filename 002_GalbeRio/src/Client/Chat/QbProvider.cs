@@ -523,7 +523,7 @@ namespace GalbeRio.Client.Chat
 					Message = simplePush,
 					ExternalUserId = user,
 
-					Environment = Quickblox.Sdk.Modules.NotificationModule.Models.Environment.DEVELOPMENT,
+					Environment = Quickblox.Sdk.Modules.NotificationModule.Models.Environment.PRODUCTION,
 					EventName = "PushNotification"
 				};
 				 
