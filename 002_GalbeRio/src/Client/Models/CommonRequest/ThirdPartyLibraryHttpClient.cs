@@ -48,7 +48,8 @@ namespace GalbeRio.Client.Models.CommonRequest
             }
 
             var response = await GetAsync(urlString);
-            // The status code is not checked; an error body is still deserialized into T.
+            // An error status throws instead of deserializing the error body into T.
+            response.EnsureSuccessStatusCode();
             var resultString = response.Content.ReadAsStringAsync().Result;
             return JsonConvert.DeserializeObject<T>(resultString);
         }
@@ -61,6 +62,7 @@ namespace GalbeRio.Client.Models.CommonRequest
                 throw new NoInternetException(string.Format("Internet Connection Status : {0}", Connectivity.NetworkAccess));
             }
             var response = await PostAsync(urlString, httpContent);
+            response.EnsureSuccessStatusCode();
             var resultString = response.Content.ReadAsStringAsync().Result;
             return JsonConvert.DeserializeObject<T>(resultString);
         }
