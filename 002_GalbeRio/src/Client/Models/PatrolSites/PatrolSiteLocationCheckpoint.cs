@@ -31,9 +31,9 @@ namespace GalbeRio.Client.Models.PatrolSites
         {
             get
             {
-                // Only 0/0 returns null. A null latitude and longitude does not match, so it
-                // yields a 0,0 Coordinates object.
-                if (Latitude == 0 && Longitude == 0)
+                // A 0/0 pair or a null latitude and longitude returns null; each null part
+                // counts as 0 here.
+                if ((Latitude ?? 0) == 0 && (Longitude ?? 0) == 0)
                     return null;
                 // Each null part becomes 0, so a partly null pair (lat 12.5, lon null) gives 12.5,
                 // 0.
