@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -24,7 +25,7 @@ namespace GalbeRio.Client.Services
         public async Task<List<DigitalOccurenceLog>> GetDigitalOccurenceLogs(int employeeId, int companyId, DateTime? referenceDateCreated, int? referenceId, DateTime startDate, DateTime endDate, int? siteId, int? customerId, int? creatorEmployeeId)
         {
             // Nullable ints and DateTimes format as an empty string when they have no value.
-            // ReferenceDateTime uses the default culture format, not a request constant.
+            // ReferenceDateTime keeps its fractional seconds, like the incident report cursor.
             var arguments = new[]{
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
@@ -33,7 +34,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("siteId", siteId.ToString()),
                 new KeyValuePair<string, string>("customerId", customerId.ToString()),
                 new KeyValuePair<string, string>("CreatorEmployeeId", creatorEmployeeId.ToString()),
-                new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated.ToString()),
+                new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
                 new KeyValuePair<string, string>("limit", 20.ToString())
