@@ -43,10 +43,11 @@ namespace GalbeRio.Client.Services
             var stream = await response.Content.ReadAsStreamAsync();
 
             // The body is copied into a memory stream the caller owns, so it outlives the
-            // response; the copy leaves its position at the end.
+            // response; its position is rewound to the start after the copy.
             var ms = new MemoryStream();
 
             stream.CopyTo(ms);
+            ms.Position = 0;
 
             return new StreamDetail
             {
