@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -454,14 +455,14 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("companyId",companyId.ToString()),
                 new KeyValuePair<string,string>("isApproved",isApproved.ToString()),
                 new KeyValuePair<string,string>("patrolsiteId",patrolsiteId.ToString()),
-                new KeyValuePair<string,string>("startDate",startDate.ToString()),
-                new KeyValuePair<string,string>("endDate",endDate.ToString()),
+                new KeyValuePair<string,string>("startDate",startDate?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
+                new KeyValuePair<string,string>("endDate",endDate?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string,string>("siteId",siteId.ToString()),
                 new KeyValuePair<string,string>("customerId",customerId.ToString()),
                 new KeyValuePair<string,string>("ComplianceFormTemplateId",ComplianceFormTemplateId.ToString()),
                 new KeyValuePair<string,string>("CreatorEmployeeId",CreatorEmployeeId.ToString()),
                 new KeyValuePair<string,string>("searchText",searchText),
-                new KeyValuePair<string,string>("ReferenceDateTime",referenceDateCreated.ToString()),
+                new KeyValuePair<string,string>("ReferenceDateTime",referenceDateCreated?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string,string>("ReferenceId",referenceId.ToString()),
                 new KeyValuePair<string,string>("direction","next"),
                 new KeyValuePair<string,string>("limit",20.ToString())
@@ -679,7 +680,7 @@ namespace GalbeRio.Client.Services
         /// </summary>
         List<MultipartRequestFile> CheckAnswer(Question question)
         {
-            if (question.ComplianceAnswerTypeID == AnswerControl.Photo_Documents || question.ComplianceAnswerTypeID == AnswerControl.Signature)
+            if ((question.ComplianceAnswerTypeID == AnswerControl.Photo_Documents || question.ComplianceAnswerTypeID == AnswerControl.Signature) && question.Answers != null)
             {
                 // Answers still missing bytes or a path are skipped, so nothing empty is uploaded.
                 return question.Answers
