@@ -34,7 +34,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("pageSize", "20"),
                 new KeyValuePair<string, string>("pageIndex", currentPage.ToString()),
                 new KeyValuePair<string, string>("documentType", policyDocumentType),
-                new KeyValuePair<string, string>("userDeviceTime", deviceTime.ToString()),
+                new KeyValuePair<string, string>("userDeviceTime", deviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("searchString", searchString)
             };
             return await CustomSendAsync<PolicyDocumentsAndCount>(EndpointName.FirstEndpoints.GetPaginatedPolicyDocumentsWithCount, request);
@@ -88,14 +88,13 @@ namespace GalbeRio.Client.Services
         }
 
         /// <summary>
-        /// Same filters as the count above, but the device time uses the default ToString rather
-        /// than the request format.
+        /// Same filters as the count above, with the device time in the same request format.
         /// </summary>
         public async Task<List<EmployeePolicyDocument>> GetRequiredDocumentBeforeShift(int employeeId, DateTime userDeviceTime, int siteId, int companyId)
         {
            var request = new KeyValuePair<string, string>[] {
                new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
-               new KeyValuePair<string, string>("userDeviceTime", userDeviceTime.ToString()),
+               new KeyValuePair<string, string>("userDeviceTime", userDeviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                new KeyValuePair<string, string>("companyId", companyId.ToString()),
                new KeyValuePair<string, string>("isActive", true.ToString()),
                new KeyValuePair<string, string>("siteId", siteId.ToString())
@@ -118,7 +117,7 @@ namespace GalbeRio.Client.Services
             var request = new KeyValuePair<string, string>[] {
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
-                new KeyValuePair<string, string>("userDeviceTime", userDeviceTime.ToString()),
+                new KeyValuePair<string, string>("userDeviceTime", userDeviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("isActive", true.ToString())
             };
             return await CustomSendAsync<PolicyDocumentCount>(EndpointName.FirstEndpoints.GetUnacknowledgedDocumentCount, request);
