@@ -40,7 +40,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("CustomerId", customerId.ToString()),
                 new KeyValuePair<string, string>("EmployeeId", employeeId.ToString()),
                 new KeyValuePair<string, string>("StartDate", startTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
-                new KeyValuePair<string, string>("EndDate", endTime.ToString()),
+                new KeyValuePair<string, string>("EndDate", endTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("IsAdmin", isManager.ToString()),
                 new KeyValuePair<string, string>("CurrentPage", currentPage.ToString()),
                 new KeyValuePair<string, string>("PageSize", 20.ToString())
