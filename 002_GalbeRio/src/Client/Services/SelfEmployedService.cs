@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using System.Globalization;
 using Xamarin.Forms;
 
 using GalbeRio.Client.BaseHttpClient;
@@ -74,15 +75,14 @@ namespace GalbeRio.Client.Services
 
         public async Task<List<SelfEmployedInvoicePeriod>> SelfEmployedPayCycle(PayCyclesBySelfEmployedRequest request)
         {
-            // selfEmployedStartDate and referenceDateTime use the default culture format, while
-            // currentDate uses the request format constant.
+            // selfEmployedStartDate, currentDate and referenceDateTime all use the request format constant.
             var arguments = new[]{
                 new KeyValuePair<string, string>("companyId", request.CompanyId.ToString()),
                 new KeyValuePair<string, string>("employeeId", request.EmployeeId.ToString()),
                 new KeyValuePair<string, string>("paycalendarId", request.PayCalendarId.ToString()),
-                new KeyValuePair<string, string>("selfEmployedStartDate", request.SelfEmployedStartDate.ToString()),
-                new KeyValuePair<string, string>("currentDate", request.CurrentDate.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
-                new KeyValuePair<string, string>("referenceDateTime", request.ReferenceDateTime.ToString()),
+                new KeyValuePair<string, string>("selfEmployedStartDate", FormatRequestDate(request.SelfEmployedStartDate)),
+                new KeyValuePair<string, string>("currentDate", FormatRequestDate(request.CurrentDate)),
+                new KeyValuePair<string, string>("referenceDateTime", FormatRequestDate(request.ReferenceDateTime)),
                 new KeyValuePair<string, string>("direction", "Next"),
                 new KeyValuePair<string, string>("limit", 20.ToString())
             };
@@ -109,6 +109,11 @@ namespace GalbeRio.Client.Services
             }
 
             return await result.Content.ReadAsStreamAsync();
+        }
+
+        private static string FormatRequestDate(IFormattable value)
+        {
+            return value?.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT, CultureInfo.InvariantCulture) ?? string.Empty;
         }
     }
 }
