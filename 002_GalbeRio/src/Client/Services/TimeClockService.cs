@@ -413,8 +413,8 @@ namespace GalbeRio.Client.Services
            {
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                  new KeyValuePair<string, string>("companyId", companyId.ToString()),
-                new KeyValuePair<string, string>("startWeek", startWeek.ToString()),
-                       new KeyValuePair<string, string>("endWeek", endWeek.ToString()),
+                new KeyValuePair<string, string>("startWeek", startWeek.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
+                       new KeyValuePair<string, string>("endWeek", endWeek.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
 
            };
 
