@@ -58,7 +58,7 @@ namespace GalbeRio.Client.Services
             timesheets.AddRange(publish.Select(publishShift =>
             new TimesheetEntry
             {
-                EmployeeId = publishShift.EmployeeID.Value,
+                EmployeeId = publishShift.EmployeeID.GetValueOrDefault(),
                 StartTime = publishShift.StartTime,
                 EndTime = publishShift.EndTime,
                 BreakMinutes = publishShift.BreakMinutes,
@@ -88,12 +88,12 @@ namespace GalbeRio.Client.Services
                 DateTime startDate = new DateTime(startTime.Year, startTime.Month, startTime.Day, 0, 0, 0);
                 DateTime endDate = new DateTime(endTime.Year, endTime.Month, endTime.Day, 23, 59, 59);
 
-                Task<List<TimesheetEntry>> getapprovedTimesheetsTask = GetApprovedTimesheets(locationId, startDate, endDate);
-                Task<List<TimesheetEntry>> getunapprovedTimesheetsTask = GetUnApprovedTimesheets(locationId, startDate, endDate);
-                Task<List<TimesheetEntry>> getstaffTimesheetEntriesTask = GetStaffTimesheetEntries(locationId, startDate, endDate);
-                Task<List<TimesheetEntry>> getpublishedShiftsTask = GetTimesheetsByPublishedShifts(locationId, startDate, endDate);
+                Task<List<TimesheetEntry>> getapprovedTimesheetsTask = Task.Run(() => GetApprovedTimesheets(locationId, startDate, endDate));
+                Task<List<TimesheetEntry>> getunapprovedTimesheetsTask = Task.Run(() => GetUnApprovedTimesheets(locationId, startDate, endDate));
+                Task<List<TimesheetEntry>> getstaffTimesheetEntriesTask = Task.Run(() => GetStaffTimesheetEntries(locationId, startDate, endDate));
+                Task<List<TimesheetEntry>> getpublishedShiftsTask = Task.Run(() => GetTimesheetsByPublishedShifts(locationId, startDate, endDate));
                 // The time-clock query takes only the start day; the end of the range is not sent.
-                Task<List<TimesheetEntry>> getTimeClockEntriesTask = GetTimeclockEntries(locationId, startDate);
+                Task<List<TimesheetEntry>> getTimeClockEntriesTask = Task.Run(() => GetTimeclockEntries(locationId, startDate));
 
                 Task.WhenAll(getapprovedTimesheetsTask, getunapprovedTimesheetsTask, getstaffTimesheetEntriesTask, getpublishedShiftsTask).Wait();
                 model.Entries = getapprovedTimesheetsTask.Result;
@@ -258,12 +258,12 @@ namespace GalbeRio.Client.Services
 
             var response = await CustomSendAsync(GalbeRio.Client.BaseHttpClient.EndpointName.FirstEndpoints.AddUpdateEmployeeEntry, null, model);
 
-            // The body is parsed before the status is checked, so an error body that is not valid
-            // JSON throws here.
-            EmployeeTimesheetModel returnedModel = Newtonsoft.Json.JsonConvert.DeserializeObject<EmployeeTimesheetModel>(response.Content.ReadAsStringAsync().Result);
+            // The body is parsed only when the status is 200 or 201.
+            EmployeeTimesheetModel returnedModel = null;
 
             if ((int)response.StatusCode == (int)HttpStatusCode.OK || (int)response.StatusCode == (int)HttpStatusCode.Created)
             {
+                returnedModel = Newtonsoft.Json.JsonConvert.DeserializeObject<EmployeeTimesheetModel>(response.Content.ReadAsStringAsync().Result);
                 if (returnedModel != null)
                 {
                     // Id.Value throws if the server returns a model without an Id.
