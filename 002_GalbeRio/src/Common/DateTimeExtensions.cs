@@ -49,12 +49,12 @@ namespace GalbeRio.Common
         public static DateTime GetStartTimeDayOfTheWeek(this DateTime dt)
         {
             var today = DateTime.Today;
-            return today.AddDays(-(int)DateTime.Today.DayOfWeek + (int)GetCompanyStartingDay());
+            return dt.GetStartDayOfTheWeek();
         }
 
         public static DateTime GetEndTime(this DateTime dt)
         {
-            date = dt == DateTime.MinValue ? StartOfWeek(DateTime.Now, GetCompanyStartingDay()) : date;
+            date = dt == DateTime.MinValue ? StartOfWeek(DateTime.Now, GetCompanyStartingDay()) : StartOfWeek(dt, GetCompanyStartingDay());
             return new DateTime(date.Year, date.Month, date.Day, 23, 59, 59).AddDays(6);
         }
 

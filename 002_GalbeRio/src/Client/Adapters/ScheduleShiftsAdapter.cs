@@ -96,7 +96,7 @@ namespace GalbeRio.Client.Adapters
                     IsMobileSMS = isMobileSMS,
                     IsMobileNotification = isNotif,
                     StartTime = scheduleShift.StartTime.GetStartTime(),
-                    EndTime = scheduleShift.EndTime.GetEndTime(),
+                    EndTime = scheduleShift.StartTime.GetEndTime(),
                     PublishType = 1,
                     PublishedWeek = scheduleShift.StartTime.GetStartTime(),
                     EmployeeIds = new List<int>()
