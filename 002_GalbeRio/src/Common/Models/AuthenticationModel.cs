@@ -51,12 +51,13 @@ namespace GalbeRio.Common.Models
             {
                 authenticationModel = JsonConvert.DeserializeObject<AuthenticationModel>(response.Content.ReadAsStringAsync().Result);
                 // An empty Status marks success, while null marks a failure that was not a 400.
-                authenticationModel.Status = string.Empty;
+                authenticationModel.Status = response.IsSuccessStatusCode ? string.Empty : ((int)response.StatusCode == 400 ? "The username or password is incorrect." : null);
             }
             catch (Exception)
             {
                 // Only a 400 gets a user-facing message; a failed body parse on any other status
                 // leaves Status null.
+                authenticationModel = authenticationModel ?? new AuthenticationModel();
                 authenticationModel.Status = (int)response.StatusCode == 400 ? "The username or password is incorrect." : null;
             }
 
