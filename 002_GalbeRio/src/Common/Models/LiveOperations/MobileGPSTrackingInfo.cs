@@ -159,7 +159,7 @@ namespace GalbeRio.Common.Models.LiveOperations
                 {
                     var ver = new VerificationPhotoDetail
                     {
-                        PhotoUrl = $"{InLatitude.ToString()},{InLongitude.ToString()}",
+                        PhotoUrl = $"{InLatitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)},{InLongitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)}",
                         Title = "Clock In Location Capture",
                         Type = VerificationPhotoDetailType.CaptureLocationPhoto,
                     };
@@ -203,7 +203,7 @@ namespace GalbeRio.Common.Models.LiveOperations
                 {
                     var ver = new VerificationPhotoDetail
                     {
-                        PhotoUrl = $"{OutLatitude.ToString()},{OutLongitude.ToString()}",
+                        PhotoUrl = $"{OutLatitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)},{OutLongitude.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)}",
                         Title = "Clock Out Location Capture",
                         Type = VerificationPhotoDetailType.CaptureLocationPhoto,
                     };
