@@ -30,8 +30,10 @@ namespace GalbeRio.Common.Models
                     case "Sick":
                     case "Leave":
                     case "No Show":
+                    case "NoShow":
                     case "HolidayRate":
                     case "Leave (unpaid)":
+                    case "LeaveUnpaid":
                         return TimeSheetEntryTypeCategory.Leave;
                     default:
                         return TimeSheetEntryTypeCategory.Work;
