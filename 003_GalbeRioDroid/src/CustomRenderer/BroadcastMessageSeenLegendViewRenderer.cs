@@ -16,6 +16,8 @@ namespace GalbeRio.Droid.CustomRenderer
         {
             base.OnElementChanged(e);
 
+            if (e.NewElement == null) return;
+
             var broadcastVie = (BroadcastMessageSeenLegendView)Element;
 
             // Shared code calls this delegate to update the state; nothing is painted until the
