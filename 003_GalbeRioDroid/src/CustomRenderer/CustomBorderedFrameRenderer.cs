@@ -39,12 +39,10 @@ namespace GalbeRio.Droid.CustomRenderer
             var paint = new Paint();
             paint.AntiAlias = true;
 
-            // Paint, path, direction, style and rect are all Java-backed objects, so each is
+            // Paint, path and rect are Java-backed objects created here, so each is
             // disposed when drawing ends instead of waiting for the garbage collector.
             using (paint)
             using (var path = new Path())
-            using (var direction = Path.Direction.Cw)
-            using (var style = Paint.Style.Stroke)
             using (var rect = new RectF(0, 0, width, height))
             {
                 // Corner radius is given in device-independent units and converted to pixels, so
@@ -52,12 +50,12 @@ namespace GalbeRio.Droid.CustomRenderer
                 var x = Forms.Context.ToPixels(cornerRadius);
                 var y = Forms.Context.ToPixels(cornerRadius);
 
-                path.AddRoundRect(rect, x, y, direction);
+                path.AddRoundRect(rect, x, y, Path.Direction.Cw);
 
                 // Stroke width is in raw pixels, not converted like the radius, so the outline
                 // gets thinner on denser screens.
                 paint.StrokeWidth = 2;
-                paint.SetStyle(style);
+                paint.SetStyle(Paint.Style.Stroke);
                 paint.Color = Android.Graphics.Color.ParseColor("#7e7e7e");
                 canvas.DrawPath(path, paint);
             }
