@@ -32,6 +32,7 @@ namespace GalbeRio.Droid.CustomRenderer
             // The cast expects a CustomEntry; the registration above maps only that type to this
             // renderer.
             var customEntry = e.NewElement as CustomEntry;
+            if (customEntry == null) return;
 
             switch (customEntry.TextAlignment)
             {
@@ -45,9 +46,8 @@ namespace GalbeRio.Droid.CustomRenderer
                     break;
                 case CustomEntryTextAlignment.Center:
                     Control.Gravity = Android.Views.GravityFlags.Center;
-                    // Center uses TextEnd together with center gravity, the same text alignment
-                    // the Right case uses.
-                    Control.TextAlignment = Android.Views.TextAlignment.TextEnd;
+                    // Center uses center text alignment together with center gravity.
+                    Control.TextAlignment = Android.Views.TextAlignment.Center;
                     break;
             }
 
