@@ -20,6 +20,10 @@ namespace GalbeRio.Droid.CustomRenderer
             base.OnElementChanged(e);
             var view = Element as GalbeRio.CustomControls.Control.CustomLabel;
             var control = Control as TextView;
+            if (view == null || control == null)
+            {
+                return;
+            }
             UpdateUi(view, control);
         }
 
