@@ -64,6 +64,7 @@ namespace GalbeRio.Droid.CustomRenderer
         void HandleTouch(object sender, TouchEventArgs e)
         {
             _detector.OnTouchEvent(e.Event);
+            e.Handled = false;
         }
 
         void HandleGenericMotion(object sender, GenericMotionEventArgs e)
