@@ -22,6 +22,10 @@ namespace GalbeRio.Droid.CustomRenderer
         protected override global::Android.Views.View GetCellCore(Cell item, global::Android.Views.View convertView, ViewGroup parent, Context context)
         {
             // Android recycles cells, so the view returned may be a reused one.
+            if (convertView != null && convertView.Visibility == ViewStates.Gone)
+            {
+                convertView = null;
+            }
             var cell = base.GetCellCore(item, convertView, parent, context);
 
             var view = cell as ViewGroup;
