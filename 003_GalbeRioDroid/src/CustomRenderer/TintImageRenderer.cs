@@ -22,6 +22,7 @@ namespace GalbeRio.Droid.CustomRenderer
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            base.OnElementPropertyChanged(sender, e);
             if (Control != null)
             {
                 // SrcIn keeps the image's alpha and replaces its colour, so the image's shape is
