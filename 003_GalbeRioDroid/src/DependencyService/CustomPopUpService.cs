@@ -70,8 +70,8 @@ namespace GalbeRio.Droid.DependencyService
            
 
             view.Layout(size);
-            // The native bounds come from WidthRequest and HeightRequest, not from size.
-            _viewGroup.Layout(0, 0, (int)view.WidthRequest, (int)view.HeightRequest);
+            // The native bounds come from size.
+            _viewGroup.Layout(0, 0, (int)size.Width, (int)size.Height);
 
             return _viewGroup;
         }
