@@ -77,6 +77,8 @@ namespace GalbeRio.Droid.DependencyService
 					await GetLocationAsync();
 					return;
 				}
+
+				await GetLocationPermissionAsync();
 			}
 			catch (Exception ex)
 			{
