@@ -116,7 +116,7 @@ namespace GalbeRio
                 }
             }
 
-            var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetActivity(this, MainActivity.NOTIFICATION_ID, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
             if (messageBody.Contains("roster"))
             {
                 // The alert is shown at once, as well as the notification, whenever the body
@@ -161,7 +161,7 @@ namespace GalbeRio
                 {
                     // Request code 1000 keeps this pending intent separate from the
                     // NOTIFICATION_ID one that MainActivity uses.
-                    pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.Immutable);
+                    pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
                     // A false flag is sent on DashboardLoad, and HasNewWelfareCheck is set so the
                     // app can show the pending welfare check.
                     MessagingCenter.Send<object, bool>(this, MessagingCenterKey.DashboardLoad.ToString(), false);
@@ -178,7 +178,7 @@ namespace GalbeRio
             {
                 try
                 {
-                    pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.Immutable);
+                    pendingIntent = PendingIntent.GetActivity(this, 1000, intent, PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
                     channelId = "welfareCheck_manager_CHANNEL";
                 }
                 catch (System.Exception e)
@@ -216,9 +216,9 @@ namespace GalbeRio
             return client.HasVersionUpdate().Result;
         }
 
-        // When the intent has extras, they are rebuilt into a data-only RemoteMessage and passed
-        // to OnMessageReceived. That message has no notification payload, so it is dropped there.
-        // Intents without extras, and any exception, fall back to the base handling.
+        // When the intent has extras, they are copied into a RemoteMessage builder and the intent
+        // is then passed to the base handling. Intents without extras, and any exception, also
+        // fall back to the base handling.
         public override void HandleIntent(Intent intent)
         {
             try
@@ -232,7 +232,7 @@ namespace GalbeRio
                         builder.AddData(key, intent.Extras.Get(key).ToString());
                     }
 
-                    OnMessageReceived(builder.Build());
+                    base.HandleIntent(intent);
                 }
                 else
                 {
@@ -251,9 +251,9 @@ namespace GalbeRio
         internal async Task OnRosterPublishedReceived(RosterPushMessage rosterPushMessage, bool stateWasActiveOnReceive)
         {
             SendNotification(rosterPushMessage.Title, rosterPushMessage.Body);
-            // Convert.ToInt16 limits Messageid to -32768..32767, and anything outside that range
+            // Convert.ToInt32 limits Messageid to the int range, and anything outside that range
             // throws.
-            await  notificationHubController.UpdateNotificationStatus(Convert.ToInt16(rosterPushMessage.Messageid), Constants.PUSH_NOTIFICATION_STATUS_RECEIVED);
+            await  notificationHubController.UpdateNotificationStatus(Convert.ToInt32(rosterPushMessage.Messageid), Constants.PUSH_NOTIFICATION_STATUS_RECEIVED);
         }
 
         // async void: callers cannot await this, and any failure in the status update is
