@@ -147,13 +147,15 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                             // page with null cursor values.
                             var lastRow = IncidentReports.LastOrDefault();
                             items = await _incidentReportFormService.GetAdminManagerCompanyReports(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId, showApproved, lastRow?.IncidentReport.DateCreated, lastRow?.IncidentReport.ComplianceID, startDate, endDate, siteId, patrolSiteId, customerId, complianceFormTemplateId, creatorEmployeeId, searchText);
+                            // Counted before the merge, which adds cached reports and removes their
+                            // server copies from this same list.
+                            var serverReportCount = items.Count;
                             // Locally failed reports are merged only when the collection is still
                             // empty, so they appear once, on the first page.
                             items = await IncidentReportCachingUtility.LoadFailedReports(items, IncidentReports.Count == 0, reportType);
-                            // A full page is 20 rows; a shorter page means the server has no more,
-                            // so OnCanLoadMore stops further calls. Failed reports merged in can
-                            // change the count, so the check runs after the merge.
-                            _hasNextPage = items.Count ==20;
+                            // A full server page is 20 rows; a shorter page means the server has no
+                            // more, so OnCanLoadMore stops further calls.
+                            _hasNextPage = serverReportCount == 20;
                             return items.Select(i => new ManagerIncidentReportItemViewModel(i, _incidentReportFormService)).ToList();
                         },
                         OnCanLoadMore = () => _hasNextPage
