@@ -19,7 +19,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.Cell
             // Uses the parent view's context while the cell's own is still null.
             var data = (this.BindingContext ?? this.ParentView.BindingContext) as TextCellViewModel;
 
-            data.UpdateAnswer();
+            data?.UpdateAnswer();
         }
     }
 }
