@@ -62,13 +62,23 @@ namespace GalbeRio.ViewModels
             {
                 return;
             }
+            // The upload and the preview rewind the stream, so a picker stream that cannot seek is
+            // copied into memory first.
+            var stream = await file.OpenReadAsync();
+            if (!stream.CanSeek)
+            {
+                var memoryStream = new System.IO.MemoryStream();
+                await stream.CopyToAsync(memoryStream);
+                memoryStream.Position = 0;
+                stream = memoryStream;
+            }
             Attachments.Add(new ComplianceRenewalAttachment
             {
                 IsLocalFile = true,
                 LocalFile = new MultipartRequestFile
                 {
                     Id = Guid.NewGuid().ToString(),
-                    Stream = await file.OpenReadAsync(),
+                    Stream = stream,
                     FileName = file.FileName,
                     CompleteFilePath = file.FullPath,
                     MultiPartFileType = MultipartFileType.pdf
