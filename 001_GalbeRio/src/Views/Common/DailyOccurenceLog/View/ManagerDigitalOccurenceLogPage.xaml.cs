@@ -241,8 +241,8 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                                     _occurenceViewModel.CheckFailedReportBanner(true);
                                 };
 
-                                // The new-report page is wrapped in a navigation page, while the
-                                // resend page below is pushed bare.
+                                // The new-report page is wrapped in a navigation page, as is the
+                                // resend page below.
                                 await Navigation.PushModalAsync(new CustomNavigationPage(addDigitalOccurrencePage));
                             });
                         }
@@ -274,7 +274,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.View
                     _occurenceViewModel.CheckFailedReportBanner(true);
                 };
 
-                await Navigation.PushModalAsync(addDigitalOccurrencePage);
+                await Navigation.PushModalAsync(new CustomNavigationPage(addDigitalOccurrencePage));
             });
         }
     }
