@@ -27,6 +27,7 @@ namespace GalbeRio.ViewModels.Nfc
     {
         private readonly IPatrolSiteCheckpointService _patrolSiteCheckpointService;
         PatrolSiteLocationCheckpoint _validatedPatrolSiteLocationCheckpoint;
+        bool _checkpointNotCreated;
 
         public PatrolSiteNfcScanViewModel(
             IPatrolSiteCheckpointService patrolSiteCheckpointService,
@@ -78,11 +79,14 @@ namespace GalbeRio.ViewModels.Nfc
                 }
                 checkpointArgument.NFCRecord = EncryptedRecord;
 
+                _checkpointNotCreated = false;
                 await RequestAddMobileNFCLog(Notes, isWithinRange, checkpointArgument);
 
-                // The page is closed only after the log request returns without throwing. Every
-                // exception path raises the failure handler instead.
-                PopNFCPageHandler?.Invoke(null, null);
+                // The page is closed only after the log request returns without throwing and the
+                // server created the checkpoint. Every exception path, and an id of 0, raises the
+                // failure handler instead.
+                if (!_checkpointNotCreated)
+                    PopNFCPageHandler?.Invoke(null, null);
             }
             catch (NoInternetException ex)
             {
@@ -206,6 +210,7 @@ namespace GalbeRio.ViewModels.Nfc
             // failure code and the failure handler runs.
             if (checkpointWithIDOnly?.Id == 0)
             {
+                _checkpointNotCreated = true;
                 await DialogService.ShowFailedDisplayAlertView(Constants.ALERTVIEW_FAILED_MESSAGE, MobileErrorCode.NFCCheckpointFailed);
 
                 FailedNFCTagEventHandler?.Invoke(null, null);
