@@ -323,7 +323,7 @@ namespace GalbeRio.Client.Services
 
             KeyValuePair<string, string> userDeviceTimeParam = new KeyValuePair<string, string>(
                 "userDeviceTime",
-                userDeviceTime.ToString());
+                userDeviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT));
 
             KeyValuePair<string, string> companyIdParam = new KeyValuePair<string, string>(
                 "companyId",
