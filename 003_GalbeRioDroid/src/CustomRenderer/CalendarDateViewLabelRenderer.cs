@@ -27,6 +27,8 @@ namespace GalbeRio.Droid.CustomRenderer
         {
             base.OnElementChanged(e);
 
+            if (e.NewElement == null) return;
+
             var calendarViewDay = (CalendarDateViewNumber)Element;
 
             // Shared code calls this delegate whenever selection or event type changes.
