@@ -31,6 +31,7 @@ namespace GalbeRio.Droid.CustomRenderer
             Control.SetAllCaps(false);
             Control.SetPadding(0, 0, 0, 0);
             var customButton = Element as CustomButton;
+            if (customButton == null) return;
             SetCustomButtonEnabled(customButton);
         }
 
