@@ -127,6 +127,32 @@ namespace GalbeRio.Tests
             await Until(() => Shows(page, Saved));
         }
 
+        [Fact]
+        public async Task SecondOfTwoStoredRangesIsEdited()
+        {
+            var start = _app.Requests().Length;
+            // The 9th and the 10th of March 2030 each hold a stored range, so the page shows two rows.
+            using (AppDriver.DataFile("POST/api/v1/schedule/mobile/availability.json", "{\"Availabilities\": [" +
+                "{\"Id\": 1102, \"StartTime\": \"2030-03-09T08:00:00\", \"EndTime\": \"2030-03-09T12:00:00\", \"Title\": \"Not Available\", \"AllDay\": false, \"IsAvailable\": false, \"IsDeleted\": false}, " +
+                "{\"Id\": 1103, \"StartTime\": \"2030-03-10T13:00:00\", \"EndTime\": \"2030-03-10T17:00:00\", \"Title\": \"Not Available\", \"AllDay\": false, \"IsAvailable\": false, \"IsDeleted\": false}], " +
+                "\"ApprovedLeaves\": [], \"PendingLeaves\": []}"))
+            {
+                var page = await OpenAvailability();
+                await ShowMarch2030(page);
+                await TapDays(page, 9, 10);
+                await Click(page, "Partly Unavailable");
+                var partly = await _driver.WaitForPage<PartiallyUnavailablePage>();
+                await SetTime(partly, 0, new TimeSpan(14, 0, 0), row: 1);
+                await Click(partly, "Save");
+                await _driver.WaitForPage<AvailabilityPage>();
+                await Until(() => Sent(SavePath, start).Count == 1);
+            }
+
+            var tenth = Sent(SavePath, start).Single().GetProperty("Events").EnumerateArray().Single(e => e.GetProperty("Id").GetInt32() == 1103);
+            Assert.Equal(new DateTime(2030, 3, 10, 14, 0, 0), tenth.GetProperty("StartTime").GetDateTime());
+            Assert.Equal(new DateTime(2030, 3, 10, 17, 0, 0), tenth.GetProperty("EndTime").GetDateTime());
+        }
+
         /// <summary>Pages the calendar to March 2030, the month of the stored availability and leave.</summary>
         async Task ShowMarch2030(AvailabilityPage page)
         {
@@ -226,12 +252,12 @@ namespace GalbeRio.Tests
             await _driver.WaitForPage<LeaveDetailRequestPage>();
         }
 
-        /// <summary>Picks a time on the first row of the partly unavailable page: picker 0 starts, 1 ends.</summary>
-        Task SetTime(Page page, int picker, TimeSpan time)
+        /// <summary>Picks a time on a row (the first unless told) of the partly unavailable page: picker 0 starts, 1 ends.</summary>
+        Task SetTime(Page page, int picker, TimeSpan time, int row = 0)
         {
             return _driver.OnMain(() =>
             {
-                var cell = Descendants(page).OfType<TableView>().Single().Root[0].OfType<PartiallyUnavailableViewCell>().First();
+                var cell = Descendants(page).OfType<TableView>().Single().Root[0].OfType<PartiallyUnavailableViewCell>().ElementAt(row);
                 var labels = Descendants(cell.View).OfType<Label>().ToList();
                 ((TapGestureRecognizer)labels[picker].GestureRecognizers[0]).SendTapped(labels[picker]);
                 Descendants(cell.View).OfType<TimePicker>().ElementAt(picker).Time = time;

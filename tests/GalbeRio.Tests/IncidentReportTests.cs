@@ -97,6 +97,41 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task AFailedTemplateLoadFreesTheForm()
+        {
+            using (DataFile("GET/api/v1/incidentreport/formtemplate@formTemplateId=501.json", "{ \"$status\": 500 }"))
+            {
+                var start = _app.Requests().Length;
+                var page = await OpenNewReport("employee@example.test", "employee123", site: 0, position: 0, template: 0);
+                var viewModel = (AddComplianceViewModel)page.BindingContext;
+                await Until(() => _app.Requests().Skip(start).Any(r => r.Path == "/api/v1/incidentreport/formtemplate" && r.Query.Contains("formTemplateId=501")));
+                await Until(() => !viewModel.IsBusy);
+            }
+        }
+
+        [Fact]
+        public async Task ManagerListAsksForTheNextPageAfterTwentyServerReportsWithCachedOnesMergedIn()
+        {
+            await StartFresh();
+            _menu = await _driver.SignInToMenu("manager@example.test", "manager123");
+            // Two reports failed to upload on this phone: a new one, and an update of a listed one.
+            var failed = Common.Models.ComplianceForm.IncidentReporUploadStatus.Failed;
+            await Helpers.CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(new Common.Models.ComplianceForm.Compliance { NotificationID = 71, ComplianceFormTemplateId = 501, Title = "Offline report", UploadStatus = failed });
+            await Helpers.CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(new Common.Models.ComplianceForm.Compliance { NotificationID = 72, ComplianceID = 9201, ComplianceFormTemplateId = 501, Title = "Report 9201", UploadStatus = failed });
+            var serverPage = string.Join(",", Enumerable.Range(9201, 20).Select(id => $"{{ \"complianceID\": {id}, \"complianceFormTemplateId\": 501, \"title\": \"Report {id}\", \"status\": \"submit\", \"positionID\": 41, \"employeeID\": 201, \"dateCreated\": \"2024-03-01T08:00:00\" }}"));
+            using (await ServerAnswers("/company/12/incidentreport/getpaged", "{ \"data\": [" + serverPage + "], \"errors\": [] }"))
+            {
+                var list = await OpenManagerList();
+                await ListedReports(list, 21);
+                var viewModel = (ManagerIncidentReportSiteViewModel)list.BindingContext;
+                var start = _app.Requests().Length;
+
+                Assert.True(await await _driver.OnMain(() => viewModel.IncidentReports.ScrolledToEndAsync()));
+                Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/company/12/incidentreport/getpaged" && r.Query.Contains("ReferenceId=9220"));
+            }
+        }
+
+        [Fact]
         public async Task ManagerUpdatesAReportOfflineThenRetriesItFromTheList()
         {
             var list = await OpenManagerList();
@@ -130,6 +165,31 @@ namespace GalbeRio.Tests
             Assert.Equal(202, compliance.GetProperty("ModifiedBy").GetInt32());
             Assert.Equal(new[] { "Broken window, glazier called" }, AnswerValues(compliance, 601));
             Assert.Equal(new[] { "High" }, AnswerValues(compliance, 604));
+        }
+
+        [Fact]
+        public async Task ACachedEditTheServerAlreadyHoldsStaysListed()
+        {
+            // The manager's edit of 9101 reached the server, but its reply was lost, so the phone
+            // still holds the edit as failed.
+            var edited = new DateTime(2030, 3, 11, 9, 15, 0);
+            await StartFresh();
+            _menu = await _driver.SignInToMenu("manager@example.test", "manager123");
+            await Helpers.CachedData.Instance.CachedIncidentReport.AddOrUpdateIncidentReport(new Common.Models.ComplianceForm.Compliance
+            {
+                ComplianceID = 9101, ComplianceFormTemplateId = 501, Title = "Incident Report", NotificationID = 5151,
+                ModifiedBy = 202, ModifiedDate = edited, DateCreated = edited,
+                UploadStatus = Common.Models.ComplianceForm.IncidentReporUploadStatus.Failed,
+            });
+            using (await ServerAnswers("/company/12/incidentreport/getpaged", @"{ ""data"": [
+                { ""complianceID"": 9101, ""complianceFormTemplateId"": 501, ""title"": ""Incident Report"", ""status"": ""submit"", ""employeeID"": 201, ""dateCreated"": ""2024-03-14T22:30:00"", ""modifiedBy"": 202, ""modifiedDate"": ""2030-03-11T09:15:00"" },
+                { ""complianceID"": 9102, ""complianceFormTemplateId"": 502, ""title"": ""Property Damage"", ""status"": ""draft"", ""employeeID"": 201, ""dateCreated"": ""2024-03-13T08:10:00"" } ], ""errors"": [] }"))
+            {
+                var list = await OpenManagerList();
+                var reports = await ListedReports(list, 2);
+                Assert.Equal(new[] { 9101, 9102 }, reports.Select(r => r.IncidentReport.ComplianceID));
+            }
+            Assert.DoesNotContain(await Helpers.CachedData.Instance.CachedIncidentReport.Reports(Helpers.ReportType.All), c => c.ComplianceID == 9101);
         }
 
         [Fact]

@@ -127,6 +127,84 @@ namespace GalbeRio.Tests
             Assert.Empty(Sent(SavePath, start));
         }
 
+        [Fact]
+        public async Task ANonDigitTypedOverTheMealBreakLeavesZeroMinutes()
+        {
+            var timesheets = await OpenTimesheets();
+            await Open(timesheets, 0);
+            var sheet = await _driver.WaitForPage<EmployeeTimeSheetPage>();
+            await Until(() => Descendants(sheet).OfType<Label>().Any(l => l.Text == "- Stayed to brief the afternoon guard"));
+            await _driver.OnMain(() => Descendants(sheet).OfType<Button>().Single(b => b.Text == "Edit >").SendClicked());
+            var edit = await _driver.WaitForPage<EditTimesheetPage>();
+
+            // The minutes are selected and a full stop typed over them.
+            var mealBreak = await _driver.OnMain(() => Descendants(edit).OfType<StackLayout>()
+                .Where(s => s.Children.Count == 3 && s.Children[0] is Label l && l.Text == "Meal Break:")
+                .Select(s => s.Children[1]).OfType<Entry>().Single());
+            await _driver.OnMain(() => mealBreak.Text = ".");
+
+            Assert.Equal("0", await _driver.OnMain(() => mealBreak.Text));
+            Assert.Equal(0, Helpers.CachedData.Instance.GetCachedTimesheetEntry().BreakMinutes);
+            await _driver.OnMain(() => edit.Navigation.PopAsync());
+            await _driver.WaitForPage<EmployeeTimeSheetPage>();
+        }
+
+        [Fact]
+        public async Task TypeChosenOnTheEditPageIsSentWithItsOwnId()
+        {
+            var start = _app.Requests().Length;
+            var timesheets = await OpenTimesheets();
+            await Open(timesheets, 0);
+            var sheet = await _driver.WaitForPage<EmployeeTimeSheetPage>();
+            await _driver.OnMain(() => Descendants(sheet).OfType<Button>().Single(b => b.Text == "Edit >").SendClicked());
+            var edit = await _driver.WaitForPage<EditTimesheetPage>();
+            // The stored entry types are Work 1, Leave 3, Sick 4 and No Show 6: the third is Sick.
+            await _driver.OnMain(() => Assert.Equal("Sick", Input<Picker>(edit, "Type:").Items[2]));
+            await _driver.OnMain(() => Input<Picker>(edit, "Type:").SelectedIndex = 2);
+            await _driver.OnMain(() => edit.Navigation.PopAsync());
+            await _driver.WaitForPage<EmployeeTimeSheetPage>();
+            await Approve(sheet);
+
+            Assert.Equal(4, Sent(UpdatePath, start).Single().GetProperty("TimesheetEntryType").GetInt32());
+        }
+
+        [Fact]
+        public async Task AnOpenPublishedShiftWithoutStaffStillListsTheDaysTimesheets()
+        {
+            var shiftsFile = System.IO.Path.Combine(Stubs.Server.StubServer.DefaultDataDir, "POST/api/v2/schedule/mobile/shifts.json");
+            var shipped = System.IO.File.ReadAllText(shiftsFile);
+            System.IO.File.WriteAllText(shiftsFile, shipped.Insert(shipped.LastIndexOf(']'),
+                ", {\"Id\": 6102, \"PublishedShiftId\": 6102, \"LocationID\": 71, \"PositionID\": 301, \"PositionName\": \"Front Desk\", \"EmployeeID\": null, \"StartTime\": \"2030-03-11T15:00:00\", \"EndTime\": \"2030-03-11T23:00:00\", \"BreakMinutes\": 30}"));
+            try
+            {
+                var timesheets = await OpenTimesheets();
+                Assert.Equal(new[] { "07:00 - 15:00 | Emma Employee", "14:00 - 22:00 | Sam Porter" }, await RowTexts(timesheets, "Unapproved"));
+                Assert.Equal(new[] { "06:00 - 14:00 | Lee Watts" }, await RowTexts(timesheets, "Approved"));
+            }
+            finally
+            {
+                System.IO.File.WriteAllText(shiftsFile, shipped);
+            }
+        }
+
+        [Fact]
+        public async Task AnApprovalTheServerFailsShowsAnErrorAndIsNotSentToPay()
+        {
+            var timesheets = await OpenTimesheets();
+            var start = _app.Requests().Length;
+            var alerts = _driver.Phone.Alerts.Shown.Count;
+            using (AppDriver.DataFile("PUT" + UpdatePath + ".json", "{\"$status\": 500, \"$body\": {\"Message\": \"An error has occurred.\"}}"))
+            {
+                await Open(timesheets, 1);
+                var sheet = await _driver.WaitForPage<EmployeeTimeSheetPage>();
+                await Until(() => Descendants(sheet).OfType<Label>().Any(l => l.Text == "- Boom gate fault logged at 9pm"));
+                await Approve(sheet);
+                await Until(() => _driver.Phone.Alerts.Shown.Skip(alerts).Any(a => a.Message == Common.Constants.ALERTVIEW_FAILED_MESSAGE));
+            }
+            Assert.Single(Sent(UpdatePath, start));
+            Assert.Empty(Sent("/timesheet/process-pay-service", start));
+        }
+
         async Task Approve(EmployeeTimeSheetPage sheet)
         {
             await _driver.OnMain(() => Descendants(sheet).OfType<Button>().Single(b => b.Text == "Approve").SendClicked());

@@ -186,6 +186,12 @@ namespace GalbeRio.Tests
             Assert.Empty(viewModel.DigitalOccurenceLogs);
             Assert.DoesNotContain(_app.Requests().Skip(start), r => r.Path == "/company/12/digitaloccurencelog/getsitepaged");
 
+            // Another week through the picker still asks for no logs.
+            await _driver.TapWeek(page, "Previous");
+            await Task.Delay(500);
+            Assert.Empty(viewModel.DigitalOccurenceLogs);
+            Assert.DoesNotContain(_app.Requests().Skip(start), r => r.Path == "/company/12/digitaloccurencelog/getsitepaged");
+
             await _driver.OnMain(() => ((IMenuItemController)page.ToolbarItems.Single(t => t.Text == "Add")).Activate());
             await _driver.WaitForPage<ComplianceSitePage>();
         }

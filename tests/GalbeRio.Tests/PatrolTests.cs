@@ -202,6 +202,24 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task RunsheetStartReportsAFailedClockInCheckAndFreesThePage()
+        {
+            var landing = await OpenPatrols("employee@example.test", "employee123");
+            var runsheets = (RunsheetsLandingPage)await WaitForTab(landing, "Runsheets");
+            var viewModel = (RunsheetsLandingPageViewModel)runsheets.BindingContext;
+            await WaitUntil(() => viewModel.Runsheets?.Count == 2);
+
+            using (AppDriver.DataFile("GET/api/v1/compliance/isclockedin@employeeId=201.json", "{ \"$status\": 500 }"))
+            {
+                _driver.Phone.Alerts.Answers.Enqueue("accept");
+                await _driver.OnMain(() => runsheets.FindByName<ListView>("RunsheetListView").NotifyRowTapped(1, null));
+                await _driver.WaitForAlert(Common.Constants.ALERTVIEW_FAILED_MESSAGE);
+                await WaitUntil(() => !viewModel.IsBusy);
+            }
+            Assert.DoesNotContain(Recent(), r => r.Path == "/company/12/employee/201/RunsheetSession/StartRunsheet");
+        }
+
+        [Fact]
         public async Task RunsheetInProgressShowsItsVisitsAndEnds()
         {
             var landing = await OpenPatrols("manager@example.test", "manager123");

@@ -113,7 +113,9 @@ namespace GalbeRio.Tests
             _driver.Phone.Alerts.Answers.Enqueue("accept");
             await _driver.OnMain(() =>
             {
-                generation.FindByName<BindableCheckBox>("ConfirmationCheckBox").Checked = true;
+                // The box starts unset; a finger's tap ticks it.
+                Tap((View)generation.FindByName<BindableCheckBox>("ConfirmationCheckBox").Content);
+                Assert.True(generation.FindByName<BindableCheckBox>("ConfirmationCheckBox").Checked);
                 generation.FindByName<Button>("ApproveButton").SendClicked();
             });
 
@@ -234,6 +236,31 @@ namespace GalbeRio.Tests
             });
             await _driver.WaitForAlert("Provide Checkpoint Name.");
             Assert.DoesNotContain(Recent(), r => r.Method == "POST" && r.Path.StartsWith("/company/12/sitelocation"));
+        }
+
+        [Fact]
+        public async Task InvoiceIsGeneratedOnceAfterTheGenerationViewWasClosedAndOpenedAgain()
+        {
+            var (_, periods) = await OpenInvoices();
+            await _driver.OnMain(() => periods.FindByName<ListView>("PayPeriodListView").NotifyRowTapped(0, null));
+            var detail = await _driver.WaitForPage<SelfEmployedInvoiceDetailPage>();
+            var viewModel = (SelfEmployedInvoiceDetailViewModel)detail.BindingContext;
+            await WaitUntil(() => viewModel.HasData && !viewModel.IsBusy);
+            var generation = detail.FindByName<InvoiceGenerationView>("InvoiceGenerationViewPopUp");
+
+            // Generate, Close, Generate again, then tick and approve once.
+            await _driver.OnMain(() => detail.FindByName<Button>("GenerateInvoiceButton").SendClicked());
+            await _driver.OnMain(() => Descendants<Button>(generation).Single(b => b.Text == "Close").SendClicked());
+            await _driver.OnMain(() => detail.FindByName<Button>("GenerateInvoiceButton").SendClicked());
+            _driver.Phone.Alerts.Answers.Enqueue("accept");
+            await _driver.OnMain(() =>
+            {
+                generation.FindByName<BindableCheckBox>("ConfirmationCheckBox").Checked = true;
+                generation.FindByName<Button>("ApproveButton").SendClicked();
+            });
+
+            await WaitForRequest("POST", "/employeeSelfEmployedInvoice/self-employed-invoice/pdf");
+            Assert.Single(Recent(), r => r.Path == "/employeeSelfEmployedInvoice/generate-invoice");
         }
 
         [Fact]

@@ -205,6 +205,31 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task SignOutOfflineShowsTheMessageAndStaysOnTheProfile()
+        {
+            await _driver.StartFresh();
+            var menu = await _driver.SignInToMenu("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyProfile);
+            var profile = await _driver.WaitForPage<MyProfilePage>();
+            var viewModel = (MyProfileViewModel)profile.BindingContext;
+            await WaitFor(() => !viewModel.IsBusy);
+
+            Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.None;
+            try
+            {
+                await _driver.OnMain(() => viewModel.LogOutCommand.Execute(null));
+                await _driver.WaitForAlert(Constants.ALERTVIEW_NO_INTERNET_CONNECTION_MESSAGE);
+            }
+            finally
+            {
+                Xamarin.Essentials.Connectivity.NetworkAccess = Xamarin.Essentials.NetworkAccess.Internet;
+            }
+
+            await WaitFor(() => !viewModel.IsBusy);
+            Assert.IsType<MyProfilePage>(await _driver.CurrentPage());
+        }
+
+        [Fact]
         public async Task MenuListsTheItemsOfTheUsersRole()
         {
             await _driver.StartFresh();

@@ -266,6 +266,10 @@ namespace GalbeRio.Tests
 
             Assert.DoesNotContain(requests, r => r.Path == "/api/v3/mobile/TimeClock/ClockOut");
             Assert.IsType<ManagerClockOutApprovalPage>(await _driver.CurrentPage());
+
+            // Close goes back to the forced clock-out page, not out of the clock-out.
+            await _driver.OnMain(() => Descendants<Button>(approval).Single(b => b.Text == "Close").SendClicked());
+            Assert.Same(page, await _driver.WaitForPage<ForceClockOutPage>());
         }
 
         #region Helpers
