@@ -54,13 +54,13 @@ namespace GalbeRio.Client.Services
 
             // fromTime and nextPageLink are not added to the request; only items_per_page is sent.
             var dicPairs = new[] { new KeyValuePair<string, string>("items_per_page", "" + itemsPerPage) };
-            string test;
+            string queryString;
             // FormUrlEncodedContent is used just to build a URL-encoded query string, e.g.
             // "items_per_page=50".
             using (FormUrlEncodedContent content = new FormUrlEncodedContent(dicPairs))
-                test = content.ReadAsStringAsync().Result;
+                queryString = content.ReadAsStringAsync().Result;
 
-            requestUrl += test;
+            requestUrl += queryString;
 
 
             return await ThirdPartyLibraryHttpClient.Instance().CustomGetAsync<FreshChatMessage>(requestUrl);
