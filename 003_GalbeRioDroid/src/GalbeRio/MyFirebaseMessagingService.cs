@@ -92,7 +92,7 @@ namespace GalbeRio
         {
             // The tick count is truncated to int and used as the notification ID, so each message
             // normally gets its own notification instead of replacing the last one.
-            var unet = (int)System.DateTime.Now.Ticks;
+            var notificationId = (int)System.DateTime.Now.Ticks;
             var intent = new Intent(this, typeof(MainActivity));
             string channelId = "fcm_fallback_notification_channel";
 
@@ -188,7 +188,7 @@ namespace GalbeRio
             }
 
             // The status is reported only after the notification is posted.
-            CreateNotification(title, messageBody, pendingIntent, channelId, unet);
+            CreateNotification(title, messageBody, pendingIntent, channelId, notificationId);
 
             if (needUpdateStatus == true)
             {
