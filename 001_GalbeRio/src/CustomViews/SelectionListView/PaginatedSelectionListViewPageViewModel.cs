@@ -263,7 +263,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                     // True only for roles other than site and employee manager when the claim to
                     // view all sites is not set.
                     bool hasCompanyWideAccess = currentRole != RoleType.SiteManager && currentRole != RoleType.EmployeeManager && !CachedData.Instance.EmployeeClaim.CanViewAllSite;
-                    int? groupId = _key1 == null ? null : (int?)_key1;
+                    int? groupId = _key1;
 
                     var managedPosition = await positionService.GetManagedPositions(companyId, employeeId, hasCompanyWideAccess, groupId, position?.PositionID ?? 0, position?.PositionName, SearchText);
                     if (managedPosition != null)
