@@ -87,7 +87,7 @@ namespace GalbeRio.UtilityClass
             // otherwise the threshold stays 2000.
             if (patrolSiteMaxThresholdDistance.HasValue && patrolSiteMaxThresholdDistance.Value >= minClockInThreshold)
             {
-                resultThresholdDistance = (patrolSiteMaxThresholdDistance + 1000).Value;
+                resultThresholdDistance = (patrolSiteMaxThresholdDistance + Constants.Offsite.MAX_DISTANCE_ALLOWANCE).Value;
             }
 
             // Distance beyond the threshold means off site, whatever the accuracy or age of the
