@@ -117,7 +117,7 @@ namespace GalbeRio.ViewModels
                             // The page size is taken as 20: only a full page enables another load,
                             // so a short or empty page, or a failed request (empty list), stops
                             // further scrolling until the next reload.
-                            _hasNextPage = employeeRenewal.Count == 20;
+                            _hasNextPage = employeeRenewal.Count == Constants.PAGINATION_PAGE_SIZE;
                         }
                         catch (GalbeRio.Client.BaseHttpClient.APIVersion2.ApiValidationException ex)
                         {

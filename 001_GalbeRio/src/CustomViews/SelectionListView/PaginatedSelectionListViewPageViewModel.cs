@@ -241,13 +241,13 @@ namespace GalbeRio.CustomViews.SelectionListView
                     var sitePositionResult = DependencyService.Get<ISitePositionService>();
                     var sitePosition = _referenceObject as SitePosition;
                     var sitePositions = await sitePositionResult.GetSitePositions(_key1.Value, SearchText, sitePosition?.SitePositionId ?? 0,
-                                                                                              sitePosition?.Name ?? string.Empty, 20);
+                                                                                              sitePosition?.Name ?? string.Empty, GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE);
                     if (sitePositions != null)
                     {
                         _referenceObject = sitePositions.LastOrDefault();
                         // A full page of 20 is taken to mean more may follow; a short page ends
                         // paging. An exact multiple of 20 costs one extra empty request.
-                        _hasNextPage = sitePositions.Count == 20;
+                        _hasNextPage = sitePositions.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = sitePositions.Cast<BaseSelectionModel>().ToList();
                     }
 
@@ -271,7 +271,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                         _referenceObject = managedPosition.LastOrDefault();
                         // The page size of 20 is not passed here, yet the same full-page test is
                         // used.
-                        _hasNextPage = managedPosition.Count == 20;
+                        _hasNextPage = managedPosition.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = managedPosition.Cast<BaseSelectionModel>().ToList();
                     }
 
@@ -285,7 +285,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                     if (managedLocation != null)
                     {
                         _referenceObject = managedLocation.LastOrDefault();
-                        _hasNextPage = managedLocation.Count == 20;
+                        _hasNextPage = managedLocation.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = managedLocation.Cast<BaseSelectionModel>().ToList();
                     }
 
@@ -301,7 +301,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                     if (employees != null)
                     {
                         _referenceObject = employees.LastOrDefault();
-                        _hasNextPage = employees.Count == 20;
+                        _hasNextPage = employees.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = employees.Cast<BaseSelectionModel>().ToList();
                     }
                     break;
@@ -315,7 +315,7 @@ namespace GalbeRio.CustomViews.SelectionListView
                     if (templates != null)
                     {
                         _referenceObject = templates.LastOrDefault();
-                        _hasNextPage = templates.Count == 20;
+                        _hasNextPage = templates.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = templates.Cast<BaseSelectionModel>().ToList();
                     }
 
@@ -326,12 +326,12 @@ namespace GalbeRio.CustomViews.SelectionListView
                     // The cursor is the last patrol site's id and name, 0 and empty on the first
                     // page, with a page size of 20.
                     var patrolSites = await patrolSiteService.GetPatrolSites(SearchText, UserDefaultsManager.CurrentUserCompanyId,
-                                                                             patrolSite?.Id ?? 0, patrolSite?.Name ?? string.Empty, 20);
+                                                                             patrolSite?.Id ?? 0, patrolSite?.Name ?? string.Empty, GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE);
 
                     if (patrolSites != null)
                     {
                         _referenceObject = patrolSites.LastOrDefault();
-                        _hasNextPage = patrolSites.Count == 20;
+                        _hasNextPage = patrolSites.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         items = patrolSites.Cast<BaseSelectionModel>().ToList();
                     }
 

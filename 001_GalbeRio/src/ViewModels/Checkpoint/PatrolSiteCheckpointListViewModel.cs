@@ -62,13 +62,13 @@ namespace GalbeRio.ViewModels.Checkpoint
                     {
                         // Keyset paging: the last item's Id and Name mark where the next page
                         // begins. On the first page these are 0 and an empty string.
-                        var patrolSiteCheckpoints = await _patrolSiteCheckpointService.GetPatrolSiteLocationCheckpointByPatrolSiteId(_patrolSite.Id, _referenceCheckpoint?.Id ?? 0, _referenceCheckpoint?.Name ?? string.Empty, 20);
+                        var patrolSiteCheckpoints = await _patrolSiteCheckpointService.GetPatrolSiteLocationCheckpointByPatrolSiteId(_patrolSite.Id, _referenceCheckpoint?.Id ?? 0, _referenceCheckpoint?.Name ?? string.Empty, Constants.PAGINATION_PAGE_SIZE);
 
                         _referenceCheckpoint = patrolSiteCheckpoints.LastOrDefault();
 
                         // A full page of 20 means more may follow. With 45 items the pages hold
                         // 20, 20 and 5, and the page of 5 stops further loading.
-                        _hasNextPage = patrolSiteCheckpoints.Count == 20;
+                        _hasNextPage = patrolSiteCheckpoints.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         // The empty view shows only when nothing is loaded yet and the server
                         // returned nothing. An empty later page leaves existing rows in place.

@@ -117,7 +117,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                         // A page of exactly twenty items is taken to mean more may follow. When
                         // the total is a multiple of twenty, one extra request returns an empty
                         // page and stops paging.
-                        if (listModel.Count == 20)
+                        if (listModel.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE)
                             _hasNextPage = true;
                         else
                             _hasNextPage = false;

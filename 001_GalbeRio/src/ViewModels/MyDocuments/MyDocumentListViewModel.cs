@@ -22,8 +22,6 @@ namespace GalbeRio.ViewModels.MyDocuments
     /// </summary>
     public class MyDocumentListViewModel : BaseViewModel
     {
-        const int PAGE_SIZE = 20;
-
         /// <summary>
         /// Lower-case document type of payslips, which are fetched from their own container.
         /// </summary>
@@ -157,8 +155,8 @@ namespace GalbeRio.ViewModels.MyDocuments
                     {
                         IsLoadMore = true;
                         var lastDocument = MyDocuments.LastOrDefault();
-                        documents = await _employeeDocumentService.GetMyDocuments(SearchText, lastDocument?.EmployeeDocumentId, lastDocument?.UploadedDateTime, PAGE_SIZE) ?? new List<EmployeeDocument>();
-                        _hasNextPage = documents.Count == PAGE_SIZE;
+                        documents = await _employeeDocumentService.GetMyDocuments(SearchText, lastDocument?.EmployeeDocumentId, lastDocument?.UploadedDateTime, Constants.PAGINATION_PAGE_SIZE) ?? new List<EmployeeDocument>();
+                        _hasNextPage = documents.Count == Constants.PAGINATION_PAGE_SIZE;
                     }
                     catch (NoInternetException)
                     {

@@ -24,8 +24,6 @@ namespace GalbeRio.ViewModels.PatrolSites
     {
         #region Private Fields
 
-        const int PAGE_SIZE = 20;
-
         readonly IPatrolSiteService _patrolSiteService;
         readonly IPatrolActivityService _patrolActivityService;
         readonly IDialogService _dialogService;
@@ -193,9 +191,9 @@ namespace GalbeRio.ViewModels.PatrolSites
                         // page begins.
                         var lastPatrolSite = PatrolSites.LastOrDefault();
                         var page = await _patrolSiteService.GetPatrolSites(SearchText, UserDefaultsManager.CurrentUserCompanyId,
-                                                                           lastPatrolSite?.Id, lastPatrolSite?.Name, PAGE_SIZE);
+                                                                           lastPatrolSite?.Id, lastPatrolSite?.Name, Constants.PAGINATION_PAGE_SIZE);
 
-                        _hasNextPage = page?.Count == PAGE_SIZE;
+                        _hasNextPage = page?.Count == Constants.PAGINATION_PAGE_SIZE;
                         return page;
                     },
                     OnCanLoadMore = () => _hasNextPage,

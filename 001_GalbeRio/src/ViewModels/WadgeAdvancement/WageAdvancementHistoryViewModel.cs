@@ -22,8 +22,6 @@ namespace GalbeRio.ViewModels.WadgeAdvancement
     {
         #region Private Fields
 
-        const int PAGE_SIZE = 20;
-
         readonly IWageAdvancementService _wageAdvancementService;
         readonly IDialogService _dialogService;
 
@@ -106,9 +104,9 @@ namespace GalbeRio.ViewModels.WadgeAdvancement
                     {
                         // The last loaded line is the paging reference of the next page.
                         var lastLedger = Ledgers.LastOrDefault();
-                        var page = await _wageAdvancementService.GetEmployeeWageHistory(lastLedger?.Id, null, PAGE_SIZE);
+                        var page = await _wageAdvancementService.GetEmployeeWageHistory(lastLedger?.Id, null, Constants.PAGINATION_PAGE_SIZE);
 
-                        _hasNextPage = page?.Count == PAGE_SIZE;
+                        _hasNextPage = page?.Count == Constants.PAGINATION_PAGE_SIZE;
                         return page;
                     },
                     OnCanLoadMore = () => _hasNextPage,

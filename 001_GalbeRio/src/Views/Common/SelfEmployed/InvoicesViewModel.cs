@@ -102,7 +102,7 @@ namespace GalbeRio.Views.Common.SelfEmployed
                         // A full page of 20 means more may follow; a shorter or null page stops
                         // further loads. A total that is an exact multiple of 20 costs one extra
                         // empty request.
-                        _hasNextPage = page?.Count == 20;
+                        _hasNextPage = page?.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         return page;
                     },

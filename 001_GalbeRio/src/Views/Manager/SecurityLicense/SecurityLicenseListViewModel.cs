@@ -103,7 +103,7 @@ namespace GalbeRio.Views.Manager.SecurityLicense
                                 StatusFilter) ?? new List<EmployeeSecurityLicense>();
 
                             // The service asks for 20 a page; only a full page allows another.
-                            _hasNextPage = securityLicenses.Count == 20;
+                            _hasNextPage = securityLicenses.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE;
                         }
                         catch (GalbeRio.Client.BaseHttpClient.APIVersion2.ApiValidationException ex)
                         {

@@ -58,7 +58,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                                                                                   lastOrder?.FormName,
                                                                                   lastOrder?.ComplianceFormTemplateID);
                             // A full page is 20 items; a shorter page ends paging.
-                            _hasNextPage = (items.Count == 20);
+                            _hasNextPage = (items.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE);
                         }
                         catch (NoInternetException)
                         {

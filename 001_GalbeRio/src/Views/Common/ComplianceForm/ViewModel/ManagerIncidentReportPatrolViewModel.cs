@@ -155,7 +155,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                             items = await IncidentReportCachingUtility.LoadFailedReports(items, IncidentReports.Count == 0, reportType);
                             // A full server page is 20 rows; a shorter page means the server has no
                             // more, so OnCanLoadMore stops further calls.
-                            _hasNextPage = serverReportCount == 20;
+                            _hasNextPage = serverReportCount == Constants.PAGINATION_PAGE_SIZE;
                             return items.Select(i => new ManagerIncidentReportItemViewModel(i, _incidentReportFormService)).ToList();
                         },
                         OnCanLoadMore = () => _hasNextPage

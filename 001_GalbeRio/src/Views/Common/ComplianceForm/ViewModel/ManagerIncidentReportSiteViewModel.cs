@@ -183,7 +183,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                             items = await IncidentReportCachingUtility.LoadFailedReports(serverReports, IncidentReports.Count == 0, reportType);
                             // A full server page is 20 items, so exactly 20 means another page may exist;
                             // a short or empty page stops OnCanLoadMore from asking again.
-                            _hasNextPage = serverReportCount == 20;
+                            _hasNextPage = serverReportCount == Constants.PAGINATION_PAGE_SIZE;
                             return items.Select(i => new ManagerIncidentReportItemViewModel(i, _incidentReportFormService)).ToList();
                         },
                         OnCanLoadMore = () => { return _hasNextPage; }

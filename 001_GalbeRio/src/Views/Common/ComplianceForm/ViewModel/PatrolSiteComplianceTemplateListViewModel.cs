@@ -56,7 +56,7 @@ namespace GalbeRio.Views.Common.ComplianceForm.ViewModel
                                                                                           lastOrder?.ComplianceFormTemplateID);
                             // A full page is 20 items; a shorter page ends paging, so a site with
                             // exactly 20 templates costs one extra empty request.
-                            _hasNextPage = (items.Count == 20);
+                            _hasNextPage = (items.Count == Constants.PAGINATION_PAGE_SIZE);
                         }
                         catch (Exception ex)
                         {

@@ -185,7 +185,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                         // A full page of 20 means another page may exist. Fewer stops further
                         // loading.
-                        _hasNextPage = result.Count == 20;
+                        _hasNextPage = result.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         // Each result is wrapped in a view model that shares this view model's
                         // services.

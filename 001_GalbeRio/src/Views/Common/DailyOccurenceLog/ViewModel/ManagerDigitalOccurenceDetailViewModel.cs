@@ -77,7 +77,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                         // A full page of 20 is taken to mean more may follow. A shorter page,
                         // including an empty one, stops further loading.
-                        _hasNextPage = list.Count == 20;
+                        _hasNextPage = list.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         return list;
                     },

@@ -87,7 +87,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
                                                                                                  ReportFilter.Customer?.LocationId,
                                                                                                  ReportFilter.Employee?.EmployeeID);
                             // A full page is 20 logs; fewer ends paging.
-                            _hasNextPage = result.Count == 20;
+                            _hasNextPage = result.Count == Constants.PAGINATION_PAGE_SIZE;
                             return result.Select(i => new ManagerDigitalOccurenceItemViewModel(i, _digitalOccurenceService, _dialogService)).ToList();
                         },
                         OnCanLoadMore = () => _hasNextPage

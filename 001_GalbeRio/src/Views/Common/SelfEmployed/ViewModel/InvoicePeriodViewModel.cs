@@ -92,7 +92,7 @@ namespace GalbeRio.Views.Common.SelfEmployed.ViewModel
                             var payCycles = await _selfEmployedService.SelfEmployedPayCycle(request);
 
                             // A PageSize is 20, if we get more or less than 20 consider it the end
-                            _hasNextPage = payCycles.Count == 20;
+                            _hasNextPage = payCycles.Count == Constants.PAGINATION_PAGE_SIZE;
                             return payCycles;
                         },
                         OnCanLoadMore = () => _hasNextPage
