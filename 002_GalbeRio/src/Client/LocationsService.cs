@@ -89,7 +89,7 @@ namespace GalbeRio.Client
             {
                 new KeyValuePair<string, string>("companyid", companyId.ToString()),
                 new KeyValuePair<string, string>("employeeid", employeeid.ToString()),
-                new KeyValuePair<string, string>("limit", "20"),
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("ReferenceName", referenceName),
                 new KeyValuePair<string, string>("searchText", searchString)

@@ -235,7 +235,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("referenceName", referenceName),
                 new KeyValuePair<string,string>("referenceId", referenceId.ToString()),
                 new KeyValuePair<string,string>("direction", "next"),
-                new KeyValuePair<string,string>("limit", 20.ToString()),
+                new KeyValuePair<string,string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string,string>("searchstring", searchString),
             };
 
@@ -258,7 +258,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
                 new KeyValuePair<string,string>("requestedDateTime", DateTime.Now.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("direction","next"),
-                new KeyValuePair<string, string>("limit", 20.ToString()),
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("referenceFirstName", referenceEmployeeFirstName),
                 new KeyValuePair<string, string>("referenceEmployeeId", referenceEmployeeId.ToString()),
                 new KeyValuePair<string, string>("referenceSecurityId", referenceSecurityId.ToString()),

@@ -20,7 +20,7 @@ namespace GalbeRio.Client.Services
             {
                 new KeyValuePair<string, string>("CompanyId", UserDefaultsManager.CurrentUserCompanyId.ToString()),
                 new KeyValuePair<string, string>("CurrentPage", currentPage.ToString()),
-                new KeyValuePair<string, string>("PageSize", 20.ToString())
+                new KeyValuePair<string, string>("PageSize", GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             // The response is deserialized into a pagination wrapper of templates and the request

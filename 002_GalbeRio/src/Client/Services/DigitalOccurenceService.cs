@@ -37,7 +37,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
-                new KeyValuePair<string, string>("limit", 20.ToString())
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var getDigital = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetDigitalOccurenceLogs);
@@ -70,7 +70,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("siteId", siteId.ToString()),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
-                new KeyValuePair<string, string>("limit", 20.ToString())
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var details = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetDigitalOccurenceDetails);
@@ -111,7 +111,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("siteId", siteId.ToString()),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
-                new KeyValuePair<string, string>("limit", 20.ToString())
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var siteDetails = Endpoints.GetEndPoint(EndpointName.SecondEndpoints.GetSiteDigitalOccurenceDetails);

@@ -353,7 +353,7 @@ namespace GalbeRio.Client.Services
             {
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
                 new KeyValuePair<string, string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
-                new KeyValuePair<string, string>("Limit", 20.ToString()),
+                new KeyValuePair<string, string>("Limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("ReferenceName", referenceName),
                 new KeyValuePair<string, string>("searchText", searchText)

@@ -240,7 +240,7 @@ namespace GalbeRio.Client.Services
                 {"employeeId",UserDefaultsManager.CurrentUserEmployeeId.ToString()},
                 {"excludeDigitalOccurenceLog",excludeDigitalOccurenceLog.ToString()},
                 {"SiteId",positionId.ToString()},
-                {"limit",20.ToString()},
+                {"limit",Constants.PAGINATION_PAGE_SIZE.ToString()},
                 {"IsGhTemplateOnly",isGhTemplateOnly.ToString()},
                 {"ReferenceName",referenceName},
                 {"ReferenceId",referenceId.ToString()},
@@ -273,7 +273,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("excludeDigitalOccurenceLog",true.ToString()),
                 new KeyValuePair<string,string>("IsGhTemplateOnly",false.ToString()),
                 new KeyValuePair<string,string>("PatrolSiteId",patrolSiteId.ToString()),
-                new KeyValuePair<string,string>("limit",20.ToString()),
+                new KeyValuePair<string,string>("limit",Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string,string>("IsFilteredBySiteSettings",Boolean.TrueString),
                 new KeyValuePair<string,string>("ReferenceName",referenceName),
                 new KeyValuePair<string,string>("ReferenceId",referenceId.ToString()),
@@ -337,7 +337,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
                 new KeyValuePair<string,string>("siteId",siteID.ToString()),
                 new KeyValuePair<string,string>("pageIndex",pageIndex.ToString()),
-                new KeyValuePair<string,string>("pageSize","20"),
+                new KeyValuePair<string,string>("pageSize",Constants.PAGINATION_PAGE_SIZE.ToString()),
             };
 
             var response = await CustomSendAsync<Pagination<ComplianceSubmitted>>(EndpointName.FirstEndpoints.GetSubmittedReportsBySiteNoTimeClock, parameters);
@@ -349,7 +349,7 @@ namespace GalbeRio.Client.Services
         {
             KeyValuePair<string, string>[] parameters = new[] {
                 new KeyValuePair<string,string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
-                new KeyValuePair<string,string>("pageSize","20"),
+                new KeyValuePair<string,string>("pageSize",Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string,string>("pageIndex",pageIndex.ToString()),
                 new KeyValuePair<string,string>("searchString",searchString),
             };
@@ -375,7 +375,7 @@ namespace GalbeRio.Client.Services
         {
             KeyValuePair<string, string>[] parameters = new[] {
                 new KeyValuePair<string,string>("positionId", positionId.ToString()),
-                new KeyValuePair<string,string>("pageSize","20"),
+                new KeyValuePair<string,string>("pageSize",Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string,string>("pageIndex",pageIndex.ToString()),
                 new KeyValuePair<string,string>("dateCreated",dateCreated.ToString(GalbeRio.Common.Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
 
@@ -390,7 +390,7 @@ namespace GalbeRio.Client.Services
         {
             KeyValuePair<string, string>[] parameters = new[] {
                 new KeyValuePair<string,string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
-                new KeyValuePair<string,string>("pageSize","20"),
+                new KeyValuePair<string,string>("pageSize",Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string,string>("pageIndex",pageIndex.ToString()),
                 new KeyValuePair<string,string>("dateCreated",dateCreated.ToString(GalbeRio.Common.Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
             };
@@ -465,7 +465,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string,string>("ReferenceDateTime",referenceDateCreated?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string,string>("ReferenceId",referenceId.ToString()),
                 new KeyValuePair<string,string>("direction","next"),
-                new KeyValuePair<string,string>("limit",20.ToString())
+                new KeyValuePair<string,string>("limit",Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var endpoint = GalbeRio.Client.BaseHttpClient
@@ -539,7 +539,7 @@ namespace GalbeRio.Client.Services
             {
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
                 new KeyValuePair<string, string>("EmployeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
-                new KeyValuePair<string, string>("Limit", 20.ToString()),
+                new KeyValuePair<string, string>("Limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("ReferenceName", referenceName),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("searchText", searchText)

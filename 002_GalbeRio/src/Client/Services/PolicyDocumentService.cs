@@ -31,7 +31,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
                 new KeyValuePair<string, string>("isActive", true.ToString()),
-                new KeyValuePair<string, string>("pageSize", "20"),
+                new KeyValuePair<string, string>("pageSize", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("pageIndex", currentPage.ToString()),
                 new KeyValuePair<string, string>("documentType", policyDocumentType),
                 new KeyValuePair<string, string>("userDeviceTime", deviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
@@ -133,7 +133,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("userDeviceTime", userDeviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
-                new KeyValuePair<string, string>("pageSize", "20"),
+                new KeyValuePair<string, string>("pageSize", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("pageIndex", pageIndex.ToString())
             };
             return await CustomSendAsync<Pagination<EmployeePolicyDocument>>(EndpointName.FirstEndpoints.GetConfirmedShiftDocument, request);

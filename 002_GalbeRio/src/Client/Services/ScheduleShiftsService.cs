@@ -43,7 +43,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("EndDate", endTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT)),
                 new KeyValuePair<string, string>("IsAdmin", isManager.ToString()),
                 new KeyValuePair<string, string>("CurrentPage", currentPage.ToString()),
-                new KeyValuePair<string, string>("PageSize", 20.ToString())
+                new KeyValuePair<string, string>("PageSize", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             return await CustomSendAsync<Pagination<EmployeeShiftModel>>(EndpointName.FirstEndpoints.GetManagerShiftsByCustomer, parameters);
@@ -352,7 +352,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("CustomerId", customerId.ToString()),
                 new KeyValuePair<string, string>("SiteId", siteId.ToString()),
                 new KeyValuePair<string, string>("CurrentPage", currentPage.ToString()),
-                new KeyValuePair<string, string>("PageSize", 20.ToString())
+                new KeyValuePair<string, string>("PageSize", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
             return await CustomSendAsync<Pagination<CustomerRate>>(EndpointName.FirstEndpoints.GetCustomerRates, parameters);
         }

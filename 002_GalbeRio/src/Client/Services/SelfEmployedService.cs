@@ -49,7 +49,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
                 new KeyValuePair<string , string>("referenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
-                new KeyValuePair<string, string>("limit", 20.ToString())
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var result = await CustomSendAsync<List<PayCycleWithInvoice>>(EndpointName.SecondEndpoints.GetGeneratedSelfEmployedInvoices, queryStringParameters: arguments);
@@ -84,7 +84,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("currentDate", FormatRequestDate(request.CurrentDate)),
                 new KeyValuePair<string, string>("referenceDateTime", FormatRequestDate(request.ReferenceDateTime)),
                 new KeyValuePair<string, string>("direction", "Next"),
-                new KeyValuePair<string, string>("limit", 20.ToString())
+                new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
             };
 
             var result =  await CustomSendAsync<List<SelfEmployedInvoicePeriod>>(EndpointName.SecondEndpoints.GetSelfEmployedPayCycle, queryStringParameters: arguments);

@@ -24,7 +24,7 @@ namespace GalbeRio.Client.Services
         {
             var requestParams = new[] { new KeyValuePair<string, string>("positionId", positionId.ToString()),
                                         new KeyValuePair<string, string>("pageIndex", pageIndex.ToString()),
-                                        new KeyValuePair<string, string>("pageSize", 20.ToString()) };
+                                        new KeyValuePair<string, string>("pageSize", GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE.ToString()) };
 
             return await CustomSendAsync<APIVersion1.Pagination<SiteLocation>>(EndpointName.FirstEndpoints.GetPaginatedSiteLocations, requestParams);
         }

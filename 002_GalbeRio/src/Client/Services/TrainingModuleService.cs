@@ -12,7 +12,7 @@ namespace GalbeRio.Client.Services
         {
             // Always asks for active videos only, 20 per page; currentPage is passed through
             // unchanged.
-            var requestParams = new[] { new KeyValuePair<string, string>("currentPage", currentPage.ToString()), new KeyValuePair<string, string>("pageSize", 20.ToString()), new KeyValuePair<string, string>("isActiveOnly", true.ToString()) };
+            var requestParams = new[] { new KeyValuePair<string, string>("currentPage", currentPage.ToString()), new KeyValuePair<string, string>("pageSize", GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE.ToString()), new KeyValuePair<string, string>("isActiveOnly", true.ToString()) };
 
             return await CustomSendAsync<APIVersion1.Pagination<TrainingVideo>>(EndpointName.FirstEndpoints.GetTrainingVideoList, requestParams);
         }
