@@ -89,6 +89,8 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                     OnLoadMore = async () =>
                     {
                         IsLoadingNextPage = true;
+                        try
+                        {
 
                         var listModel = new List<PositionModel>();
                         switch (UserDefaultsManager.CurrentUserRole.ToEnum<RoleType>())
@@ -115,12 +117,17 @@ namespace GalbeRio.ViewModels.ManagerSchedule
                         // A page of exactly twenty items is taken to mean more may follow. When
                         // the total is a multiple of twenty, one extra request returns an empty
                         // page and stops paging.
-                        if (listModel.Count == 20)
+                        if (listModel.Count == GalbeRio.Common.Constants.PAGINATION_PAGE_SIZE)
                             _hasNextPage = true;
                         else
                             _hasNextPage = false;
 
                         return listModel;
+                        }
+                        finally
+                        {
+                            IsLoadingNextPage = false;
+                        }
 
                     },
                     OnCanLoadMore = () => _hasNextPage
@@ -145,7 +152,7 @@ namespace GalbeRio.ViewModels.ManagerSchedule
             }
             finally
             {
-              // Cleared here rather than in the callback so the indicator also stops when a
+              // Cleared here as well as in the callback so the indicator also stops when a
               // request throws.
               IsLoadingNextPage = false;
             }

@@ -323,7 +323,7 @@ namespace GalbeRio.Client.Services
 
             KeyValuePair<string, string> userDeviceTimeParam = new KeyValuePair<string, string>(
                 "userDeviceTime",
-                userDeviceTime.ToString());
+                userDeviceTime.ToString(Constants.DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT));
 
             KeyValuePair<string, string> companyIdParam = new KeyValuePair<string, string>(
                 "companyId",
@@ -353,7 +353,7 @@ namespace GalbeRio.Client.Services
             {
                 new KeyValuePair<string, string>("companyId", companyId.ToString()),
                 new KeyValuePair<string, string>("employeeId", UserDefaultsManager.CurrentUserEmployeeId.ToString()),
-                new KeyValuePair<string, string>("Limit", 20.ToString()),
+                new KeyValuePair<string, string>("Limit", Constants.PAGINATION_PAGE_SIZE.ToString()),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("ReferenceName", referenceName),
                 new KeyValuePair<string, string>("searchText", searchText)

@@ -131,6 +131,10 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
             // Reuses the clock-in status held by the base class rather than fetching it again.
             DigitalOccurenceLogs.Clear();
 
+            // Employees who are not clocked in keep an empty list, and no logs are requested.
+            if (_employeeClockIn == null || !_employeeClockIn.IsClockedIn)
+                return;
+
             LoadManagedReports(_employeeClockIn);
         }
 
@@ -181,7 +185,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                         // A full page of 20 means another page may exist. Fewer stops further
                         // loading.
-                        _hasNextPage = result.Count == 20;
+                        _hasNextPage = result.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         // Each result is wrapped in a view model that shares this view model's
                         // services.

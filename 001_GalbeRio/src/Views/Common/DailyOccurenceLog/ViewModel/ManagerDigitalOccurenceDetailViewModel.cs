@@ -48,10 +48,10 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
             IsManager = isManager;
 
-            // Loading starts on a thread-pool thread without being awaited, so the constructor
-            // returns before any entries arrive and the busy flag and collection are set off the
+            // Loading is queued on the UI thread without being awaited, so the constructor
+            // returns before any entries arrive and the busy flag and collection are set on the
             // UI thread.
-            Task.Run(async () => await GetLogDetails());
+            Device.BeginInvokeOnMainThread(async () => await GetLogDetails());
         }
 
         private async Task GetLogDetails()
@@ -77,7 +77,7 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
 
                         // A full page of 20 is taken to mean more may follow. A shorter page,
                         // including an empty one, stops further loading.
-                        _hasNextPage = list.Count == 20;
+                        _hasNextPage = list.Count == Constants.PAGINATION_PAGE_SIZE;
 
                         return list;
                     },
