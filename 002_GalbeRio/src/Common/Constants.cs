@@ -20,6 +20,8 @@ namespace GalbeRio.Common
         /// the reader must know which clock the value uses.
         /// </summary>
         public static readonly string DEFAULT_DATE_MONTH_YEAR_TIME_REQUEST_FORMAT = "yyyy-MM-ddTHH:mm:ss";
+        /// <summary>Keeps fractional seconds, so a paging cursor tells apart items created within the same second.</summary>
+        public static readonly string PRECISE_DATE_TIME_REQUEST_FORMAT = "yyyy-MM-ddTHH:mm:ss.fffffff";
         public static readonly string DEFAULT_DATE_MONTH_YEAR_REQUEST_FORMAT = "yyyy-MM-dd";
         public static readonly string DEFAULT_DAY_MONTH_YEAR_FORMAT = "dd/MM/yyyy";
         public static readonly string DEFAULT_DAY_MONTH_YEAR_TIME_FORMAT = "dd/MM/yyyy HH:mm";

@@ -34,7 +34,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("siteId", siteId.ToString()),
                 new KeyValuePair<string, string>("customerId", customerId.ToString()),
                 new KeyValuePair<string, string>("CreatorEmployeeId", creatorEmployeeId.ToString()),
-                new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated?.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture) ?? string.Empty),
+                new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated?.ToString(Constants.PRECISE_DATE_TIME_REQUEST_FORMAT, CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
                 new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())
