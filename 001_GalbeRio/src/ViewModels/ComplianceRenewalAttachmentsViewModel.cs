@@ -67,10 +67,7 @@ namespace GalbeRio.ViewModels
             var stream = await file.OpenReadAsync();
             if (!stream.CanSeek)
             {
-                var memoryStream = new System.IO.MemoryStream();
-                await stream.CopyToAsync(memoryStream);
-                memoryStream.Position = 0;
-                stream = memoryStream;
+                stream = new System.IO.MemoryStream(await Helpers.ImageConverter.ReadFully(stream));
             }
             Attachments.Add(new ComplianceRenewalAttachment
             {
