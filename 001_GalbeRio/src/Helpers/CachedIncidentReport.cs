@@ -58,7 +58,8 @@ namespace GalbeRio.Helpers
             var result = await Reports(reportType);
             // Falls back to the occurrence log when no report in the filtered list has this
             // number.
-            if(result.Any(c => c.NotificationID == notificationID)) return result.Where(c => c.NotificationID == notificationID).FirstOrDefault();
+            var report = result.FirstOrDefault(c => c.NotificationID == notificationID);
+            if(report != null) return report;
           
             var dol = await OccurrenceReport();
             return dol != null && dol.NotificationID == notificationID ? dol :null;
