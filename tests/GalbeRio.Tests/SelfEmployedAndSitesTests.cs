@@ -93,10 +93,8 @@ namespace GalbeRio.Tests
             var cycles = Recent().First(r => r.Path == "/employeeSelfEmployedInvoice/paycycles").Query;
             Assert.Contains("paycalendarId=4", cycles);
 
-            await _driver.OnMain(() => periods.FindByName<ListView>("PayPeriodListView").NotifyRowTapped(0, null));
-            var detail = await _driver.WaitForPage<SelfEmployedInvoiceDetailPage>();
+            var detail = await OpenPeriod(periods, 0);
             var viewModel = (SelfEmployedInvoiceDetailViewModel)detail.BindingContext;
-            await WaitUntil(() => viewModel.HasData && !viewModel.IsBusy);
             Assert.Equal(new[] { "Front Desk", "Entrance Guard" }, viewModel.Shifts.Select(s => s.SiteName));
             Assert.Equal(512.00m, viewModel.SelfEmployedPaySheet.TotalPayable);
             var asked = await WaitForRequest("POST", "/employeeSelfEmployedInvoice/paysheet/details");
@@ -137,10 +135,7 @@ namespace GalbeRio.Tests
         public async Task InvoiceIsNotGeneratedWithoutTheConfirmationTicked()
         {
             var (_, periods) = await OpenInvoices();
-            await _driver.OnMain(() => periods.FindByName<ListView>("PayPeriodListView").NotifyRowTapped(1, null));
-            var detail = await _driver.WaitForPage<SelfEmployedInvoiceDetailPage>();
-            var viewModel = (SelfEmployedInvoiceDetailViewModel)detail.BindingContext;
-            await WaitUntil(() => viewModel.HasData && !viewModel.IsBusy);
+            var detail = await OpenPeriod(periods, 1);
 
             await _driver.OnMain(() => detail.FindByName<Button>("GenerateInvoiceButton").SendClicked());
             var generation = detail.FindByName<InvoiceGenerationView>("InvoiceGenerationViewPopUp");
@@ -242,10 +237,7 @@ namespace GalbeRio.Tests
         public async Task InvoiceIsGeneratedOnceAfterTheGenerationViewWasClosedAndOpenedAgain()
         {
             var (_, periods) = await OpenInvoices();
-            await _driver.OnMain(() => periods.FindByName<ListView>("PayPeriodListView").NotifyRowTapped(0, null));
-            var detail = await _driver.WaitForPage<SelfEmployedInvoiceDetailPage>();
-            var viewModel = (SelfEmployedInvoiceDetailViewModel)detail.BindingContext;
-            await WaitUntil(() => viewModel.HasData && !viewModel.IsBusy);
+            var detail = await OpenPeriod(periods, 0);
             var generation = detail.FindByName<InvoiceGenerationView>("InvoiceGenerationViewPopUp");
 
             // Generate, Close, Generate again, then tick and approve once.
@@ -314,6 +306,16 @@ namespace GalbeRio.Tests
             var viewModel = (InvoicePeriodViewModel)periods.BindingContext;
             await WaitUntil(() => viewModel.PayPeriodCycles.Count == 2 && !viewModel.IsBusy);
             return (tabs, periods);
+        }
+
+        /// <summary>Opens a pay period's invoice detail and waits until its data is loaded.</summary>
+        async Task<SelfEmployedInvoiceDetailPage> OpenPeriod(InvoicePeriodView periods, int row)
+        {
+            await _driver.OnMain(() => periods.FindByName<ListView>("PayPeriodListView").NotifyRowTapped(row, null));
+            var detail = await _driver.WaitForPage<SelfEmployedInvoiceDetailPage>();
+            var viewModel = (SelfEmployedInvoiceDetailViewModel)detail.BindingContext;
+            await WaitUntil(() => viewModel.HasData && !viewModel.IsBusy);
+            return detail;
         }
 
         /// <summary>
