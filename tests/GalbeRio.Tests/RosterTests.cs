@@ -61,6 +61,21 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task ALongNoteShowsWhenTheCompanyAsksForNoConfirmation()
+        {
+            using var config = await AppDriver.ServerAnswers("/api/v1/schedule/mobile/config", "{\"mobileTimeclockEnabled\": true, \"notesEnabled\": true, \"displayNoteInShift\": true, \"requireShiftConfirmation\": false}");
+            using var week = await AppDriver.ServerAnswers("/api/v1/schedule/mobile/myschedulev5", "[{\"Id\": 5001, \"StartTime\": \"2030-03-04T07:00:00\", \"EndTime\": \"2030-03-04T15:00:00\", \"CanViewNotes\": true, \"LongNote\": \"Alarm code is with the concierge\", \"Location\": {\"Id\": 31, \"Name\": \"Harbour Tower\"}, \"Position\": {\"Id\": 41, \"Name\": \"Front Desk Guard\"}}]");
+            var menu = await SignIn("employee@example.test", "employee123");
+            await _driver.OpenMenu(menu, MenuItemEnum.MyRoster);
+            var page = await _driver.WaitForPage<MyRosterPage>();
+            var viewModel = (MyRosterViewModel)page.BindingContext;
+            await Until(() => viewModel.Shifts.Count == 1 && !viewModel.IsBusy);
+
+            var note = await _driver.OnMain(() => AppDriver.Descendants<Label>((ViewCell)AppDriver.Descendant<ListView>(page).TemplatedItems[0]).Single(l => l.Text == "(Long note) Alarm code is with the concierge"));
+            Assert.True(note.IsVisible);
+        }
+
+        [Fact]
         public async Task ConfirmAllWithARejectedShiftAsksFirstAndSendsNothingOnCancel()
         {
             var start = _app.Requests().Length;

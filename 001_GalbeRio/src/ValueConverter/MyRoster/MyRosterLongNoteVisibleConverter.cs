@@ -20,7 +20,7 @@ namespace GalbeRio.ValueConverter.MyRoster
 
         /// <summary>
         /// The long note shows only when notes are enabled company-wide and in shifts, the shift
-        /// allows viewing, a long note exists, confirmation is required and this shift is
+        /// allows viewing, a long note exists and, where confirmation is required, this shift is
         /// confirmed.
         /// </summary>
         public static bool CheckAvailability(ScheduleShift scheduleShift)
@@ -50,11 +50,11 @@ namespace GalbeRio.ValueConverter.MyRoster
                 return false;
             }
 
-            // When the company does not require confirmation, this check never shows the long
-            // note.
+            // When the company does not require confirmation, no shift waits for one, so the long
+            // note shows.
             if (!CachedData.Instance.CompanyConfig.RequireShiftConfirmation)
             {
-                return false;
+                return true;
             }
 
             return scheduleShift.ConfirmationStatus == ShiftConfirmationStatus.Confirmed;
