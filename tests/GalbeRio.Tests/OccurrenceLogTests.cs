@@ -98,17 +98,7 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task ManagerListsLogsBySiteAndOpensOne()
         {
-            await StartFresh();
-            var menu = await _driver.SignInToMenu("manager@example.test", "manager123");
-            // The plain list entry of this menu item opens the staff page; the grid entry opens
-            // the manager's list.
-            await _driver.OnMain(() =>
-            {
-                var viewModel = (RootPageViewModel)menu.BindingContext;
-                var gridEntry = viewModel.RootPageMenuItems.OfType<RootPageGridMenuItem>().SelectMany(g => g.Items).Single(m => m.MenuItemEnum == MenuItemEnum.DigitalOccurenceLog);
-                viewModel.OnAdminViewSelectedCommand.Execute(gridEntry);
-            });
-            var page = await _driver.WaitForPage<ManagerDigitalOccurenceLogPage>();
+            var page = await OpenManagerLogs();
             var viewModel = (ManagerDigitalOccurenceLogViewModel)page.BindingContext;
             var logs = await Listed(viewModel, 3);
             Assert.Equal(new[] { "Gatehouse Officer", "Patrol Officer", "Site Supervisor" }, logs.Select(l => l.PositionName));
@@ -157,6 +147,26 @@ namespace GalbeRio.Tests
             await Until(() => Stubs.Phone.PhonePdfSaveAndOpen.Opened.Any(f => f.EndsWith("13Mar24-NorthgateMall.pdf")));
             Assert.StartsWith("%PDF", System.IO.File.ReadAllText(Stubs.Phone.PhonePdfSaveAndOpen.Opened.Last()));
             Assert.Contains(_app.Requests().Skip(start), r => r.Path == "/company/12/digitaloccurencelog/export" && r.Query.Contains("id=7201"));
+        }
+
+        [Fact]
+        public async Task AFullPageOfEntriesAsksForTheNextPageAfterTheLastEntry()
+        {
+            var page = await OpenManagerLogs();
+            await Listed((ManagerDigitalOccurenceLogViewModel)page.BindingContext, 3);
+            var entries = string.Join(",", Enumerable.Range(1, 20).Select(i => $"{{ \"id\": {i}, \"dateCreated\": \"2024-03-13T21:{i:00}:00\", \"note\": \"Round {i}\" }}"));
+            using (await AppDriver.ServerAnswers("/company/12/digitaloccurencelog/getpagedDetail", "{ \"data\": [" + entries + "], \"errors\": [] }"))
+            {
+                var start = _app.Requests().Length;
+                await _driver.OnMain(() => _driver.Find<ListView>(page, "ListView").NotifyRowTapped(0, null));
+                var detailViewModel = (ManagerDigitalOccurenceDetailViewModel)(await _driver.WaitForPage<ManagerDigitalOccurenceDetailPage>()).BindingContext;
+                await Until(() => !detailViewModel.IsBusyGettingLogs && detailViewModel.DigitalOccurenceDetails.Count == 20);
+
+                Assert.True(await await _driver.OnMain(() => detailViewModel.DigitalOccurenceDetails.ScrolledToEndAsync()));
+                var asked = _app.Requests().Skip(start).Where(r => r.Path == "/company/12/digitaloccurencelog/getpagedDetail").Select(r => r.Query).ToList();
+                Assert.Contains("ReferenceDateTime=&", asked[0]);
+                Assert.Contains("ReferenceDateTime=2024-03-13T21:20:00.0000000&", asked[1]);
+            }
         }
 
         [Fact]
@@ -217,6 +227,23 @@ namespace GalbeRio.Tests
         }
 
         /// <summary>A fresh start as on a new install.</summary>
+        /// <summary>
+        /// Signs the manager in and opens the manager's list: the plain list entry of this menu
+        /// item opens the staff page, the grid entry the manager's list.
+        /// </summary>
+        async Task<ManagerDigitalOccurenceLogPage> OpenManagerLogs()
+        {
+            await StartFresh();
+            var menu = await _driver.SignInToMenu("manager@example.test", "manager123");
+            await _driver.OnMain(() =>
+            {
+                var viewModel = (RootPageViewModel)menu.BindingContext;
+                var gridEntry = viewModel.RootPageMenuItems.OfType<RootPageGridMenuItem>().SelectMany(g => g.Items).Single(m => m.MenuItemEnum == MenuItemEnum.DigitalOccurenceLog);
+                viewModel.OnAdminViewSelectedCommand.Execute(gridEntry);
+            });
+            return await _driver.WaitForPage<ManagerDigitalOccurenceLogPage>();
+        }
+
         async Task StartFresh()
         {
             await _driver.OnMain(() => Helpers.UserDefaultsManager.IsFirstInstall = true);

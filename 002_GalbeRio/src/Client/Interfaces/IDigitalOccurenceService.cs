@@ -29,7 +29,7 @@ namespace GalbeRio.Client.Interfaces
             int? creatorEmployeeId);
 
         Task UpdateShowToCustomerStatus(DigitalOccurenceShowToCustomer request);
-        Task<List<DigitalOccurrenceSiteLogDetail>> GetDigitalOccurenceDetails(int employeeId, int companyId, int referenceId, DateTime startDate, DateTime endDate, int? siteId);
+        Task<List<DigitalOccurrenceSiteLogDetail>> GetDigitalOccurenceDetails(int employeeId, int companyId, int referenceId, DateTime startDate, DateTime endDate, int? siteId, DateTime? referenceDateCreated);
         /// <summary>
         /// The caller owns the returned stream and must dispose it.
         /// </summary>

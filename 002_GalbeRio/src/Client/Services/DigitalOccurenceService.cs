@@ -58,9 +58,10 @@ namespace GalbeRio.Client.Services
         }
         
         /// <summary>
-        /// Here referenceId is a plain int, so it is always sent, unlike in the list calls.
+        /// Here referenceId is a plain int, so it is always sent, unlike in the list calls. The
+        /// last listed entry's time is the cursor for the next page, empty for the first.
         /// </summary>
-        public async Task<List<DigitalOccurrenceSiteLogDetail>> GetDigitalOccurenceDetails(int employeeId, int companyId, int referenceId, DateTime startDate, DateTime endDate, int? siteId)
+        public async Task<List<DigitalOccurrenceSiteLogDetail>> GetDigitalOccurenceDetails(int employeeId, int companyId, int referenceId, DateTime startDate, DateTime endDate, int? siteId, DateTime? referenceDateCreated)
         {
             var arguments = new[]{
                 new KeyValuePair<string, string>("employeeId", employeeId.ToString()),
@@ -68,6 +69,7 @@ namespace GalbeRio.Client.Services
                 new KeyValuePair<string, string>("startDate", startDate.ToString(Constants.DEFAULT_DATE_REQUEST)),
                 new KeyValuePair<string, string>("endDate", endDate.ToString(Constants.DEFAULT_DATE_REQUEST)),
                 new KeyValuePair<string, string>("siteId", siteId.ToString()),
+                new KeyValuePair<string, string>("ReferenceDateTime", referenceDateCreated?.ToString(Constants.PRECISE_DATE_TIME_REQUEST_FORMAT, CultureInfo.InvariantCulture) ?? string.Empty),
                 new KeyValuePair<string, string>("ReferenceId", referenceId.ToString()),
                 new KeyValuePair<string, string>("direction", "next"),
                 new KeyValuePair<string, string>("limit", Constants.PAGINATION_PAGE_SIZE.ToString())

@@ -71,9 +71,9 @@ namespace GalbeRio.Views.Common.DailyOccurenceLog.ViewModel
                     {
                         var lastItem = DigitalOccurenceDetails.LastOrDefault();
 
-                        // Every page request sends the same log id and date range with no cursor
-                        // from the last loaded item.
-                        var list = await _digitalOccurenceService.GetDigitalOccurenceDetails(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId, DigitalOccurenceLog.DigitalOccurenceLog.Id, ((ComplianceSubmitted)DigitalOccurenceLog.DigitalOccurenceLog).DateCreated.Value, endDate, DigitalOccurenceLog.DigitalOccurenceLog.SiteId);
+                        // Every page request sends the same log id and date range, with the last
+                        // loaded item's time as the cursor.
+                        var list = await _digitalOccurenceService.GetDigitalOccurenceDetails(UserDefaultsManager.CurrentUserEmployeeId, UserDefaultsManager.CurrentUserCompanyId, DigitalOccurenceLog.DigitalOccurenceLog.Id, ((ComplianceSubmitted)DigitalOccurenceLog.DigitalOccurenceLog).DateCreated.Value, endDate, DigitalOccurenceLog.DigitalOccurenceLog.SiteId, lastItem?.DateCreated);
 
                         // A full page of 20 is taken to mean more may follow. A shorter page,
                         // including an empty one, stops further loading.
