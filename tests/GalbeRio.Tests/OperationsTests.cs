@@ -70,11 +70,15 @@ namespace GalbeRio.Tests
             await _driver.OnMain(() => ((MyProfileViewModel)profile.BindingContext).LogOutCommand.Execute(null));
             await _driver.SignIn("employee@example.test", "employee123");
             await _driver.WaitForPage<RootPageDetail>();
+            // The menu leaves the screen and comes back, as when its drawer view is detached and
+            // attached again; it still answers each push once.
+            await _driver.OnMain(() => { RootPageMaster.Instance.SendDisappearing(); RootPageMaster.Instance.SendAppearing(); });
 
             // The welfare-check push arrives while the menu is shown.
             var asked = _app.Requests().Count(r => r.Path == "/api/v1/mobile/welfarecheck/checkRequestv2");
             await _driver.OnMain(() => MessagingCenter.Send<object, bool>(this, Constants.MessagingCenterKey.DashboardLoad.ToString(), false));
             var page = await _driver.WaitForPage<WelfareCheckPage>();
+            await Task.Delay(300);
             Assert.Equal(asked + 1, _app.Requests().Count(r => r.Path == "/api/v1/mobile/welfarecheck/checkRequestv2"));
             var content = (StackLayout)page.Content;
             Assert.Equal("Welfare Check", page.Title);

@@ -100,7 +100,8 @@ namespace GalbeRio.Views.Common.Menu
 
         /// <summary>
         /// Runs on every appearance. The subscriptions below are made again each time the page is
-        /// shown.
+        /// shown; the welfare-check and compliance-form ones, kept while hidden, are dropped first
+        /// so each push is handled once.
         /// </summary>
         void RootPageMaster_Appearing(object sen, EventArgs e)
         {
@@ -114,6 +115,8 @@ namespace GalbeRio.Views.Common.Menu
                 _isInitialLoad = false;
             }
 
+            MessagingCenter.Unsubscribe<object, bool>(this, MessagingCenterKey.DashboardLoad.ToString());
+            MessagingCenter.Unsubscribe<object, string>(this, MessagingCenterKey.COMPLIANCE_FORM.ToString());
             MessagingCenter.Subscribe<object, bool>(this, MessagingCenterKey.DashboardLoad.ToString(), (obj, isFromAppStart) =>
             {
                 _welfareCheck.GetDetails(isFromAppStart);
