@@ -151,6 +151,28 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task UnscheduledShiftKeepsTheCovidQuestionsWhenASiteIsPicked()
+        {
+            var context = System.IO.File.ReadAllText(System.IO.Path.Combine(GalbeRio.Stubs.Server.StubServer.DefaultDataDir, "api/TimeClock/v5/Context.json"));
+            using (await ServerAnswers("/api/TimeClock/v5/Context", context.Replace("\"questionCategoryId\": 2", "\"questionCategoryId\": 1")))
+            {
+                var clock = await OpenClock("employee@example.test", "employee123", -33.8591, 151.2121);
+                await _driver.OnMain(() => _driver.Find<Button>(clock, "UnscheduledShiftButton").SendClicked());
+                var page = await _driver.WaitForPage<MobileTimeClockUnscheduleShiftPage>();
+                var viewModel = (MobileTimeClockUnscheduleViewModel)page.BindingContext;
+                await WaitUntil(() => viewModel.Customers.Count > 0 && viewModel.IsQuestionViewShow);
+
+                await _driver.OnMain(() =>
+                {
+                    _driver.Find<Picker>(page, "CustomerPicker").SelectedIndex = 0;
+                    _driver.Find<Picker>(page, "SitePicker").SelectedIndex = 0;
+                });
+                Assert.True(viewModel.IsQuestionViewShow);
+                Assert.Equal(new[] { "Are you fit for duty?", "Do you have your licence with you?" }, viewModel.Questions.Select(q => q.Title));
+            }
+        }
+
+        [Fact]
         public async Task ForcedClockOutGoesThroughTheSiteManagersApproval()
         {
             var page = await OpenForcedClockOut(atSignIn: true);

@@ -735,10 +735,11 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
             }
 
             // In-app questions are shown only after a site is chosen; a site with its own
-            // questions uses them, otherwise the company-level questions are shown.
+            // questions uses them, otherwise the company-level questions are shown. Questions of
+            // another category are left to the COVID check, whatever the site.
             if (CompanyQuestions[0].QuestionCategoryId != QuestionCategory.CustomClockInQuestions)
             {
-                IsQuestionViewShow = false;
+                ShowCovidQuestionForm();
                 return;
             }
 
