@@ -173,6 +173,32 @@ namespace GalbeRio.Tests
         }
 
         [Fact]
+        public async Task BreaksOfAnUnscheduledShiftAreRefusedAndLoggedAgainstItsSite()
+        {
+            const string Entry = "\"timeSheetEntry\": {\"id\": 9501, \"positionId\": 31, \"locationId\": 21, \"employeeId\": 204, \"timeClockEntries\": []}";
+            // Out of the site's radius, with no off-site type: the start is refused.
+            using (await ServerAnswers("/api/TimeClock/v5/Context", "{\"employeeSchedules\": [{\"employeeScheduleType\": 3, " + Entry + "}], \"questions\": []}"))
+            {
+                var page = await OpenClock("guard@example.test", "guard123", HarbourDepotLat - 0.09, HarbourDepotLon);
+                var (requests, _) = await Act(() => Descendants<Button>(page).Single(b => b.Text == "Start break").SendClicked(), "You must be on site");
+                var log = requests.Single(r => r.Path == "/api/mobile/MobileTimeClock/log/add").Body;
+                Assert.Equal((21, 2), (log.GetProperty("LocationID").GetInt32(), log.GetProperty("TimeClockActionType").GetInt32()));
+                Assert.DoesNotContain(requests, r => r.Path == "/api/mobile/TimeClock/v4/ClockIn");
+            }
+
+            // On the break, with the phone's clock far from the site's: the end is refused.
+            using (await ServerAnswers("/api/TimeClock/v5/Context", "{\"employeeSchedules\": [{\"employeeScheduleType\": 6, " + Entry + "}], \"questions\": []}"))
+            using (await ServerAnswers("/api/site/timeclock/sitedetails", "{ \"id\": 31, \"latitude\": -33.8600, \"longitude\": 151.2100, \"mobileTimeClockMaxDistance\": 200, \"localTime\": \"2020-01-01T00:00:00\" }"))
+            {
+                var page = await OpenClock("guard@example.test", "guard123", HarbourDepotLat, HarbourDepotLon);
+                var (requests, _) = await Act(() => Descendants<Button>(page).Single(b => b.Text == "End break").SendClicked(), "Device Time does not match");
+                var log = requests.Single(r => r.Path == "/api/mobile/MobileTimeClock/log/add").Body;
+                Assert.Equal((21, 3), (log.GetProperty("LocationID").GetInt32(), log.GetProperty("TimeClockActionType").GetInt32()));
+                Assert.DoesNotContain(requests, r => r.Path == "/api/mobile/TimeClock/v4/ClockIn");
+            }
+        }
+
+        [Fact]
         public async Task ForcedClockOutGoesThroughTheSiteManagersApproval()
         {
             var page = await OpenForcedClockOut(atSignIn: true);

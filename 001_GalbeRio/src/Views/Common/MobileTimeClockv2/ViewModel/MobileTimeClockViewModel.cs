@@ -653,8 +653,8 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn,
-                                    EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.StartBreak,
+                                    EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
                             }
@@ -728,7 +728,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                     var timeClockArguments = GenerateOutOfRangeArguments(scheduleShiftPosition);
                                     await RequestAddMobileTimeClockLog(MobileTimeClockLogType.OutOfRange,
                                         MobileTimeClockActionType.StartBreak,
-                                        EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                        EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                     await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                                         Constants.ALERTVIEW_TIMECLOCK_OUTOFRANGE_CLOCKIN_MESSAGE, Constants.ALERTVIEW_OK, false);
                                     return;
@@ -833,8 +833,8 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             {
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
-                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.ClockIn,
-                                    EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.EndBreak,
+                                    EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
                             }
@@ -907,7 +907,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                     var timeClockArguments = GenerateOutOfRangeArguments(scheduleShiftPosition);
                                     await RequestAddMobileTimeClockLog(MobileTimeClockLogType.OutOfRange,
                                         MobileTimeClockActionType.EndBreak,
-                                        EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                        EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
 
                                     Microsoft.AppCenter.Analytics.Analytics.TrackEvent(
                                         "StartBreakOutOfRangeFailed",
