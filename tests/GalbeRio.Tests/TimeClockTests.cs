@@ -86,7 +86,10 @@ namespace GalbeRio.Tests
         [Fact]
         public async Task ScheduledShiftClockOutSendsPositionNotesAndSignature()
         {
-            // The guard is still clocked in on last night's Harbour Depot shift, which ended at 06:00.
+            // The guard is still clocked in on last night's Harbour Depot shift, which ended at
+            // 06:00, with a runsheet underway and no patrol activity.
+            using var patrols = await ServerAnswers("/company/12/company-configs/EnablePatrolFeature", "{ \"data\": { \"type\": \"EnablePatrolFeature\", \"value\": \"true\" }, \"errors\": [] }");
+            using var runsheet = await ServerAnswers("/company/12/employee/204/RunsheetSession", "{ \"data\": [{ \"id\": 4403, \"status\": \"InProgress\", \"runsheetTemplateName\": \"Night Run A\" }], \"errors\": [] }");
             var page = await OpenClock("guard@example.test", "guard123", HarbourDepotLat - 0.0003, HarbourDepotLon);
             var viewModel = (MobileTimeClockViewModel)page.BindingContext;
             var menu = await _driver.OnMain(() => (RootPageViewModel)((MasterDetailPage)_driver.Phone.App.MainPage).Master.BindingContext);
@@ -100,11 +103,14 @@ namespace GalbeRio.Tests
                 _driver.Find<Editor>(page, "NotesEditor").Text = "Handed over to day shift";
                 Sign(page, "signaturePad");
                 _driver.Phone.Alerts.Answers.Enqueue("06:00"); // late: clock out at the shift's end
+                _driver.Phone.Alerts.Answers.Enqueue("accept"); // and end the runsheet
                 _driver.Find<Button>(page, "ClockOutButton").SendClicked();
             }, "Successfully Clocked Out!");
 
             await _driver.WaitForPage<RootPageDetail>();
             Assert.Contains(alerts, a => a.ToString().Contains("finishing up your schedule late"));
+            Assert.Contains(alerts, a => a.ToString().Contains("on going Runsheet Night Run A"));
+            Assert.Contains(requests, r => r.Path == "/company/12/employee/204/RunsheetSession/4403/UpdateSessionStatus");
             var body = requests.Single(r => r.Method == "POST" && r.Path == "/api/v3/mobile/TimeClock/ClockOut").Body;
             var entry = body.GetProperty("Entries").EnumerateArray().Single();
             Assert.Equal(9601, entry.GetProperty("Id").GetInt32());

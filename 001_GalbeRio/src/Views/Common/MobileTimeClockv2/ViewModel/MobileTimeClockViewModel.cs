@@ -1208,12 +1208,12 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             var activeRunsheetSession = await _runsheetService.GetActiveRunsheet();
                             var lastPatrolActivity = await _patrolActivityService.GetEmployeeLastInInRangeActivity();
 
-                            if (lastPatrolActivity != null)
+                            if (lastPatrolActivity != null || activeRunsheetSession != null)
                             {
                                 // Only an activity whose text equals "in" (case-insensitive)
-                                // counts as an open patrol. Any other value lets clock-out proceed
-                                // without ending the patrol.
-                                bool isLastPatrolActivityIsIn = lastPatrolActivity.Activity.ToLower().Equals("in");
+                                // counts as an open patrol. Any other value, or no activity, lets
+                                // clock-out proceed without ending a patrol.
+                                bool isLastPatrolActivityIsIn = lastPatrolActivity?.Activity.ToLower().Equals("in") == true;
 
                                 // Clock-out is blocked until the user agrees to end whichever is
                                 // open: the active runsheet, the last patrol "in", or both.
