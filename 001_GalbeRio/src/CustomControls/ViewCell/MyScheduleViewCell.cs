@@ -149,8 +149,8 @@ namespace GalbeRio.CustomControls.ViewCell
             verticalContainer.Children.Add(locationNameLabel);
 
 
-            // The position note label is created with no text and no binding, so it takes up its
-            // place in the layout while empty.
+            // The position and short notes are bound to the row's shift, so each shows the note of
+            // the row it is recycled into.
             if (CachedData.Instance.CompanyConfig.ShowPositionNoteToStaff)
             {
                 Label positionNoteLabel = new Label
@@ -159,6 +159,7 @@ namespace GalbeRio.CustomControls.ViewCell
                     FontAttributes = FontAttributes.Italic,
                     LineBreakMode = LineBreakMode.WordWrap,
                 };
+                positionNoteLabel.SetBinding(Label.TextProperty, "EmployeeSchedule.PositionNote", stringFormat: "(Position note) {0}");
                 verticalContainer.Children.Add(positionNoteLabel);
             }
 
@@ -168,10 +169,10 @@ namespace GalbeRio.CustomControls.ViewCell
                 FontAttributes = FontAttributes.Italic,
                 LineBreakMode = LineBreakMode.WordWrap,
             };
+            shortNoteLabel.SetBinding(Label.TextProperty, "EmployeeSchedule.Note");
             verticalContainer.Children.Add(shortNoteLabel);
 
-            // Kept in a field so RefreshLongNotes can fill it after construction. The short-note
-            // label above is local and cannot be updated later.
+            // Kept in a field so RefreshLongNotes can fill it after construction.
             _longNoteLabel = new Label
             {
                 FontSize = Utils.GetFontSize(),
