@@ -647,6 +647,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                 false);
                             return;
                         }
+                        // The location falls back to the time sheet entry for unscheduled
+                        // shifts.
+                        int locationId = EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId;
                         if (scheduleShiftPosition.LocalTime != null)
                         {
                             if (MobileTimeClockUtility.IsDeviceTimeTampered((DateTime)scheduleShiftPosition.LocalTime))
@@ -654,7 +657,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
                                 await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.StartBreak,
-                                    EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                    locationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
                             }
@@ -678,9 +681,6 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             RequestType = MobileTimeClockRequestType.GettingUserLocation;
                             if (await _geolocatorManager.IsUsingMockLocation())
                             {
-                                // The location falls back to the time sheet entry for unscheduled
-                                // shifts.
-                                int locationId = EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId;
                                 await RequestAddMobileTimeClockLog(MobileTimeClockLogType.MockLocation,
                                     MobileTimeClockActionType.StartBreak, locationId,
                                     scheduleShiftPosition, null);
@@ -728,7 +728,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                     var timeClockArguments = GenerateOutOfRangeArguments(scheduleShiftPosition);
                                     await RequestAddMobileTimeClockLog(MobileTimeClockLogType.OutOfRange,
                                         MobileTimeClockActionType.StartBreak,
-                                        EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                        locationId, scheduleShiftPosition, timeClockArguments);
                                     await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE,
                                         Constants.ALERTVIEW_TIMECLOCK_OUTOFRANGE_CLOCKIN_MESSAGE, Constants.ALERTVIEW_OK, false);
                                     return;
@@ -827,6 +827,9 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                 false);
                             return;
                         }
+                        // The location falls back to the time sheet entry for unscheduled
+                        // shifts.
+                        int locationId = EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId;
                         if (scheduleShiftPosition.LocalTime != null)
                         {
                             if (MobileTimeClockUtility.IsDeviceTimeTampered((DateTime)scheduleShiftPosition.LocalTime))
@@ -834,7 +837,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                 var timeClockArguments =
                                     MobileTimeClockUtility.GenerateDeviceTamperedArguments(scheduleShiftPosition);
                                 await RequestAddMobileTimeClockLog(MobileTimeClockLogType.DeviceTimeTampered, MobileTimeClockActionType.EndBreak,
-                                    EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                    locationId, scheduleShiftPosition, timeClockArguments);
                                 await this._dialogService.ShowDisplayAlertView(Constants.ALERTVIEW_FAILED_TITLE, Constants.ALERTVIEW_TIMECLOCK_DEVICE_TIME_TAMPERED_MESSAGE, Constants.ALERTVIEW_OK, false);
                                 return;
                             }
@@ -859,7 +862,6 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                             RequestType = MobileTimeClockRequestType.GettingUserLocation;
                             if (await _geolocatorManager.IsUsingMockLocation())
                             {
-                                int locationId = EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId;
                                 await RequestAddMobileTimeClockLog(MobileTimeClockLogType.MockLocation,
                                     MobileTimeClockActionType.EndBreak, locationId,
                                     scheduleShiftPosition, null);
@@ -907,7 +909,7 @@ namespace GalbeRio.Views.Common.MobileTimeClockv2.ViewModel
                                     var timeClockArguments = GenerateOutOfRangeArguments(scheduleShiftPosition);
                                     await RequestAddMobileTimeClockLog(MobileTimeClockLogType.OutOfRange,
                                         MobileTimeClockActionType.EndBreak,
-                                        EmployeeScheduleShift.EmployeeSchedule == null ? EmployeeScheduleShift.TimeSheetEntry.LocationId : EmployeeScheduleShift.EmployeeSchedule.LocationId, scheduleShiftPosition, timeClockArguments);
+                                        locationId, scheduleShiftPosition, timeClockArguments);
 
                                     Microsoft.AppCenter.Analytics.Analytics.TrackEvent(
                                         "StartBreakOutOfRangeFailed",
